@@ -1,0 +1,16 @@
+namespace Briradex.DynamicRetail
+{
+    using System;
+    using System.Windows.Forms;
+    using System.Runtime.InteropServices;
+
+    [Guid("ABE236DF-2D88-4000-B132-E8478BCE49FF"), ComVisible(true), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface IAdScreenEvents
+    {
+        /// <summary>
+        /// ComVisible(false) keeps this member out of COM even though the interface is visible.
+        /// </summary>
+        [DispId(0x47), ComVisible(false)]
+        void AdScreenClosed();
+    }
+}

@@ -1,0 +1,134 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using Microsoft.PointOfService;
+using System.Collections;
+
+namespace Briradex.DynamicRetail
+{
+
+    /// <summary>
+    /// Scanner wrapper; the device and session list are static and shared by all instances.
+    /// </summary>
+    [Guid("ABE236DF-2D88-4000-B0A3-E8478BCE49FF"), ClassInterface(ClassInterfaceType.None), ComSourceInterfaces("Briradex.DynamicRetail.POSScannerEvents"), ComVisible(true)]
+    public class POSScanner : POS, POSScannerInterface
+    {
+
+        public static ArrayList RegisteredSessions = new ArrayList(3);
+        private DataReceived DataReceived1;
+
+        private static Microsoft.PointOfService.Scanner Scanner;
+
+        public event DataReceived DataReceived
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { this.DataReceived1 += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { this.DataReceived1 -= value; }
+        }
+
+        public POSScanner()
+        {
+            Devices = Explorer.GetDevices("Scanner", DeviceCompatibilities.OposAndCompatibilityLevel1);
+        }
+
+        /// <summary>
+        /// Setup runs only when no claim is held yet; DecodeData asks the service to decode the
+        /// label.
+        /// </summary>
+        public override bool OpenDevice(string DeviceName)
+        {
+            bool ret = base.OpenDevice(DeviceName);
+            if (ret == true)
+            {
+                Scanner = (Microsoft.PointOfService.Scanner)CommonDevice;
+                try
+                {
+                    if (Scanner.Claimed == false)
+                    {
+                        Scanner.Claim(100);
+                        Scanner.DeviceEnabled = true;
+                        Scanner.DataEventEnabled = true;
+                        Scanner.DecodeData = true;
+                        Scanner.DataEventEnabled = true;
+                    }
+                }
+                catch (System.Exception ex)
+                {
+                    System.Windows.Forms.MessageBox.Show(ex.Message + "\n\n" + ex.StackTrace);
+                    ret = false;
+                }
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Re-enabling DataEventEnabled after each scan is needed to get the next DataEvent. Only
+        /// the last registered session gets the data.
+        /// </summary>
+        private void Scanner_DataEvent(object sender, Microsoft.PointOfService.DataEventArgs e)
+        {
+            string data = DRLibClass.ByteArray2String(Scanner.ScanData);
+            if (RegisteredSessions.Count > 0)
+            {
+                try
+                {
+                    DataReceived1.Invoke((int)RegisteredSessions[RegisteredSessions.Count - 1], data);
+                }
+                catch
+                {
+                }
+            }
+            Scanner.DataEventEnabled = true;
+        }
+
+        /// <summary>
+        /// SessionId 0 allocates last+1, for example sessions 4 and 7 give 8. Repeated calls attach
+        /// duplicate DataEvent handlers, so one scan can fire several times.
+        /// </summary>
+        public int Register(int SessionId)
+        {
+            try
+            {
+                if (SessionId == 0)
+                {
+                    if (RegisteredSessions.Count > 0)
+                    {
+                        SessionId = (int)RegisteredSessions[RegisteredSessions.Count - 1];
+                    }
+                    SessionId++;
+                }
+                while (RegisteredSessions.Contains(SessionId))
+                {
+                    RegisteredSessions.Remove(SessionId);
+                }
+                RegisteredSessions.Add(SessionId);
+                Scanner.DataEvent += new DataEventHandler(Scanner_DataEvent);
+
+            }
+            catch
+            {
+            }
+            return SessionId;
+        }
+        /// <summary>
+        /// Removing the last session makes the previous one the event target.
+        /// </summary>
+        public void Unregister(int SessionId)
+        {
+            try
+            {
+                if (RegisteredSessions.Contains(SessionId))
+                {
+                    RegisteredSessions.Remove(SessionId);
+                }
+
+            }
+            catch
+            {
+            }
+        }
+
+    }
+
+}
