@@ -1,3 +1,5 @@
+using Briradex.Tools;
+
 namespace Briradex.Net
 {
     /// <summary>

@@ -1,4 +1,4 @@
-namespace Briradex.Tools.BackgroundSessionSyncManagement
+namespace Briradex.Tools
 {
     // Specifies the state of the transaction.
     public enum TransactionState
