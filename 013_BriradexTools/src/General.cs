@@ -115,7 +115,7 @@ namespace Briradex.Tools
         //-------------------------------------------------------------
         public static BitmapImage LoadBitmapFromResource(string pathInApplication)
         {
-            return LoadBitmapFromResource(pathInApplication, null);
+            return LoadBitmapFromResource(pathInApplication, Assembly.GetCallingAssembly());
         }
         //-------------------------------------------------------------
         public static BitmapImage LoadBitmapFromResource(string pathInApplication, Assembly assembly)
@@ -318,13 +318,13 @@ namespace Briradex.Tools
 
             try
             {
-                // Only an IOException counts as locked. The stream is opened only as a probe and
-                // is released at once.
+                // Only an IOException on an existing file counts as locked. The stream is opened only
+                // as a probe and is released at once.
                 f = new FileStream(fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
             }
             catch (IOException)
             {
-                locked = true;
+                locked = File.Exists(fileName);
             }
             finally
             {
