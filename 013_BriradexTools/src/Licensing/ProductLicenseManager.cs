@@ -7,8 +7,9 @@ namespace Briradex.Tools.Licensing
 {
     /// <summary>
     /// Asks the licence server for the licence of a request. The server's address (an http URL)
-    /// is the setting BRIRADEX_LICENSE_SERVER (environment variable). Without it, or when the
-    /// server cannot be reached or answers with an error, the licence is invalid.
+    /// is the setting BRIRADEX_LICENSE_SERVER (environment variable). Without it, with an address
+    /// that is no http URL, or when the server cannot be reached or answers with an error, the
+    /// licence is invalid.
     /// </summary>
     public class ProductLicenseManager : IDisposable
     {
@@ -37,7 +38,8 @@ namespace Briradex.Tools.Licensing
                     "&TypeName=" + Uri.EscapeDataString(request.TypeName ?? "") +
                     "&ProductVersion=" + Uri.EscapeDataString(request.ProductVersion != null ? request.ProductVersion.ToString() : ""));
 
-                HttpWebRequest web = (HttpWebRequest)WebRequest.Create(server);
+                HttpWebRequest web = WebRequest.Create(server) as HttpWebRequest;
+                if (web == null) return new ProductLicense();
                 web.Method = "POST";
                 web.ContentType = "application/x-www-form-urlencoded";
                 web.Timeout = TimeoutMilliseconds;
