@@ -134,7 +134,8 @@ namespace HostExample
         static void Show(string name, double seconds)
         {
             var obj = objects[name];
-            var control = obj as Control ?? (Control)obj.GetType().GetMethod("CreateControl", Type.EmptyTypes).Invoke(obj, null);
+            var control = obj as Control ?? (Control)obj.GetType().GetMethod("CreateControl",
+                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(obj, null);
             var form = control as Form;
             if (form == null)
             {
