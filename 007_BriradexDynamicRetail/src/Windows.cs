@@ -34,12 +34,13 @@ namespace Briradex.DynamicRetail
         {
         }
         /// <summary>
-        /// Throws if no session has registered, because Event is then null.
+        /// Reaches the listeners only while Session is registered.
         /// </summary>
         public void FireEvent(int Session, string MessageText)
         {
 
-            MessageEvent.Event(Session, MessageText);
+            if (RegisteredSessions.Contains(Session))
+                MessageEvent.Event(Session, MessageText);
         }
 
         /// <summary>
