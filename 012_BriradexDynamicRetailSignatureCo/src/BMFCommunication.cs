@@ -317,7 +317,7 @@ namespace Briradex.DynamicRetail.SignatureComWrapper
         {
             // Sets the proxy only for the BMF connection. The signing side configures its own
             // proxy.
-            Signature.BMFCommunication.CreateWebProxy(server, user, password, domain);
+            Signature.BMFCommunication.CreateWebProxy(server, 0, user, password, domain);
         }
     }
 }
