@@ -81,7 +81,7 @@ namespace Briradex.DynamicRetail.Signature
             catch (Exception e)
             {
                 EventLog.WriteEventLogError("", 0, 687, e.GetType().ToString() + "\n" + e.Message + "\n" + e.StackTrace);
-                LastErrorCode = "";
+                SetResults(e);
             }
 
             // Only a service return code of exactly "0" counts as success. An exception, including

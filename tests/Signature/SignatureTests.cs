@@ -131,6 +131,21 @@ namespace Tests.Signature
         }
 
         [Fact]
+        public void UnreachableRkdbServiceReplacesTheLastErrorText()
+        {
+            var url = Environment.GetEnvironmentVariable("FINANZONLINE_RKDB_URL");
+            Environment.SetEnvironmentVariable("FINANZONLINE_RKDB_URL", "http://127.0.0.1:1/fonws/ws/rkdb");
+            try
+            {
+                var r = Run(Bmf + "bmf.Login TID00001 BENUTZER1 PIN00001 true \"\" \"\"\nbmf.LastErrorText\n"
+                    + $"bmf.SendRegistrierungKasse KASSE-WEG \"\" {Key}\nbmf.LastErrorCode\nbmf.LastErrorText");
+                Assert.Equal(new[] { "Anmeldung erfolgreich", "False", "" }, r.Skip(1).Take(3));
+                Assert.Contains("WebException", r[4]);
+            }
+            finally { Environment.SetEnvironmentVariable("FINANZONLINE_RKDB_URL", url); }
+        }
+
+        [Fact]
         public void SigningFailsOnBadKeyOrReceiptAndMarksAFailedDevice()
         {
             string start = Start("KASSE-AUSFALL");
