@@ -79,7 +79,7 @@ namespace Briradex.TouchScreen.Controls
         {
             get
             {
-                return AppDataCache.CreateAppDataFilePath(@"PosFormLayoutInfo.bin");
+                return Cache.CreateAppDataFilePath(@"PosFormLayoutInfo.bin");
             }
         }
 

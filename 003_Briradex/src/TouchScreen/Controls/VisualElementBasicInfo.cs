@@ -276,7 +276,7 @@ namespace Briradex.TouchScreen.Controls
         {
             try
             {
-                String path = Briradex.Controls.AppDataCache.CreateAppDataFilePath("TouchScreenLayoutInfo.bin");
+                String path = Briradex.Controls.Cache.CreateAppDataFilePath("TouchScreenLayoutInfo.bin");
                 TouchScreenLayoutInfo tslInfo = null;
                 using (System.IO.FileStream fileStream = new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                 {
