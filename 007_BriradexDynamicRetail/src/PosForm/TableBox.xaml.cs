@@ -33,14 +33,6 @@ namespace Briradex.DynamicRetail.PosForm
     /// </summary>
     private bool Disposed;
 
-    [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-    private TableBox userControl;
-
-    [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-    private System.Windows.Controls.Border TableBorder;
-
-    [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-    private ListView listView1;
     #region History
 
     /// <summary>
