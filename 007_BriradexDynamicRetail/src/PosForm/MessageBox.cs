@@ -40,7 +40,7 @@ namespace Briradex.DynamicRetail.PosForm
                 if (OnError != null)
                     OnError(this, new ApplicationExceptionEventArgs(value));
                 else
-                    General.Error(value);
+                    Tools.General.Error(value);
                 _LastError = value;
             }
         }
