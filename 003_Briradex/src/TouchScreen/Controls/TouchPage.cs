@@ -122,12 +122,19 @@ namespace Briradex.TouchScreen.Controls
 
         /// <summary>
         /// Brings up page and hides fromPage (when given and another page), fading both when the
-        /// effect is Fade, at once otherwise.
+        /// effect is Fade, at once otherwise. Other pages still shown beside page are hidden at
+        /// once.
         /// </summary>
         public static void ShowPage(TouchPage page, TouchPage fromPage, PageEffect effect)
         {
             if (page == null)
                 throw new ArgumentNullException("page");
+
+            Panel parent = page.Parent as Panel;
+            if (parent != null)
+                foreach (UIElement sibling in parent.Children)
+                    if (sibling is TouchPage && sibling != page && sibling != fromPage && sibling.Visibility == Visibility.Visible)
+                        sibling.FadeOut(0);
 
             int duration = (effect == PageEffect.Fade ? FadeDuration : 0);
             if (fromPage != null && fromPage != page)
