@@ -1,3 +1,4 @@
+extern alias BankomatAddIn;
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
@@ -10,6 +11,7 @@ using System.Security.AccessControl;
 using System.IO;
 using System.ComponentModel;
 using Microsoft.Win32;
+using AddIn = BankomatAddIn::Briradex.DynamicRetail.Bankomat.AddIn;
 
 namespace Briradex.DynamicRetail
 {
@@ -314,7 +316,7 @@ namespace Briradex.DynamicRetail
 
 		public Boolean ManualCardData(ref string No, ref string CVC, ref string Expires)
 		{
-			ManualCardData frm = new ManualCardData();
+			AddIn.ManualCardData frm = new AddIn.ManualCardData();
 			frm.SetValues(No, Expires);
 
 			DialogResult res = frm.ShowDialog();
@@ -326,7 +328,7 @@ namespace Briradex.DynamicRetail
 
 		public Boolean ManualValidation(ref string No, ref string CVC, ref string Expires, ref string Validation)
 		{
-			ManualCardData frm = new ManualCardData();
+			AddIn.ManualCardData frm = new AddIn.ManualCardData();
 			frm.SetValues(No, Expires, Validation);
 
 			DialogResult res = frm.ShowDialog();
