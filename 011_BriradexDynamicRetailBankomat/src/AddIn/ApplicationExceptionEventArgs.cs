@@ -1,6 +1,7 @@
 namespace Briradex.DynamicRetail.Bankomat.AddIn
 {
     using System;
+    using Briradex.Tools;
     
     /// <summary>
     /// Carries a failure either as an exception, a message, or both.
