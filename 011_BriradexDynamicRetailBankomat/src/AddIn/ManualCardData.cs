@@ -83,10 +83,10 @@ namespace Briradex.DynamicRetail.Bankomat.AddIn
                 DateTime Expires;
                 try
                 {
-                    // The mask keeps the slash, so "12/25" becomes "12/25/01 00:00 AM" and parses
-                    // to 1 December 2025. A month outside 01–12 throws, and the catch below
-                    // reports it.
-                    Expires = DateTime.ParseExact(CreditCardExpiration.Text + "/01 00:00 AM", "MM/yy/dd hh:mm tt", 
+                    // The mask keeps the slash, so "12/25" becomes "12/2025/01 00:00 AM" and parses
+                    // to 1 December 2025 (a two-digit year from 30 on would read as 19xx). A month
+                    // outside 01–12 throws, and the catch below reports it.
+                    Expires = DateTime.ParseExact(CreditCardExpiration.Text.Insert(3, "20") + "/01 00:00 AM", "MM/yyyy/dd hh:mm tt", 
                                                   System.Globalization.DateTimeFormatInfo.InvariantInfo);
                 }
                 catch
