@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Briradex.DynamicRetail;
+using Xunit;
+
+namespace Tests
+{
+    // J34 and J35: the Bankomat's card data and message dialogs, answered by a timer as a cashier would.
+    [Collection("Bankomat")]
+    public class DialogTests : IClassFixture<DialogTests.Fixture>
+    {
+        // One instance for all tests: the constructor refuses a second while the log window is open.
+        public class Fixture : IDisposable
+        {
+            public readonly BankomatInterface Bankomat = (BankomatInterface)Activator.CreateInstance(
+                Type.GetType("Briradex.DynamicRetail.Bankomat, Briradex.DynamicRetail.Bankomat", true));
+            public void Dispose() { Bankomat.TerminateCommunication(); }
+        }
+
+        readonly BankomatInterface bankomat;
+        public DialogTests(Fixture fixture) { bankomat = fixture.Bankomat; }
+
+        // Pumps messages for half a second, then on while a message box is open (at most 3 s in all).
+        static void PumpWhileBoxOpen()
+        {
+            var start = DateTime.Now;
+            do { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+            while (DateTime.Now < start.AddSeconds(0.5) || (DateTime.Now < start.AddSeconds(3)
+                && Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "MessageBoxForm")));
+        }
+
+        // Runs call while a timer answers what it opens: a message box is noted (its text) and closed,
+        // or its default button pressed; the card dialog gets the CVC and OK once, then Abbrechen.
+        static List<string> Answer(Action call, bool pressDefault = false)
+        {
+            var boxes = new List<string>();
+            var seen = new HashSet<Form>();
+            bool okPressed = false;
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                var forms = Application.OpenForms.Cast<Form>().ToList();
+                var box = forms.FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (box != null)
+                {
+                    if (!seen.Add(box))
+                        return;
+                    boxes.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+                    box.BeginInvoke(pressDefault ? (Action)((Button)box.ActiveControl).PerformClick : box.Close);
+                    return;
+                }
+                var card = forms.FirstOrDefault(f => f.Name == "ManualCardData" && f.Visible);
+                if (card == null)
+                    return;
+                card.Controls.Find("VerificationCode", true)[0].Text = "123";
+                card.BeginInvoke((Action)((Button)card.Controls.Find(okPressed ? "ButtonCancel" : "ButtonOk", true)[0]).PerformClick);
+                okPressed = true;
+            };
+            timer.Start();
+            try { call(); }
+            finally { timer.Dispose(); }
+            return boxes;
+        }
+
+        [Fact]
+        public void ManualCardDataReturnsAValidCard()
+        {
+            string no = "4111111111111111", cvc = "", expires = "1230";
+            bool ok = false;
+            Assert.Empty(Answer(() => ok = bankomat.ManualCardData(ref no, ref cvc, ref expires)));
+            Assert.True(ok);
+            Assert.Equal("4111 1111 1111 1111", no);
+            Assert.Equal("123", cvc);
+            Assert.Equal("12/30", expires);
+        }
+
+        [Theory]
+        [InlineData("4111111111", "1228", "Sie müssen eine Kreditkartennummer eingeben")]
+        [InlineData("4111111111111111", "", "Sie müssen ein gültiges Ablaufdatum eingeben")]
+        [InlineData("4111111111111111", "1328", "Sie müssen ein gültiges Ablaufdatum eingeben")]
+        [InlineData("4111111111111111", "0120", "Kreditkarte abgelaufen")]
+        public void ManualCardDataRefusesAndKeepsTheCallersValues(string no, string expires, string error)
+        {
+            string cvc = "", given = no;
+            bool ok = true;
+            Assert.Equal(new[] { error }, Answer(() => ok = bankomat.ManualCardData(ref no, ref cvc, ref expires)));
+            Assert.False(ok);
+            Assert.Equal(given, no);
+        }
+
+        [Fact]
+        public void ManualValidationWithApprovalNumberSkipsTheCardChecks()
+        {
+            string no = "", cvc = "", expires = "0120", validation = "A12345";
+            bool ok = false;
+            Assert.Empty(Answer(() => ok = bankomat.ManualValidation(ref no, ref cvc, ref expires, ref validation)));
+            Assert.True(ok);
+            Assert.Equal("A12345", validation);
+            Assert.Equal("01/20", expires);
+        }
+
+        [Fact]
+        public void MessageErrorAndConfirmDialogs()
+        {
+            Assert.Equal(new[] { "Karte\nentnehmen" }, Answer(() =>
+            {
+                bankomat.MESSAGE("Karte\\entnehmen");
+                PumpWhileBoxOpen();
+            }));
+            Assert.Equal(new[] { "Abbruch\ndurch Kunde" }, Answer(() =>
+            {
+                bankomat.ERROR("Abbruch\\durch Kunde");
+                PumpWhileBoxOpen();
+            }));
+            bool yes = false, no = true;
+            Assert.Equal(new[] { "Storno\ndurchführen?", "Storno\ndurchführen?" }, Answer(() =>
+            {
+                yes = bankomat.CONFIRM("Storno\\durchführen?", true);
+                no = bankomat.CONFIRM("Storno\\durchführen?", false);
+            }, pressDefault: true));
+            Assert.True(yes);
+            Assert.False(no);
+        }
+    }
+}
