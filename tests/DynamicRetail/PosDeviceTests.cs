@@ -1,0 +1,217 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Briradex.DynamicRetail;
+using Xunit;
+
+namespace Tests.DynamicRetail
+{
+    [Collection("DynamicRetail")]
+    public class PosDeviceTests
+    {
+        [Fact] // J13
+        public void FindDevicesListsTheClassAndGetDeviceCountsFromOne()
+        {
+            using (new PosFolder("PosPrinter;Printer1", "LineDisplay;Display1", "PosPrinter;Printer2;Logical2"))
+            {
+                var pos = new Pos();
+                Assert.Equal(2, pos.FindDevices("PosPrinter"));
+                Assert.Equal(new[] { "", "Printer1", "Printer2", "" }, new[] { 0, 1, 2, 3 }.Select(pos.GetDevice));
+                Assert.Equal(1, new POS().FindDevices("LineDisplay"));
+            }
+        }
+
+        [Fact] // J14
+        public void PrintSendsLogoLinesFeedAndCutInOrder()
+        {
+            using (var dir = new PosFolder("PosPrinter;Printer1;;CapJrnPresent=true;CapSlpPresent=true;RecLinesToPaperCut=1"))
+            {
+                var printer = new PosPrinter();
+                Assert.True(printer.OpenDevice("Printer1"));
+                printer.AddReceiptLine("Hello");
+                printer.AddFormattedReceiptLine("Total", true, false, false, false, 2);
+                printer.AddJournalLine("J");
+                printer.AddSlipLine("S");
+                printer.Cut();
+                Assert.True(printer.Print(-3, 1252));
+                Assert.Equal(new[] { "CharacterSet 1252", "Receipt: ESCp\\030", "Receipt: Hello", "Receipt: ESC|bCESC|rATotal", "Receipt: ",
+                    "CutPaper 90", "Journal: J", "Slip: S", "Disable", "Release" }, dir.Output("Printer1").Skip(3));
+            }
+        }
+
+        [Fact] // J14: the second generation prints its logo inside the transaction and reports paper and cover
+        public void SecondGenerationPrinterReportsPaperAndCover()
+        {
+            using (var dir = new PosFolder("PosPrinter;Printer1"))
+            {
+                var printer = new POSPrinter();
+                Assert.True(printer.OpenDevice("Printer1"));
+                printer.AddReceiptLine("A");
+                Assert.True(printer.Print(2, 0));
+                Assert.Equal(new[] { "Receipt: ESC|2B", "Receipt: A" }, dir.Output("Printer1").Skip(3));
+                Assert.True(printer.ReceiptPaperOK);
+                dir.Input("Printer1", "RecEmpty=true");
+                dir.Input("Printer1", "CoverOpen=true");
+                Assert.True(PosFolder.WaitFor(() => printer.CoverOpen));
+                Assert.False(printer.ReceiptPaperOK);
+                printer.CloseDevice();
+            }
+        }
+
+        [Fact] // J14 error path: a print the device refuses is reported, the lines are not printed
+        public void PrintingWithTheCoverOpenShowsThePrintingError()
+        {
+            using (var dir = new PosFolder("PosPrinter;Printer1;;CoverOpen=true"))
+            {
+                var printer = new PosPrinter();
+                Assert.True(printer.OpenDevice("Printer1"));
+                printer.AddReceiptLine("Hello");
+                var shown = PosFolder.Answering(() => printer.Print(0, 0));
+                Assert.Equal("Error printing\nThe printer cover is open", Assert.Single(shown));
+                Assert.DoesNotContain(dir.Output("Printer1"), l => l.Contains("Hello"));
+            }
+        }
+
+        [Fact] // error path: a device the folder does not list
+        public void OpeningAnUnlistedDeviceSaysItDoesNotExist()
+        {
+            using (new PosFolder("LineDisplay;Display1"))
+            {
+                var display = new PosLineDisplay();
+                bool opened = true;
+                var shown = PosFolder.Answering(() => opened = display.OpenDevice("Display9"));
+                Assert.False(opened);
+                Assert.Equal("Device 'Display9' does not exist. Please check your configuration", Assert.Single(shown));
+            }
+        }
+
+        [Fact] // J15
+        public void KickOutOpensTheDrawerAndWaitReturnsWhenItCloses()
+        {
+            using (var dir = new PosFolder("CashDrawer;Drawer1"))
+            {
+                var drawer = new PosCashDrawer();
+                Assert.True(drawer.OpenDevice("Drawer1"));
+                Assert.True(drawer.KickOut(false));
+                Task.Delay(300).ContinueWith(_ => dir.Input("Drawer1", "close"));
+                drawer.WaitForDrawerClosed();
+                var output = dir.Output("Drawer1");
+                Assert.Contains("OpenDrawer", output);
+                Assert.Equal("DrawerClosed", output[output.Length - 3]);
+                drawer.CloseDevice();
+            }
+        }
+
+        [Fact] // J16
+        public void DisplayShowsOnlyTheRowsTheDisplayHas()
+        {
+            using (var dir = new PosFolder("LineDisplay;Display1;;DeviceRows=2"))
+            {
+                var display = new PosLineDisplay();
+                Assert.True(display.OpenDevice("Display1"));
+                Assert.True(display.Display("one", "two", "three", "four"));
+                Assert.Equal(new[] { "ClearText", "DisplayTextAt 0,0: one", "DisplayTextAt 1,0: two" }, dir.Output("Display1").Skip(3));
+                display.CloseDevice();
+            }
+        }
+
+        [Fact] // J17
+        public void SoundSetsToneOneAndSoundsIt()
+        {
+            using (var dir = new PosFolder("ToneIndicator;Tone1"))
+            {
+                var tone = new PosToneIndicator();
+                Assert.True(tone.OpenDevice("Tone1"));
+                Assert.True(tone.Sound(200, 880, 60));
+                Assert.Equal("Sound duration=200 pitch=880 volume=60", dir.Output("Tone1").Last());
+                tone.CloseDevice();
+            }
+        }
+
+        [Fact] // J18
+        public void KeyLockEventsGoToTheLastRegisteredSessionOnly()
+        {
+            using (var dir = new PosFolder("Keylock;Lock1;;CapKeylockType=Electronic"))
+            {
+                var keyLock = new PosKeyLock();
+                var events = new List<string>();
+                keyLock.KeyPositionChangedEventHandler += (s, p) => { lock (events) events.Add(s + ":" + p); };
+                Assert.True(keyLock.OpenDevice("Lock1"));
+                Assert.True(keyLock.IsElectronic);
+                int session = keyLock.Register(0);
+                dir.Input("Lock1", "position 2");
+                dir.Input("Lock1", "key 0A1B");
+                Assert.True(PosFolder.WaitFor(() => events.Count == 2));
+                Assert.Equal(new[] { session + ":2", session + ":2" }, events);
+                Assert.Equal("0A1B", keyLock.ElectronicKeyValue);
+                keyLock.Unregister(session);
+                dir.Input("Lock1", "position 3");
+                Assert.True(PosFolder.WaitFor(() => keyLock.Position == 3));
+                Assert.False(PosFolder.WaitFor(() => events.Count > 2, 300));
+                keyLock.CloseDevice();
+            }
+        }
+
+        [Fact] // J19
+        public void ScansReachTheLastRegisteredSessionAndThenThePreviousOne()
+        {
+            using (var dir = new PosFolder("Scanner;Scanner1"))
+            {
+                var scanner = new PosScanner();
+                var events = new List<string>();
+                scanner.DataReceivedEventHandler += (s, d) => { lock (events) events.Add(s + ":" + d); };
+                Assert.True(scanner.OpenDevice("Scanner1"));
+                int first = scanner.Register(0), second = scanner.Register(0);
+                Assert.Equal(first + 1, second);
+                dir.Input("Scanner1", "scan 4001234567890");
+                Assert.True(PosFolder.WaitFor(() => events.Count == 2));
+                scanner.Unregister(second);
+                dir.Input("Scanner1", "scan 42");
+                Assert.True(PosFolder.WaitFor(() => events.Count == 4));
+                Assert.Equal(new[] { second + ":4001234567890", second + ":4001234567890", first + ":42", first + ":42" }, events);
+                scanner.CloseDevice();
+            }
+        }
+
+        [Fact] // J20
+        public void SwipeGivesTracksAndParsedFieldsAndWriteTracksWrites()
+        {
+            using (var dir = new PosFolder("Msr;Msr1"))
+            {
+                var msr = new PosMsr();
+                var events = new List<string>();
+                msr.ReadTracksEventHandler += (s, t1, t2, t3, t4) => { lock (events) events.Add(string.Join("|", s, t1, t2, t3, t4)); };
+                msr.ReadDataEventHandler += (s, a, e, f, l) => { lock (events) events.Add(string.Join("|", s, a, e, f, l)); };
+                Assert.Equal(0, msr.Register(0));
+                Assert.True(msr.OpenDevice("Msr1"));
+                int session = msr.Register(0);
+                dir.Input("Msr1", "swipe %B4111111111111111^MUSTERMANN/MAX^2712101?|;4111111111111111=2712101?||");
+                Assert.True(PosFolder.WaitFor(() => events.Count == 2));
+                Assert.Equal(new[] { session + "|%B4111111111111111^MUSTERMANN/MAX^2712101?|;4111111111111111=2712101?||",
+                    session + "|4111111111111111|2712|MAX|MUSTERMANN" }, events);
+                Assert.True(msr.WriteTracks("T1", null, "T3", "", 1000));
+                Assert.Equal("WriteTracks T1||T3|", dir.Output("Msr1").Last());
+                msr.CloseDevice();
+            }
+        }
+
+        [Fact] // J21
+        public void CardDataReachesTheSessionAndWriteDataStores()
+        {
+            using (var dir = new PosFolder("SmartCardRW;Card1"))
+            {
+                var card = new PosSmartCard();
+                var events = new List<string>();
+                card.DataReceivedEventHandler += (s, d) => { lock (events) events.Add(s + ":" + d); };
+                Assert.True(card.OpenDevice("Card1"));
+                int session = card.Register(0);
+                dir.Input("Card1", "card Kunde 4711");
+                Assert.True(PosFolder.WaitFor(() => events.Count == 1));
+                Assert.Equal(session + ":Kunde 4711", events[0]);
+                Assert.True(card.WriteData("Bonus 12"));
+                Assert.Equal("WriteData StoreData: Bonus 12", dir.Output("Card1").Last());
+                card.CloseDevice();
+            }
+        }
+    }
+}
