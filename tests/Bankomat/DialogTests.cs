@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -15,8 +16,16 @@ namespace Tests
         // One instance for all tests: the constructor refuses a second while the log window is open.
         public class Fixture : IDisposable
         {
-            public readonly BankomatInterface Bankomat = (BankomatInterface)Activator.CreateInstance(
-                Type.GetType("Briradex.DynamicRetail.Bankomat, Briradex.DynamicRetail.Bankomat", true));
+            public readonly BankomatInterface Bankomat;
+            public Fixture()
+            {
+                var type = Type.GetType("Briradex.DynamicRetail.Bankomat, Briradex.DynamicRetail.Bankomat", true);
+                // xunit runs a shadow copy of the assembly; Mono looks for the Win32 stand-in beside it.
+                var user32 = Path.Combine(Path.GetDirectoryName(type.Assembly.Location), "libuser32.so");
+                if (!File.Exists(user32))
+                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libuser32.so"), user32);
+                Bankomat = (BankomatInterface)Activator.CreateInstance(type);
+            }
             public void Dispose() { Bankomat.TerminateCommunication(); }
         }
 

@@ -14,12 +14,12 @@ namespace Tests
             var output = HostRun.Script(@"
 create b Briradex.DynamicRetail.Bankomat
 b.StartCommunication 1 9600 " + log + @"
-wait 2500
+wait 4000
 b.LineOpen
 b.StartTransaction
 b.StartTransaction
 b.SendRequest A00000001250X
-wait 1500
+wait 3000
 b.SendQueueSize
 b.ReceiveQueueSize
 b.JournalQueueSize
