@@ -112,7 +112,7 @@ namespace Tests
         }
 
         [Fact]
-        public void MessageErrorAndConfirmDialogs()
+        public void MessageErrorConfirmAndAboutDialogs()
         {
             Assert.Equal(new[] { "Karte\nentnehmen" }, Answer(() =>
             {
@@ -132,6 +132,7 @@ namespace Tests
             }, pressDefault: true));
             Assert.True(yes);
             Assert.False(no);
+            Assert.Equal(new[] { "Version: 1.0\nDatum: 01.10.2007\nModus: " }, Answer(() => bankomat.About()));
         }
     }
 }
