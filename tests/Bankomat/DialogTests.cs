@@ -32,18 +32,10 @@ namespace Tests
         readonly BankomatInterface bankomat;
         public DialogTests(Fixture fixture) { bankomat = fixture.Bankomat; }
 
-        // Pumps messages for half a second, then on while a message box is open (at most 3 s in all).
-        static void PumpWhileBoxOpen()
-        {
-            var start = DateTime.Now;
-            do { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
-            while (DateTime.Now < start.AddSeconds(0.5) || (DateTime.Now < start.AddSeconds(3)
-                && Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "MessageBoxForm")));
-        }
-
         // Runs call while a timer answers what it opens: a message box is noted (its text) and closed,
         // or its default button pressed; the card dialog gets the CVC and OK once, then Abbrechen.
-        static List<string> Answer(Action call, bool pressDefault = false)
+        // A box shown off-thread is waited for until `later` boxes are answered (at most 10 s).
+        static List<string> Answer(Action call, bool pressDefault = false, int later = 0)
         {
             var boxes = new List<string>();
             var seen = new HashSet<Form>();
@@ -69,7 +61,16 @@ namespace Tests
                 okPressed = true;
             };
             timer.Start();
-            try { call(); }
+            try
+            {
+                call();
+                var end = DateTime.Now.AddSeconds(10);
+                while (DateTime.Now < end && (boxes.Count < later || Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "MessageBoxForm")))
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(20);
+                }
+            }
             finally { timer.Dispose(); }
             return boxes;
         }
@@ -114,16 +115,8 @@ namespace Tests
         [Fact]
         public void MessageErrorConfirmAndAboutDialogs()
         {
-            Assert.Equal(new[] { "Karte\nentnehmen" }, Answer(() =>
-            {
-                bankomat.MESSAGE("Karte\\entnehmen");
-                PumpWhileBoxOpen();
-            }));
-            Assert.Equal(new[] { "Abbruch\ndurch Kunde" }, Answer(() =>
-            {
-                bankomat.ERROR("Abbruch\\durch Kunde");
-                PumpWhileBoxOpen();
-            }));
+            Assert.Equal(new[] { "Karte\nentnehmen" }, Answer(() => bankomat.MESSAGE("Karte\\entnehmen"), later: 1));
+            Assert.Equal(new[] { "Abbruch\ndurch Kunde" }, Answer(() => bankomat.ERROR("Abbruch\\durch Kunde"), later: 1));
             bool yes = false, no = true;
             Assert.Equal(new[] { "Storno\ndurchführen?", "Storno\ndurchführen?" }, Answer(() =>
             {
