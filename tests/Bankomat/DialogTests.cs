@@ -13,7 +13,7 @@ namespace Tests
     [Collection("Bankomat")]
     public class DialogTests : IClassFixture<DialogTests.Fixture>
     {
-        // One instance for all tests: the constructor refuses a second while the log window is open.
+        // One instance for all tests: each further one adds a handler to the shared message worker.
         public class Fixture : IDisposable
         {
             public readonly BankomatInterface Bankomat;
