@@ -1,0 +1,137 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Briradex.DynamicRetail.BiometricDevice.DigitalPersona
+{
+    /// <summary>
+    /// Enrols one finger of a user: the chosen finger is laid on the reader until enough samples
+    /// make its template, which goes into the user's data; the dialog then closes by itself.
+    /// </summary>
+    public class EnrollmentForm : Form, DPFP.Capture.EventHandler
+    {
+        internal static readonly string[] FingerNames =
+        {
+            "Right thumb", "Right index finger", "Right middle finger", "Right ring finger", "Right little finger",
+            "Left thumb", "Left index finger", "Left middle finger", "Left ring finger", "Left little finger"
+        };
+
+        private readonly AppData Data;
+        private readonly DPFP.Processing.FeatureExtraction Extractor = new DPFP.Processing.FeatureExtraction();
+        private readonly DPFP.Processing.Enrollment Enroller = new DPFP.Processing.Enrollment();
+        private DPFP.Capture.Capture Capturer;
+        private readonly ComboBox FingerBox = new ComboBox();
+        private readonly Label Prompt = new Label();
+
+        public EnrollmentForm(AppData data)
+        {
+            Data = data;
+            Text = "Fingerprint enrollment - " + data.userName;
+            ClientSize = new Size(360, 130);
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            StartPosition = FormStartPosition.CenterScreen;
+            MaximizeBox = MinimizeBox = false;
+
+            FingerBox.DropDownStyle = ComboBoxStyle.DropDownList;
+            FingerBox.Items.AddRange(FingerNames);
+            FingerBox.SetBounds(12, 12, 336, 24);
+            // The right index finger unless it is enrolled already, then the first free finger.
+            int finger = data.Templates[1] == null ? 1 : Math.Max(0, data.Templates.IndexOf(null));
+            FingerBox.SelectedIndex = finger;
+            FingerBox.SelectedIndexChanged += delegate { Enroller.Clear(); ShowProgress(""); };
+
+            Prompt.SetBounds(12, 44, 336, 40);
+            Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+            cancel.SetBounds(273, 95, 75, 25);
+            CancelButton = cancel;
+            Controls.AddRange(new Control[] { FingerBox, Prompt, cancel });
+            ShowProgress("");
+        }
+
+        public AppData GetData()
+        {
+            return Data;
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            try
+            {
+                Capturer = new DPFP.Capture.Capture(DPFP.Capture.Priority.Normal);
+                Capturer.EventHandler = this;
+                Capturer.StartCapture();
+            }
+            catch (Exception ex)
+            {
+                Prompt.Text = ex.Message;
+            }
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            if (Capturer != null)
+            {
+                Capturer.StopCapture();
+            }
+            base.OnFormClosed(e);
+        }
+
+        private void ShowProgress(string remark)
+        {
+            Prompt.Text = string.Format("{0}Lay the finger on the reader: {1} more sample(s) needed.", remark, Enroller.FeaturesNeeded);
+        }
+
+        private void Process(DPFP.Sample sample)
+        {
+            // A sample that was on its way when the template became ready is not wanted.
+            if (Enroller.TemplateStatus == DPFP.Processing.Enrollment.Status.Ready)
+            {
+                return;
+            }
+
+            DPFP.Capture.CaptureFeedback feedback;
+            DPFP.FeatureSet features = Extractor.CreateFeatureSet(sample, out feedback);
+
+            if (features == null)
+            {
+                ShowProgress("Poor sample (" + feedback + "). ");
+                return;
+            }
+
+            Enroller.AddFeatures(features);
+
+            switch (Enroller.TemplateStatus)
+            {
+                case DPFP.Processing.Enrollment.Status.Ready:
+                    Data.Templates[FingerBox.SelectedIndex] = Enroller.Template;
+                    DialogResult = DialogResult.OK;
+                    break;
+                case DPFP.Processing.Enrollment.Status.Failed:
+                    Enroller.Clear();
+                    ShowProgress("The samples do not match, start again. ");
+                    break;
+                default:
+                    ShowProgress("");
+                    break;
+            }
+        }
+
+        #region DPFP.Capture.EventHandler (on the reader's thread)
+        public void OnComplete(object Capture, string ReaderSerialNumber, DPFP.Sample Sample)
+        {
+            BeginInvoke(new MethodInvoker(delegate { Process(Sample); }));
+        }
+
+        public void OnReaderConnect(object Capture, string ReaderSerialNumber)
+        {
+            BeginInvoke(new MethodInvoker(delegate { ShowProgress("Reader connected. "); }));
+        }
+
+        public void OnReaderDisconnect(object Capture, string ReaderSerialNumber)
+        {
+            BeginInvoke(new MethodInvoker(delegate { Prompt.Text = "Reader disconnected."; }));
+        }
+        #endregion
+    }
+}
