@@ -7,7 +7,8 @@ namespace Briradex.DynamicRetail {
     /// <summary>
     /// The fingerprint reader for the host: enrols users, keeps their templates (per user, finger
     /// 0 to 9), names the user of a finger in a dialog or, while authorization runs, raises
-    /// Authenticated for each finger it knows. The events carry session id 0.
+    /// Authenticated for each finger it knows. The events carry session id 0. Users is locked
+    /// where the reader's thread may read it meanwhile.
     /// </summary>
     [ClassInterface( ClassInterfaceType.None )]
     [ComVisible( true )]
@@ -62,7 +63,7 @@ namespace Briradex.DynamicRetail {
         }
 
         public void ClearTemplates() {
-            Users.Clear();
+            lock (Users) Users.Clear();
         }
 
         /// <summary>
@@ -71,9 +72,11 @@ namespace Briradex.DynamicRetail {
         public void AddTemplate( string userID, string finger, object template ) {
             int index = FingerIndex( finger );
             DPFP.Template fingerprint = new DPFP.Template( new MemoryStream( (byte[])template ) );
-            AppData data;
-            if (!Users.TryGetValue( userID, out data )) Users[userID] = data = new AppData( userID, "" );
-            data.Templates[index] = fingerprint;
+            lock (Users) {
+                AppData data;
+                if (!Users.TryGetValue( userID, out data )) Users[userID] = data = new AppData( userID, "" );
+                data.Templates[index] = fingerprint;
+            }
         }
 
         public string Authorize() {
@@ -115,7 +118,8 @@ namespace Briradex.DynamicRetail {
         public void OnComplete( object Capture, string ReaderSerialNumber, DPFP.Sample Sample ) {
             DPFP.Capture.CaptureFeedback feedback;
             DPFP.FeatureSet features = Extractor.CreateFeatureSet( Sample, out feedback );
-            AppData found = features == null ? null : VerificationForm.Find( Users, features, Verificator );
+            AppData found;
+            lock (Users) found = features == null ? null : VerificationForm.Find( Users, features, Verificator );
             if (found != null && Authenticated != null) Authenticated( 0, found.userID );
         }
 

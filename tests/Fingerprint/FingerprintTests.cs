@@ -79,6 +79,7 @@ namespace Tests.Fingerprint
                 [4] = new[] { Touch(Stranger, 40) },
                 [5] = new[] { Touch(Anna, 50, -6, 3), "disconnect" },
             };
+            var start = DateTime.Now;
             var feeder = new Thread(() =>
             {
                 for (int fed = 0; fed < 5 && (DateTime.Now - start).TotalSeconds < 60; )
@@ -90,7 +91,6 @@ namespace Tests.Fingerprint
                 WaitFor(() => Logged("StopCapture") >= 5);
                 Append("connect", Touch(Anna, 60));
             }) { IsBackground = true };
-            var start = DateTime.Now;
             feeder.Start();
             var output = HostRun.Script(string.Join("\n",
                 "create FP Briradex.DynamicRetail.POSFingerPrintDP",
@@ -115,6 +115,71 @@ namespace Tests.Fingerprint
             Assert.Contains("FP.ReaderStatusValue\n= 0", steps);
             Assert.Single(steps, s => s.Contains("Authenticated"));
             Assert.DoesNotContain("\n! ", "\n" + output);
+        }
+
+        // No reader installed: StartAuthorization reports nothing and the next one finds the reader;
+        // a reader unplugged at the start is reported right after Ready.
+        [Fact]
+        public void StatusFollowsTheReaderAtStart()
+        {
+            Environment.SetEnvironmentVariable("DPFP_READER", reader + "-none");
+            var fp = new POSFingerPrintDP();
+            var statuses = new List<string>();
+            fp.StatusEvent += (session, status, text) => { lock (statuses) statuses.Add(status + " " + text); };
+            fp.StartAuthorization();
+            Assert.Empty(statuses);
+            Assert.Equal(1, fp.ReaderStatusValue);
+            Assert.Equal("", fp.ReaderStatusText);
+            Environment.SetEnvironmentVariable("DPFP_READER", reader);
+            fp.StartAuthorization();
+            fp.StopAuthorization();
+            Assert.Equal(new[] { "0 DP-4500-17" }, statuses);
+            Assert.Equal(0, fp.ReaderStatusValue);
+
+            Append("disconnect");
+            fp.StartAuthorization();
+            WaitFor(() => fp.ReaderStatusValue == 1);
+            fp.StopAuthorization();
+            Assert.Equal(new[] { "0 DP-4500-17", "0 DP-4500-17", "1 DP-4500-17" }, statuses);
+        }
+
+        // Templates are bytes from GetFingerprint for fingers 0 to 9; anything else is refused and
+        // stores nothing; a buffer too small is left alone but the size is still told.
+        [Fact]
+        public void TemplateStoreRefusesWhatIsNoTemplate()
+        {
+            var fp = new POSFingerPrintDP();
+            Assert.Throws<InvalidDataException>(() => fp.AddTemplate("7", "1", Encoding.ASCII.GetBytes("no template")));
+            Assert.Throws<InvalidDataException>(() => fp.AddTemplate("7", "1", TemplateBytes(Anna).Take(20).ToArray()));
+            Assert.Throws<ArgumentOutOfRangeException>(() => fp.AddTemplate("7", "10", TemplateBytes(Anna)));
+            Assert.Throws<FormatException>(() => fp.AddTemplate("7", "thumb", TemplateBytes(Anna)));
+            var buffer = new byte[10];
+            Assert.Equal(0, fp.GetFingerprint("7", "1", buffer));
+            fp.AddTemplate("7", "1", TemplateBytes(Anna));
+            Assert.Equal(TemplateBytes(Anna).Length, fp.GetFingerprint("7", "1", buffer));
+            Assert.All(buffer, b => Assert.Equal(0, b));
+            Assert.Equal(0, fp.GetFingerprint("7", "2", new byte[1024]));
+            Assert.Equal(0, fp.GetFingerprint("8", "1", new byte[1024]));
+        }
+
+        // Background authorization names only known fingers: unknown, unreadable and poor samples
+        // raise nothing, and nothing comes after StopAuthorization.
+        [Fact]
+        public void BackgroundAuthorizationNamesOnlyKnownFingers()
+        {
+            var fp = new POSFingerPrintDP();
+            fp.AddTemplate("7", "1", TemplateBytes(Anna));
+            fp.AddTemplate("9", "3", TemplateBytes(Bob));
+            var names = new List<string>();
+            fp.Authenticated += (session, user) => { lock (names) names.Add(session + " " + user); };
+            fp.StartAuthorization();
+            Append(Touch(Stranger, 1), "touch 1,2,3 4,5,6", "touch x", Touch(Bob, 2, 3, 3), Touch(Anna, 3, -8, 0));
+            WaitFor(() => names.Count == 2);
+            fp.StopAuthorization();
+            Append(Touch(Anna, 4));
+            Thread.Sleep(300);
+            Assert.Equal(new[] { "0 9", "0 7" }, names);
+            Assert.Equal(5, Logged("Sample"));
         }
     }
 }
