@@ -71,7 +71,8 @@ namespace DPFP.Capture
                 if (poller == null) return;
                 poller.Dispose();
                 poller = null;
-                Log("StopCapture");
+                // Also called from finalizers, where the reader's folder may be gone.
+                try { Log("StopCapture"); } catch (IOException) { }
             }
         }
 
