@@ -66,6 +66,17 @@ namespace Briradex.DynamicRetail
             System.Windows.Forms.MessageBox.Show(exception.Message, Caption, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
         }
 
+        /// <summary>
+        /// Reports an error no one else handles (PosForm.MessageBox.LastError).
+        /// </summary>
+        public static void Error(Exception exception)
+        {
+            if (exception != null)
+            {
+                ShowExceptionMessage(exception);
+            }
+        }
+
         public static IntPtr GetForegroundWindow()
         {
             return NativeMethods.GetForegroundWindow();

@@ -197,11 +197,16 @@ namespace Microsoft.PointOfService
         }
     }
 
-    /// <summary>Input "position N" turns the key, "key VALUE" presents an electronic key. Option CapKeylockType (Standard/Electronic).</summary>
+    /// <summary>
+    /// Input "position N" turns the key, "key VALUE" presents an electronic key. Option
+    /// CapKeylockType (Standard/Electronic). A key lock is shared: it is enabled without a claim.
+    /// </summary>
     public class Keylock : PosCommon
     {
         int position = 1;
         byte[] key = new byte[0];
+
+        protected override bool Sharable { get { return true; } }
 
         public KeylockType CapKeylockType { get { return (KeylockType)Enum.Parse(typeof(KeylockType), Option("CapKeylockType", "Standard"), true); } }
         public int KeyPosition { get { AssertEnabled(); return position; } }

@@ -187,10 +187,11 @@ namespace Microsoft.PointOfService
             }
         }
 
+        /// <summary>Releasing a device that is not claimed does nothing.</summary>
         public void Release()
         {
             AssertOpen();
-            if (!Claimed) throw new PosControlException("The device is not claimed", ErrorCode.NotClaimed);
+            if (!Claimed) return;
             if (enabled) DeviceEnabled = false;
             lock (claims) claims.Remove(info.ServiceObjectName);
             Claimed = false;
