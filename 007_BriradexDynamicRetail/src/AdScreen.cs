@@ -73,7 +73,7 @@ namespace Briradex.DynamicRetail
                             // monitor's area.
                             _adscreenWindow.Bounds = _secondaryScreen.Bounds;
                             _adscreenWindowStarted = true;
-                            _adscreenWindow.StartSlideShow(SlideShowDirectory, Interval);
+                            _adscreenWindow.StartSlideshow(SlideShowDirectory, Interval);
                         }
                     }
                 }
@@ -136,7 +136,9 @@ namespace Briradex.DynamicRetail
                         Lines[i] = (Lines[i] ?? string.Empty).PadRight(MaxLength);
                     }
 
-                    _adscreenWindow.ShowLineDisplay(Lines, itemImagePath);
+                    // The form takes the item image as base64, so the file is read here; no
+                    // path shows no image.
+                    _adscreenWindow.ShowLineDisplay(Lines, string.IsNullOrEmpty(itemImagePath) ? null : Convert.ToBase64String(System.IO.File.ReadAllBytes(itemImagePath)));
                 }
             }
         }
