@@ -5,7 +5,6 @@ using Briradex.DynamicMobile.ControlInfo;
 using System.ComponentModel;
 using System.Drawing;
 using ControlData = Briradex.DynamicMobile.ControlData;
-using Briradex.Tools;
 using EvreRex.TransparentControls;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
@@ -631,20 +630,5 @@ namespace Briradex.DynamicMobile
                 }
             }
         }
-    }
-
-    /// <summary>
-    /// Carries the key that triggered navigation and the DataSequenceId of the control that raised
-    /// it.
-    /// </summary>
-    public class NavigateEventArgs : EventArgs
-    {
-        public NavigateEventArgs(Keys kk, int ds)
-        {
-            KeyData = kk;
-            DataSequenceId = ds;
-        }
-        public Keys KeyData { get; set; }
-        public int DataSequenceId { get; set; }
     }
 }

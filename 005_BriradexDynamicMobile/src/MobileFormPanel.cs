@@ -571,7 +571,7 @@ namespace Briradex.DynamicMobile
                 {
                     // Set again after a failed upload so the user can retry without a forced send.
                     NeedSendBack = true;
-                    Briradex.DynamicMobile.Controls.General.Error(this.Parent as MobileAppPanel, ex);
+                    Briradex.DynamicMobile.General.Error(this.Parent as MobileAppPanel, ex);
                 }
             }
             sending = false;

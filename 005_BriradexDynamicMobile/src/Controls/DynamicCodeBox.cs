@@ -15,7 +15,7 @@ namespace Briradex.DynamicMobile.Controls
             // Normalising on Validating means the text changes only when focus leaves the field,
             // not while typing.
             this.Validating += new CancelEventHandler(this.TextBoxValidating);
-            this.ControlType = ControlInfo.ControlType.CodeBox;
+            this.ControlType = Briradex.DynamicMobile.ControlInfo.ControlType.CodeBox;
         }
 
         private void TextBoxValidating(object sender, CancelEventArgs e)

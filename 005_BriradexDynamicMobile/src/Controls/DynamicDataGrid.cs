@@ -7,6 +7,7 @@ namespace Briradex.DynamicMobile.Controls
     using System.Globalization;
     using System.Linq;
     using System.Windows.Forms;
+    using NavigateEventArgs = Briradex.DynamicMobile.NavigateEventArgs;
 
     using EvreRex.Common.Layout;
     using EvreRex.Common.TextRenderer;

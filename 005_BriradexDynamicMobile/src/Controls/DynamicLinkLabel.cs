@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using Briradex.DynamicMobile.ControlInfo;
 using System.Drawing;
-using Briradex.Tools;
 
 namespace Briradex.DynamicMobile.Controls
 {

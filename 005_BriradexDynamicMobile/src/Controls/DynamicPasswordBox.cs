@@ -10,7 +10,7 @@ namespace Briradex.DynamicMobile.Controls
             : base(control)
         {
             this.PasswordChar = '*';
-            this.ControlType = ControlInfo.ControlType.PasswordBox;
+            this.ControlType = Briradex.DynamicMobile.ControlInfo.ControlType.PasswordBox;
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ namespace Briradex.DynamicMobile.Controls
     using System.Drawing;
     using System.Globalization;
     using System.Windows.Forms;
+    using NavigateEventArgs = Briradex.DynamicMobile.NavigateEventArgs;
     using EvreRex.Common.Drawing;
     using EvreRex.RoundComboBox;
     using EvreRex.RoundTextBox;
