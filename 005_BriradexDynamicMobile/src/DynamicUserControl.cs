@@ -434,6 +434,8 @@ namespace Briradex.DynamicMobile
                         return ((DynamicLabel)(this)).Text;
                     case ControlType.CheckBox:
                         return ((DynamicCheckBox)(this)).Checked;
+                    case ControlType.DatePicker:
+                        return ((DynamicDatePicker)(this)).Value;
                     // A ListBox is read through DynamicComboBox. No selection gives an empty
                     // string, as for ComboBox.
                     case ControlType.ListBox:
@@ -549,8 +551,15 @@ namespace Briradex.DynamicMobile
                         if (value != null)
                             ((DynamicLinkLabel)(this)).Text = value as string;
                         break;
-                    // CheckBox has no case here. Assigning Value sets the panel's Text and leaves
-                    // Checked unchanged.
+                    // A CheckBox and a DatePicker take only a value of their own type.
+                    case ControlType.CheckBox:
+                        if (value is bool)
+                            ((DynamicCheckBox)(this)).Checked = (bool)value;
+                        break;
+                    case ControlType.DatePicker:
+                        if (value is DateTime)
+                            ((DynamicDatePicker)(this)).SetValue((DateTime)value, ValueSource);
+                        break;
                     default:
                         if (value != null)
                             this.Text = value as string;

@@ -269,8 +269,10 @@ namespace Briradex.DynamicMobile
             {
                 if (dataInfo != null)
                 {
-                    if (CurrentFormId != dataInfo.Id)
-                        if (CurrentForm != null)
+                    // CurrentForm is read first: it opens the application's OpenForm the first
+                    // time, which must not count as the form being left.
+                    if (CurrentForm != null)
+                        if (CurrentFormId != dataInfo.Id)
                         {
                             formPanel = CurrentForm;
                         }

@@ -445,6 +445,10 @@ namespace Briradex.DynamicMobile
                         control = new DynamicPictureBox(mobileControlInfo);
                         break;
 
+                    case ControlType.DatePicker:
+                        control = new DynamicDatePicker(mobileControlInfo);
+                        break;
+
                     case ControlType.Table:
                         var dynamicDataGrid = new DynamicDataGrid(mobileControlInfo, _MobileFormInfo.Position);
                         dynamicDataGrid.OnAfterGetRecord += new EventHandler(DataGridOnAfterGetRecord);
@@ -455,7 +459,7 @@ namespace Briradex.DynamicMobile
                         break;
 
                     case ControlType.ListBox:
-                        DynamicComboBox dynamicComboBox = new DynamicComboBox(mobileControlInfo);
+                        DynamicComboBox dynamicComboBox = new DynamicListBox(mobileControlInfo);
                         dynamicComboBox.SetItems(mobileControlInfo.SelectionItems, null);
                         control = dynamicComboBox;
                         break;
@@ -710,7 +714,7 @@ namespace Briradex.DynamicMobile
                                     changed = true;
                                 else
                                 {
-                                    changed = (value != prevousControlInfo.Value);
+                                    changed = !Equals(value, prevousControlInfo.Value);
                                     previousValue = prevousControlInfo.Value;
                                 }
                             }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Xml.Serialization;
 using Briradex.DynamicMobile.ControlInfo;
 
@@ -38,6 +37,6 @@ namespace Briradex.DynamicMobile.ControlData
         /// </summary>
         [XmlArray("SelectionItems")]
         [XmlArrayItem("Item")]
-        public List<string> SelectionItems { get; set; }
+        public string[] SelectionItems { get; set; }
     }
 }

@@ -139,7 +139,7 @@ namespace Briradex.DynamicMobile.ControlInfo
         /// </summary>
         [XmlArray("SelectionItems")]
         [XmlArrayItem("Item")]
-        public List<string> SelectionItems { get; set; }
+        public string[] SelectionItems { get; set; }
 
         [XmlIgnore()]
         public Point Location

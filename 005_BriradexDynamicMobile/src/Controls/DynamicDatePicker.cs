@@ -62,7 +62,7 @@ namespace Briradex.DynamicMobile.Controls
         public DynamicDatePicker()
         {
             this._Control = new DateTimePicker();
-            this.ControlType = ControlType.TextBox;
+            this.ControlType = ControlType.DatePicker;
             this._Control.KeyDown += new KeyEventHandler(ControlKeyDown);
             this._Control.GotFocus += new EventHandler(ControlGotFocus);
             this._Control.LostFocus += new EventHandler(ControlLostFocus);

@@ -1,0 +1,61 @@
+using System.Linq;
+using System.Windows.Forms;
+using Briradex.DynamicMobile;
+using Briradex.DynamicMobile.ControlData;
+using Briradex.DynamicMobile.Controls;
+using Xunit;
+
+namespace Tests.DynamicMobile
+{
+    [Collection("DynamicMobile")]
+    public class MobileAppPanelTests
+    {
+        const string CardData = @"Id='CARD' ApplicationCode='DEMO' Position='ITEM1' SequenceId='1'>
+  <Record Position='ITEM1'><Fields>
+    <Field Id='T1'><Value xsi:type='xsd:string'>abc</Value></Field>
+    <Field Id='N1'><Value xsi:type='NumericUpDownData' Value='2.5' DecimalPlaces='1' Minimum='0' Maximum='10' /></Field>
+    <Field Id='C1'><Value xsi:type='xsd:boolean'>true</Value></Field>
+    <Field Id='D1'><Value xsi:type='xsd:dateTime'>2024-03-01T00:00:00</Value></Field>
+    <Field Id='LL'><Value xsi:type='xsd:string'>Details</Value></Field>
+    <Field Id='CB'><Value xsi:type='xsd:string'>Blue</Value></Field>
+    <Field Id='LB'><Value xsi:type='xsd:string'>Two</Value><SelectionItems><Item>One</Item><Item>Two</Item></SelectionItems></Field>
+  </Fields></Record>";
+
+        // J08: the definition builds every control type, UpdateForm fills them, an edited field and
+        // a submit raise OnSendBack with the changed values only, in XML the server reads.
+        [Fact]
+        public void BuildsFillsAndSubmitsForm()
+        {
+            using (var app = new MobileApp())
+            {
+                app.Update(CardData);
+                Assert.Equal("Item", app.Control<DynamicLabel>("L1").Text);
+                Assert.Equal("abc", app.Control<DynamicTextBox>("T1").Text);
+                Assert.IsType<DynamicCodeBox>(app.Control<DynamicTextBox>("S1"));
+                Assert.Equal('*', app.Control<DynamicPasswordBox>("P1").PasswordChar);
+                Assert.Equal(2.5m, app.Control<DynamicNumericUpDown>("N1").Value.Value);
+                Assert.True(app.Control<DynamicCheckBox>("C1").Checked);
+                Assert.Equal(new System.DateTime(2024, 3, 1), app.Control<DynamicDatePicker>("D1").Value);
+                Assert.Equal("Blue", app.Control<DynamicComboBox>("CB").SelectedValue);
+                Assert.Equal("Two", app.Control<DynamicListBox>("LB").SelectedValue);
+                Assert.Equal("Details", app.Control<DynamicLinkLabel>("LL").Text);
+                Assert.Null(app.Control<DynamicPictureBox>("IM").Image);
+
+                app.Control<DynamicTextBox>("T1").Text = "xyz";
+                var ok = app.Control<DynamicButton>("OK");
+                app.Form.ActiveControl = ok;
+                app.App.ProcessNavigationEvent(ok, new Briradex.DynamicMobile.NavigateEventArgs(Keys.Return, 1));
+
+                var sent = app.Sent.Single();
+                Assert.Equal("DEV1", sent.DeviceId);
+                Assert.Equal(SendBackReason.Submit, sent.Reason);
+                Assert.Equal("OK", sent.Form.SentByControl);
+                Assert.Equal("xyz", app.SentField("T1").Value);
+                Assert.Null(app.SentField("CB"));
+                string xml = MobileApp.Xml(sent.Form);
+                Assert.Contains("SentByCommand=\"Submit\"", xml);
+                Assert.Equal("xyz", MobileApp.Parse(xml).Record.GetControl("T1").Value);
+            }
+        }
+    }
+}
