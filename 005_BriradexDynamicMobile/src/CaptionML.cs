@@ -79,6 +79,8 @@ namespace Briradex.DynamicMobile
                                     text = input;
 
                                 CaptionList.Add(new Caption(langId, text));
+                                // Go on after the text (and its closing quote) and the ";".
+                                input = last > -1 ? input.Substring(last + 1).TrimStart('"', ';') : "";
 
                             }
                             else

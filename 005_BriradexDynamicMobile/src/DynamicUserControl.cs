@@ -530,14 +530,14 @@ namespace Briradex.DynamicMobile
                         ((DynamicComboBox)(this)).SetValue(value, ValueSource);
                         break;
                     // For NumericUpDown, only a decimal or a NumericUpDownData is applied. Other
-                    // types are ignored, and a null value throws on GetType.
+                    // types and null are ignored.
                     case ControlType.NumericUpDown:
                         DynamicNumericUpDown numUpDown = (DynamicNumericUpDown)this;
-                        if (value.GetType() == typeof(decimal))
+                        if (value is decimal)
                         {
                             numUpDown.Value = (ControlData.NumericUpDownData)(decimal)value;
                         }
-                        else if (value.GetType() == typeof(ControlData.NumericUpDownData))
+                        else if (value is ControlData.NumericUpDownData)
                             numUpDown.Value = ((ControlData.NumericUpDownData)value);
                         break;
                     // A Label uses ToString, so 42 shows as "42". A LinkLabel and the default

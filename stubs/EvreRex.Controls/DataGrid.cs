@@ -114,6 +114,8 @@ namespace EvreRex.DataGrid
             Footer = new DataGridBar(this);
             Footer.Visible = false;
             TableStyles = new Collection<DataGridTableStyle>();
+            // Its own binding context, so that rows can be bound before the grid is placed on a form.
+            BindingContext = new BindingContext();
             BackColor = Color.White;
             SelectionBackColor = SystemColors.Highlight;
         }

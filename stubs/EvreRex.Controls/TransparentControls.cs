@@ -74,9 +74,16 @@ namespace EvreRex.TransparentControls
             Invalidate();
         }
 
+        /// <summary>
+        /// What lies behind is the parent's background only: a parent's OnPaint is not run again
+        /// for each child (a parent that invalidates its children there would repaint forever).
+        /// </summary>
         protected override void OnPaintBackground(PaintEventArgs e)
         {
-            base.OnPaintBackground(e);
+            Painter.PaintBehind(this, e, InvokePaintBackground);
+            if (BackColor.A > 0)
+                using (var brush = new SolidBrush(BackColor))
+                    e.Graphics.FillRectangle(brush, ClientRectangle);
             Painter.FillInk(e.Graphics, ClientRectangle, _GradientBackground, _GradientDirection == GradientFillDirection.LeftToRight, _BackgroundOpacityPercent, _Radius);
         }
     }

@@ -106,23 +106,22 @@ namespace Tests.DynamicMobile
             do { Application.DoEvents(); System.Threading.Thread.Sleep(5); } while (DateTime.Now < end);
         }
 
-        // Answers the next message box by clicking the button with the given text (e.g. "Yes").
-        public static List<string> AnswerMessageBoxes(string button)
+        // Answers each message box shown while the timer runs by clicking the button with the
+        // given text (e.g. "Yes"); dispose the timer to stop.
+        public static Timer AnswerMessageBoxes(string button)
         {
-            var texts = new List<string>();
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                 {
                     var b = form.Controls.OfType<Button>().FirstOrDefault(x => x.Text.Replace("&", "") == button);
-                    if (b == null) continue;
-                    texts.Add(string.Join("|", form.Controls.Cast<Control>().Select(c => c.Text)) + "|" + form.Text);
-                    b.PerformClick();
+                    if (b != null)
+                        b.PerformClick();
                 }
             };
             timer.Start();
-            return texts;
+            return timer;
         }
 
         public void Dispose()

@@ -57,5 +57,48 @@ namespace Tests.DynamicMobile
                 Assert.Equal("xyz", MobileApp.Parse(xml).Record.GetControl("T1").Value);
             }
         }
+    
+        // A confirmation the server asks for is answered with ConfirmOk or ConfirmCancel.
+        [Theory]
+        [InlineData("Yes", SendBackReason.ConfirmOk)]
+        [InlineData("No", SendBackReason.ConfirmCancel)]
+        public void SendsConfirmAnswer(string answer, SendBackReason reason)
+        {
+            using (var app = new MobileApp())
+            using (MobileApp.AnswerMessageBoxes(answer))
+            {
+                app.Update("Id='CARD' SequenceId='4'><ConfirmText>Post the item?</ConfirmText><Record />");
+                Assert.Equal(reason, app.Sent.Single().Reason);
+                Assert.Equal(4, app.Sent.Single().Form.SequenceId);
+            }
+        }
+
+        // Arrow keys move to the nearest field in their direction; Enter in an edited text box sends
+        // it for validation, in an unedited one moves on.
+        [Fact]
+        public void NavigatesAndValidatesOnEnter()
+        {
+            using (var app = new MobileApp())
+            {
+                app.Update(CardData);
+                var text = app.Control<DynamicTextBox>("T1");
+                app.Form.ActiveControl = text;
+                app.App.ProcessNavigationEvent(text, new Briradex.DynamicMobile.NavigateEventArgs(Keys.Down, 1));
+                Assert.Same(app.Control<DynamicTextBox>("S1"), app.Form.ActiveControl);
+                app.App.ProcessNavigationEvent(text, new Briradex.DynamicMobile.NavigateEventArgs(Keys.Right, 1));
+                Assert.Same(app.Control<DynamicListBox>("LB"), app.Form.ActiveControl);
+
+                app.Form.ActiveControl = text;
+                app.App.ProcessNavigationEvent(text, new Briradex.DynamicMobile.NavigateEventArgs(Keys.Return, 1));
+                Assert.Empty(app.Sent);
+                app.Form.ActiveControl = text;
+                MobileApp.Pump();
+                text.Text = "4711";
+                app.App.ProcessNavigationEvent(text, new Briradex.DynamicMobile.NavigateEventArgs(Keys.Return, 1));
+                Assert.Equal(SendBackReason.Validate, app.Sent.Single().Reason);
+                Assert.Equal("T1", app.Sent.Single().Form.SentByControl);
+                Assert.Equal("4711", app.SentField("T1").Value);
+            }
+        }
     }
 }
