@@ -272,14 +272,24 @@ namespace Briradex.DynamicMobile
         }
         
         /// <summary>
-        /// Raises Validating again with this control as sender, so handlers see the
-        /// DynamicUserControl rather than the inner control.
+        /// Relays the Validating and Validated events of the inner controls.
+        /// </summary>
+        protected override void OnControlAdded(System.Windows.Forms.ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            e.Control.Validating += OnValidating;
+            e.Control.Validated += OnValidated;
+        }
+
+        /// <summary>
+        /// Raises Validating again with the inner control as sender, so handlers can change the
+        /// text it holds.
         /// </summary>
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode", Justification = "This method is being used from the derived classes calling base.Method()")]
         void OnValidating(object sender, CancelEventArgs e)
         {
             if (Validating != null)
-                Validating(this, e);
+                Validating(sender, e);
         }
         
         /// <summary>

@@ -74,7 +74,7 @@ namespace Tests.DynamicMobile
         }
 
         // Arrow keys move to the nearest field in their direction; Enter in an edited text box sends
-        // it for validation, in an unedited one moves on.
+        // it for validation, in an unedited one moves on; a scan box left holds its code upper-cased.
         [Fact]
         public void NavigatesAndValidatesOnEnter()
         {
@@ -84,9 +84,14 @@ namespace Tests.DynamicMobile
                 var text = app.Control<DynamicTextBox>("T1");
                 app.Form.ActiveControl = text;
                 app.App.ProcessNavigationEvent(text, new Briradex.DynamicMobile.NavigateEventArgs(Keys.Down, 1));
-                Assert.Same(app.Control<DynamicTextBox>("S1"), app.Form.ActiveControl);
+                var scan = app.Control<DynamicTextBox>("S1");
+                Assert.Same(scan, app.Form.ActiveControl);
+                MobileApp.Pump();
+                scan.Text = "ab1 ";
                 app.App.ProcessNavigationEvent(text, new Briradex.DynamicMobile.NavigateEventArgs(Keys.Right, 1));
                 Assert.Same(app.Control<DynamicListBox>("LB"), app.Form.ActiveControl);
+                MobileApp.Pump();
+                Assert.Equal("AB1", scan.Text);
 
                 app.Form.ActiveControl = text;
                 app.App.ProcessNavigationEvent(text, new Briradex.DynamicMobile.NavigateEventArgs(Keys.Return, 1));
