@@ -106,22 +106,32 @@ namespace Tests.DynamicMobile
             do { Application.DoEvents(); System.Threading.Thread.Sleep(5); } while (DateTime.Now < end);
         }
 
-        // Answers each message box shown while the timer runs by clicking the button with the
-        // given text (e.g. "Yes"); dispose the timer to stop.
-        public static Timer AnswerMessageBoxes(string button)
+        // Answers each dialog shown while it runs by clicking the button with the given text (e.g.
+        // "Yes"), noting the texts of the dialog's controls.
+        public sealed class Answerer : IDisposable
         {
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
+            readonly Timer timer = new Timer { Interval = 100 };
+            public readonly List<string> Answered = new List<string>();
+
+            public Answerer(string button)
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                timer.Tick += (s, e) =>
                 {
-                    var b = form.Controls.OfType<Button>().FirstOrDefault(x => x.Text.Replace("&", "") == button);
-                    if (b != null)
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                    {
+                        var b = form.Controls.OfType<Button>().FirstOrDefault(x => x.Text.Replace("&", "") == button);
+                        if (b == null) continue;
+                        Answered.Add(string.Join("|", form.Controls.Cast<Control>().Select(c => c.Text)));
                         b.PerformClick();
-                }
-            };
-            timer.Start();
-            return timer;
+                    }
+                };
+                timer.Start();
+            }
+
+            public void Dispose()
+            {
+                timer.Dispose();
+            }
         }
 
         public void Dispose()

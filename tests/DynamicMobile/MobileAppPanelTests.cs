@@ -65,11 +65,33 @@ namespace Tests.DynamicMobile
         public void SendsConfirmAnswer(string answer, SendBackReason reason)
         {
             using (var app = new MobileApp())
-            using (MobileApp.AnswerMessageBoxes(answer))
+            using (new MobileApp.Answerer(answer))
             {
                 app.Update("Id='CARD' SequenceId='4'><ConfirmText>Post the item?</ConfirmText><Record />");
                 Assert.Equal(reason, app.Sent.Single().Reason);
                 Assert.Equal(4, app.Sent.Single().Form.SequenceId);
+            }
+        }
+
+        // Message and error texts are shown before the form; the help menu item shows the form's
+        // help text; Back and Log off send their reason, Log off after a confirmation, and close.
+        [Theory]
+        [InlineData("Back", SendBackReason.Back)]
+        [InlineData("Log off", SendBackReason.LogOff)]
+        public void ShowsDialogsAndMenu(string item, SendBackReason reason)
+        {
+            using (var app = new MobileApp())
+            using (var ok = new MobileApp.Answerer("OK"))
+            {
+                app.Update("Id='CARD' SequenceId='2'><MessageText>Saved</MessageText><ErrorText>Stock low</ErrorText><Record />");
+                Assert.Equal(2, ok.Answered.Count);
+                app.Host.Menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == "Help").PerformClick();
+                Assert.Contains("Scan the item" + System.Environment.NewLine + "then press OK|OK", ok.Answered);
+                using (new MobileApp.Answerer("Yes"))
+                    app.Host.Menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == item).PerformClick();
+                MobileApp.Pump();
+                Assert.Equal(reason, app.Sent.Single().Reason);
+                Assert.Equal(reason == SendBackReason.LogOff, app.Host.IsDisposed);
             }
         }
 
