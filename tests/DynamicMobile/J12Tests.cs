@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
+using System.Threading;
 using Briradex.DynamicMobile;
 using Briradex.DynamicMobile.ControlData;
+using Briradex.DynamicMobile.ControlInfo;
 using EvreRex.TransparentControls;
 using Xunit;
 
@@ -21,6 +24,21 @@ namespace Tests.DynamicMobile
             Assert.Equal("Gut; sehr", caption.GetCaption(1031));
             Assert.Equal("Bien", caption.GetCaption(1036));
             Assert.Equal(ml, caption.GetCaption(1040));
+
+            // A control's caption for language 0 follows the UI language, else English.
+            var control = new MobileControlInfo { Caption = ml };
+            var ui = Thread.CurrentThread.CurrentUICulture;
+            try
+            {
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo("de-DE");
+                Assert.Equal("Gut; sehr", control.GetLanguageCaption(0));
+                Thread.CurrentThread.CurrentUICulture = CultureInfo.InvariantCulture;
+                Assert.Equal("OK", control.GetLanguageCaption(0));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = ui;
+            }
         }
 
         // Each theme colours the application and sets the forms' shared background picture.

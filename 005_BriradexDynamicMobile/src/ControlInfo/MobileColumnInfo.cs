@@ -78,7 +78,7 @@ namespace Briradex.DynamicMobile.ControlInfo
         }
 
         /// <summary>
-        /// Returns the caption in the given language; 0 means the current UI language.
+        /// Returns the caption in the given language; 0 means the current UI language (else English).
         /// </summary>
         public string GetLanguageCaption(int languageId)
         {
@@ -87,9 +87,12 @@ namespace Briradex.DynamicMobile.ControlInfo
 
         internal static string GetLanguageCaption(string caption, int languageId)
         {
-            if (languageId == 0)
-                languageId = CultureInfo.CurrentUICulture.LCID;
-            return new CaptionML(caption).GetCaption(languageId);
+            CaptionML captionML = new CaptionML(caption);
+            if (languageId != 0)
+                return captionML.GetCaption(languageId);
+            // 0 asks for the current UI language, and where the caption has none, English (1033).
+            string text = captionML.GetCaption(CultureInfo.CurrentUICulture.LCID);
+            return text == caption ? captionML.GetCaption(1033) : text;
         }
 
         internal static Type GetDataType(NavFieldType fieldType)

@@ -199,7 +199,7 @@ namespace Briradex.DynamicMobile.ControlInfo
         }
 
         /// <summary>
-        /// Returns the caption in the given language; 0 means the current UI language.
+        /// Returns the caption in the given language; 0 means the current UI language (else English).
         /// </summary>
         public string GetLanguageCaption(int languageId)
         {
