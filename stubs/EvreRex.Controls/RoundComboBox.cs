@@ -61,17 +61,17 @@ namespace EvreRex.RoundComboBox
         /// <summary>A see-through background is drawn white.</summary>
         public override Color BackColor
         {
-            get { return _BackColor; }
+            get { return base.BackColor; }
             set
             {
                 _BackColor = value;
-                ApplyBackColor();
+                ApplyBackColor(Focused);
             }
         }
 
         public void RedrawBackground()
         {
-            ApplyBackColor();
+            ApplyBackColor(Focused);
             Invalidate();
         }
 
@@ -85,9 +85,9 @@ namespace EvreRex.RoundComboBox
             _Initializing = false;
         }
 
-        private void ApplyBackColor()
+        private void ApplyBackColor(bool focused)
         {
-            Color color = Focused && !TopColorFocused.IsEmpty ? TopColorFocused : _BackColor;
+            Color color = focused && !TopColorFocused.IsEmpty ? TopColorFocused : _BackColor;
             base.BackColor = color.A < 255 ? Color.White : color;
         }
 
@@ -100,13 +100,13 @@ namespace EvreRex.RoundComboBox
 
         protected override void OnGotFocus(EventArgs e)
         {
-            ApplyBackColor();
+            ApplyBackColor(true);
             base.OnGotFocus(e);
         }
 
         protected override void OnLostFocus(EventArgs e)
         {
-            ApplyBackColor();
+            ApplyBackColor(false);
             base.OnLostFocus(e);
         }
     }

@@ -42,14 +42,14 @@ namespace EvreRex.RoundTextBox
             }
         }
 
-        /// <summary>A see-through background is drawn white: the box shows its parent's colour only through its rounded corners.</summary>
+        /// <summary>A see-through background is drawn white.</summary>
         public override Color BackColor
         {
-            get { return _BackColor; }
+            get { return base.BackColor; }
             set
             {
                 _BackColor = value;
-                ApplyBackColor();
+                ApplyBackColor(Focused);
             }
         }
 
@@ -59,13 +59,13 @@ namespace EvreRex.RoundTextBox
             set
             {
                 _BackColorFocused = value;
-                ApplyBackColor();
+                ApplyBackColor(Focused);
             }
         }
 
-        private void ApplyBackColor()
+        private void ApplyBackColor(bool focused)
         {
-            Color color = Focused && !_BackColorFocused.IsEmpty ? _BackColorFocused : _BackColor;
+            Color color = focused && !_BackColorFocused.IsEmpty ? _BackColorFocused : _BackColor;
             base.BackColor = color.A < 255 ? Color.White : color;
             _Shadow.BackColor = base.BackColor;
         }
@@ -77,14 +77,14 @@ namespace EvreRex.RoundTextBox
 
         protected override void OnGotFocus(EventArgs e)
         {
-            ApplyBackColor();
+            ApplyBackColor(true);
             UpdateShadow();
             base.OnGotFocus(e);
         }
 
         protected override void OnLostFocus(EventArgs e)
         {
-            ApplyBackColor();
+            ApplyBackColor(false);
             UpdateShadow();
             base.OnLostFocus(e);
         }
