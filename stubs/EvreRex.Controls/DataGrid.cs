@@ -1,5 +1,6 @@
 // Stand-in for EvreRex.DataGrid (EvreRex WinForms control suite): a read-only grid that shows the
-// rows of its DataSource in the columns of its table style, with an optional header and footer.
+// rows of its DataSource in the columns of its table style under clickable column headers, with an
+// optional caption strip (Header) and status strip (Footer).
 using System;
 using System.Collections;
 using System.Collections.ObjectModel;
@@ -36,7 +37,7 @@ namespace EvreRex.DataGrid
         public int ColumnNumber { get; set; }
     }
 
-    /// <summary>Header or footer strip of the grid.</summary>
+    /// <summary>Caption strip above the column headers (Header) or status strip below the rows (Footer).</summary>
     public class DataGridBar
     {
         private readonly Control _Owner;
@@ -219,15 +220,17 @@ namespace EvreRex.DataGrid
             get
             {
                 Rectangle r = ClientRectangle;
-                if (Header.Visible)
-                {
-                    r.Y += RowHeight;
-                    r.Height -= RowHeight;
-                }
+                r.Y = ColumnHeadersTop + RowHeight;
+                r.Height -= r.Y;
                 if (Footer.Visible)
                     r.Height -= RowHeight;
                 return r;
             }
+        }
+
+        private int ColumnHeadersTop
+        {
+            get { return Header.Visible ? RowHeight : 0; }
         }
 
         private int VisibleRows
@@ -261,14 +264,18 @@ namespace EvreRex.DataGrid
             int x;
             if (Header.Visible)
             {
-                x = 0;
-                g.FillRectangle(SystemBrushes.Control, 0, 0, Width, RowHeight);
-                foreach (DataGridTextColumn column in columns)
-                {
-                    TextRenderer.DrawText(g, column.HeaderText, column.HeaderFont ?? Font, new Rectangle(x + 2, 0, column.Width - 4, RowHeight),
-                        ForeColor, Painter.Flags(column.Alignment, column.WrapMode));
-                    x += column.Width;
-                }
+                g.FillRectangle(SystemBrushes.ControlDark, 0, 0, Width, RowHeight);
+                TextRenderer.DrawText(g, Header.Text, Font, new Rectangle(2, 0, Width - 4, RowHeight), SystemColors.ControlLightLight,
+                    Painter.Flags(Alignment.MiddleLeft, TextWrappingModes.NoWrap));
+            }
+            x = 0;
+            int top = ColumnHeadersTop;
+            g.FillRectangle(SystemBrushes.Control, 0, top, Width, RowHeight);
+            foreach (DataGridTextColumn column in columns)
+            {
+                TextRenderer.DrawText(g, column.HeaderText, column.HeaderFont ?? Font, new Rectangle(x + 2, top, column.Width - 4, RowHeight),
+                    ForeColor, Painter.Flags(column.Alignment, column.WrapMode));
+                x += column.Width;
             }
             Rectangle area = RowsArea;
             for (int i = 0; i < VisibleRows && _TopRow + i < RowCount; i++)
@@ -310,7 +317,9 @@ namespace EvreRex.DataGrid
                     column = i;
                 x += columns[i].Width;
             }
-            if (Header.Visible && e.Y < RowHeight)
+            if (e.Y < ColumnHeadersTop)
+                return;
+            if (e.Y < ColumnHeadersTop + RowHeight)
             {
                 if (column >= 0 && ColumnHeaderClicked != null && _Manager != null)
                 {

@@ -14,7 +14,7 @@ namespace Tests.DynamicMobile
         {
             string rows = string.Concat(new[] { "A", "B", "C" }.Select((p, i) =>
                 "<Row Position='" + p + "'><Fields><Field Id='No'><Value xsi:type='xsd:string'>" + p + "</Value></Field>"
-                + "<Field Id='Amount'><Value xsi:type='xsd:decimal'>" + (i + 1) + ".5</Value></Field></Fields></Row>"));
+                + "<Field Id='Amount'><Value xsi:type='xsd:decimal'>" + (3 - i) + ".5</Value></Field></Fields></Row>"));
             return "Id='LIST' Position='B' SequenceId='7' " + attributes + "><Record /><Table Page='1' MaxPage='3'><Rows>" + rows + "</Rows></Table>";
         }
 
@@ -36,6 +36,24 @@ namespace Tests.DynamicMobile
                 Assert.Equal(SendBackReason.NextPage, app.Sent.Single().Reason);
                 Assert.Equal("LIST", app.Sent.Single().Form.Id);
                 Assert.Equal(7, app.Sent.Single().Form.SequenceId);
+            }
+        }
+
+        // A click on a column header sorts by that column, a second click sorts descending.
+        [Fact]
+        public void HeaderClickSortsRows()
+        {
+            using (var app = new MobileApp())
+            {
+                app.Update(ListData(""));
+                var grid = app.Control<DynamicDataGrid>("G").Controls.OfType<EvreRex.DataGrid.DataGrid>().Single();
+                var click = new MouseEventArgs(MouseButtons.Left, 1, grid.TableStyles[0].GridColumnStyles[0].Width + 2, 5, 0);
+                var onMouseDown = typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                var rows = ((CurrencyManager)grid.BindingContext[grid.DataSource]).List;
+                onMouseDown.Invoke(grid, new object[] { click });
+                Assert.Equal("C", ((System.Data.DataRowView)rows[0])["No"]);
+                onMouseDown.Invoke(grid, new object[] { click });
+                Assert.Equal("A", ((System.Data.DataRowView)rows[0])["No"]);
             }
         }
 
