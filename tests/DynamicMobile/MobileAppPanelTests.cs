@@ -16,6 +16,7 @@ namespace Tests.DynamicMobile
     <Field Id='N1'><Value xsi:type='NumericUpDownData' Value='2.5' DecimalPlaces='1' Minimum='0' Maximum='10' /></Field>
     <Field Id='C1'><Value xsi:type='xsd:boolean'>true</Value></Field>
     <Field Id='D1'><Value xsi:type='xsd:dateTime'>2024-03-01T00:00:00</Value></Field>
+    <Field Id='IM'><Value xsi:type='xsd:base64Binary'>iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==</Value></Field>
     <Field Id='LL'><Value xsi:type='xsd:string'>Details</Value></Field>
     <Field Id='CB'><Value xsi:type='xsd:string'>Blue</Value></Field>
     <Field Id='LB'><Value xsi:type='xsd:string'>Two</Value><SelectionItems><Item>One</Item><Item>Two</Item></SelectionItems></Field>
@@ -39,7 +40,7 @@ namespace Tests.DynamicMobile
                 Assert.Equal("Blue", app.Control<DynamicComboBox>("CB").SelectedValue);
                 Assert.Equal("Two", app.Control<DynamicListBox>("LB").SelectedValue);
                 Assert.Equal("Details", app.Control<DynamicLinkLabel>("LL").Text);
-                Assert.Null(app.Control<DynamicPictureBox>("IM").Image);
+                Assert.Equal(70, app.Control<DynamicPictureBox>("IM").Image.Length);
 
                 app.Control<DynamicTextBox>("T1").Text = "xyz";
                 var ok = app.Control<DynamicButton>("OK");
