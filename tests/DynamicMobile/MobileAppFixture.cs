@@ -31,6 +31,7 @@ namespace Tests.DynamicMobile
         <Control Id='LB' ControlType='ListBox' Left='120' Top='30' Width='100' Height='60' />
         <Control Id='LL' ControlType='LinkLabel' Left='120' Top='100' Width='100' Height='20' />
         <Control Id='IM' ControlType='Image' Left='120' Top='130' Width='40' Height='40' />
+        <Control Id='A1' ControlType='CodeBox' AssistEdit='Lookup' Left='120' Top='200' Width='100' Height='20' />
         <Control Id='OK' ControlType='Submit' Caption='1033=OK;1031=Gut' Left='120' Top='260' Width='100' Height='24' />
       </Controls>
     </Form>

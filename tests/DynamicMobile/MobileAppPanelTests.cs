@@ -96,6 +96,21 @@ namespace Tests.DynamicMobile
             }
         }
 
+        // A click on the arrow of a field with a lookup asks the server for the lookup.
+        [Fact]
+        public void AssistEditArrowSendsLookupRequest()
+        {
+            using (var app = new MobileApp())
+            {
+                app.Update(CardData);
+                var box = app.Control<DynamicTextBox>("A1");
+                typeof(Control).GetMethod("OnMouseUp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(box.Controls[0], new object[] { new MouseEventArgs(MouseButtons.Left, 1, box.Width - 10, 5, 0) });
+                Assert.Equal(SendBackReason.AssistEdit, app.Sent.Single().Reason);
+                Assert.Equal("A1", app.Sent.Single().Form.SentByControl);
+            }
+        }
+
         // Arrow keys move to the nearest field in their direction; Enter in an edited text box sends
         // it for validation, in an unedited one moves on; a scan box left holds its code upper-cased.
         [Fact]
