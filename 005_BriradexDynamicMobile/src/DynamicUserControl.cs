@@ -5,7 +5,6 @@ using Briradex.DynamicMobile.ControlInfo;
 using System.ComponentModel;
 using System.Drawing;
 using ControlData = Briradex.DynamicMobile.ControlData;
-using Briradex.Tools;
 using EvreRex.TransparentControls;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
@@ -273,14 +272,24 @@ namespace Briradex.DynamicMobile
         }
         
         /// <summary>
-        /// Raises Validating again with this control as sender, so handlers see the
-        /// DynamicUserControl rather than the inner control.
+        /// Relays the Validating and Validated events of the inner controls.
+        /// </summary>
+        protected override void OnControlAdded(System.Windows.Forms.ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            e.Control.Validating += OnValidating;
+            e.Control.Validated += OnValidated;
+        }
+
+        /// <summary>
+        /// Raises Validating again with the inner control as sender, so handlers can change the
+        /// text it holds.
         /// </summary>
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode", Justification = "This method is being used from the derived classes calling base.Method()")]
         void OnValidating(object sender, CancelEventArgs e)
         {
             if (Validating != null)
-                Validating(this, e);
+                Validating(sender, e);
         }
         
         /// <summary>
@@ -435,6 +444,8 @@ namespace Briradex.DynamicMobile
                         return ((DynamicLabel)(this)).Text;
                     case ControlType.CheckBox:
                         return ((DynamicCheckBox)(this)).Checked;
+                    case ControlType.DatePicker:
+                        return ((DynamicDatePicker)(this)).Value;
                     // A ListBox is read through DynamicComboBox. No selection gives an empty
                     // string, as for ComboBox.
                     case ControlType.ListBox:
@@ -529,14 +540,14 @@ namespace Briradex.DynamicMobile
                         ((DynamicComboBox)(this)).SetValue(value, ValueSource);
                         break;
                     // For NumericUpDown, only a decimal or a NumericUpDownData is applied. Other
-                    // types are ignored, and a null value throws on GetType.
+                    // types and null are ignored.
                     case ControlType.NumericUpDown:
                         DynamicNumericUpDown numUpDown = (DynamicNumericUpDown)this;
-                        if (value.GetType() == typeof(decimal))
+                        if (value is decimal)
                         {
                             numUpDown.Value = (ControlData.NumericUpDownData)(decimal)value;
                         }
-                        else if (value.GetType() == typeof(ControlData.NumericUpDownData))
+                        else if (value is ControlData.NumericUpDownData)
                             numUpDown.Value = ((ControlData.NumericUpDownData)value);
                         break;
                     // A Label uses ToString, so 42 shows as "42". A LinkLabel and the default
@@ -550,8 +561,15 @@ namespace Briradex.DynamicMobile
                         if (value != null)
                             ((DynamicLinkLabel)(this)).Text = value as string;
                         break;
-                    // CheckBox has no case here. Assigning Value sets the panel's Text and leaves
-                    // Checked unchanged.
+                    // A CheckBox and a DatePicker take only a value of their own type.
+                    case ControlType.CheckBox:
+                        if (value is bool)
+                            ((DynamicCheckBox)(this)).Checked = (bool)value;
+                        break;
+                    case ControlType.DatePicker:
+                        if (value is DateTime)
+                            ((DynamicDatePicker)(this)).SetValue((DateTime)value, ValueSource);
+                        break;
                     default:
                         if (value != null)
                             this.Text = value as string;
@@ -631,20 +649,5 @@ namespace Briradex.DynamicMobile
                 }
             }
         }
-    }
-
-    /// <summary>
-    /// Carries the key that triggered navigation and the DataSequenceId of the control that raised
-    /// it.
-    /// </summary>
-    public class NavigateEventArgs : EventArgs
-    {
-        public NavigateEventArgs(Keys kk, int ds)
-        {
-            KeyData = kk;
-            DataSequenceId = ds;
-        }
-        public Keys KeyData { get; set; }
-        public int DataSequenceId { get; set; }
     }
 }
