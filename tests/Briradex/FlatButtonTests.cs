@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using Briradex.Controls;
 using Xunit;
 
-namespace Tests.Briradex
+namespace Tests.Controls
 {
     // J02: the flat touch buttons are shown by the host and never take the focus when clicked.
     public class FlatButtonTests

@@ -5,7 +5,7 @@ using Briradex.Tools;
 using Briradex.TouchScreen.Controls;
 using Xunit;
 
-namespace Tests.Briradex
+namespace Tests.Controls
 {
     // J03: the POS form and touch-screen layouts kept in AppData through Cache and Serializer.
     public class LayoutCacheTests

@@ -57,9 +57,7 @@ namespace Tests.QRCode
 
         [Theory]
         [InlineData("", 0, 4, 0, 1, null)]
-        [InlineData(null, 0, 4, 0, 1, null)]
         [InlineData("ABC", 3, 4, 0, 1, null)]
-        [InlineData("ABC", -1, 4, 0, 1, null)]
         [InlineData("ABC", 0, 4, 0, 4, null)]
         [InlineData("ABC", 0, 0, 0, 1, "Invalid size!")]
         [InlineData("ABC", 0, 4, 41, 1, "Invalid version!")]

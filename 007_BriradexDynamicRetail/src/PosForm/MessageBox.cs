@@ -2,6 +2,7 @@ using Briradex.DynamicRetail.PosDeviceManager;
 using Briradex.Licensing;
 using Briradex.Tools;
 using Briradex.DynamicRetail.PosForm;
+using Briradex.DynamicRetail.Bankomat.AddIn;
 using System;
 using System.Windows.Forms;
 using Microsoft.Dynamics.Framework.UI.Extensibility;
