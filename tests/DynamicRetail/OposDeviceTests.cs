@@ -78,5 +78,19 @@ namespace Tests.DynamicRetail
                 Assert.Equal(DeviceState.Uninitialized, sensor.DeviceStatus);
             }
         }
+
+        [Fact] // J23: the line display content the ad screen shows
+        public void DisplayContentKeepsAlignedLinesAndTheImage()
+        {
+            var content = new DisplayContent();
+            content.AddLine("Milch", 2);
+            Assert.Throws<ArgumentException>(() => content.AddLine("Brot", 3));
+            Assert.Equal(System.Windows.Forms.HorizontalAlignment.Right, Assert.Single(content.Content).Alignment);
+            content.SetImage(Convert.ToBase64String(new byte[] { 1, 2 }));
+            Assert.True(content.HasImage);
+            content.SetImage("");
+            Assert.False(content.HasImage);
+            Assert.Equal(LineDisplayPosition.Left, content.Position);
+        }
     }
 }
