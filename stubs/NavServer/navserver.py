@@ -4,7 +4,7 @@
 # (SampleApp.xml) and runs the sample application's logic on each form submission.
 # Usage: navserver.py PORT [--service NAME] [--user NAME --password PASSWORD]
 # Listens on 127.0.0.1 only. Paths are /SERVICE/WS/... as ServerConnection.cs describes.
-import argparse, base64, copy, os, threading
+import argparse, base64, copy, datetime, os, threading
 import xml.etree.ElementTree as ET
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import urlsplit, parse_qs, unquote
@@ -43,6 +43,13 @@ def qty_value(q):
                                 'Minimum': '-9999', 'Maximum': '9999'})
 
 
+def blank_card():
+    card = {k: value('xsd:string', v) for k, v in (('NO', ''), ('NAME', ''), ('UNIT', 'STK'), ('LOC', 'BLAU'), ('EAN', ''), ('PIN', ''))}
+    card.update(QTY=qty_value(0), BLOCKED=value('xsd:boolean', 'false'),
+                DATE=value('xsd:dateTime', datetime.date.today().isoformat() + 'T00:00:00'))
+    return card
+
+
 def field(parent, fid, v, source='Empty'):
     f = ET.SubElement(parent, 'Field', {'Id': fid, 'ValueSource': source})
     f.append(copy.deepcopy(v))
@@ -52,7 +59,7 @@ class Session:
     def __init__(self, company, device, user):
         self.company, self.device, self.user = company, device, user
         self.form, self.seq, self.page, self.lookup, self.pending = 'MENU', 0, 0, False, None
-        self.card, self.sources = {}, {}
+        self.card, self.sources = blank_card(), {}
         self.position = ''
 
     def item(self, no):
@@ -99,7 +106,7 @@ class Session:
                     err = 'Beschreibung darf nicht leer sein.'
                 elif qty < 0:
                     err = 'Menge darf nicht negativ sein.'
-                elif reason == 'Submit' and control == 'SAVE':
+                elif control == 'SAVE':
                     if not no:
                         err = 'Nr. fehlt.'
                     else:
@@ -116,7 +123,7 @@ class Session:
                         self.pending, confirm = no, 'Artikel %s löschen?' % no
             elif reason == 'ConfirmOk' and self.pending:
                 items(self.company).remove(self.item(self.pending))
-                msg, self.card, self.pending = 'Artikel %s gelöscht.' % self.pending, {}, None
+                msg, self.card, self.pending = 'Artikel %s gelöscht.' % self.pending, blank_card(), None
             elif reason == 'ConfirmCancel':
                 self.pending = None
         elif form == 'LIST':

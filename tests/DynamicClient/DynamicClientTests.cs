@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Threading;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Windows.Forms;
+using Timer = System.Windows.Forms.Timer;
+using Briradex.DynamicMobile;
+using Briradex.DynamicMobile.ControlInfo;
+using Briradex.DynamicMobile.Controls;
+using Briradex.DynamicMobile.DynamicClient;
+using Settings = Briradex.DynamicMobile.DynamicClient.Settings;
+using Xunit;
+
+namespace Tests.DynamicClient
+{
+    // The client's settings file is one per process (Settings.FileName): these tests run one after another.
+    public class DynamicClientTests : IDisposable
+    {
+        readonly NavServer server = new NavServer();
+        readonly string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+
+        public DynamicClientTests() { Settings.FileName = file; }
+
+        public void Dispose()
+        {
+            server.Dispose();
+            File.Delete(file);
+        }
+
+        Settings Connected(string user = "MOBIL1")
+        {
+            return new Settings { ServerIPAddress = "127.0.0.1", ServerPort = server.Port, ServiceName = "DynamicsNAV", CredentialsUserName = user };
+        }
+
+        // Texts of the message boxes answered by Run, and the answer it gives.
+        readonly List<string> dialogs = new List<string>();
+        DialogResult answer = DialogResult.OK;
+
+        // Runs action and pumps messages until the condition holds, while a timer answers every
+        // modal dialog and keeps its text.
+        void Run(Action action, Func<bool> until)
+        {
+            var end = DateTime.Now.AddSeconds(30);
+            using (var timer = new Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    {
+                        dialogs.Add(f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f) as string);
+                        f.DialogResult = answer;
+                    }
+                };
+                timer.Start();
+                action();
+                while (!until())
+                {
+                    Assert.True(DateTime.Now < end, "timed out, dialogs: " + string.Join(" | ", dialogs));
+                    Application.DoEvents();
+                    Thread.Sleep(20);
+                }
+            }
+        }
+
+        static DynamicUserControl Field(Control root, string id)
+        {
+            foreach (Control c in root.Controls)
+            {
+                var found = c is DynamicUserControl d && d.Id == id ? d : Field(c, id);
+                if (found != null) return found;
+            }
+            return null;
+        }
+
+        static void Click(Control c) => typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
+
+        // J07: connection settings complete the settings, companies and applications come from the
+        // server, the settings are kept across a restart; QuickConfig fills in the rest from the server.
+        [Fact]
+        public void SettingsConnectLoadFromServerAndAreKept()
+        {
+            var s = new Settings();
+            Assert.False(s.ConnectionSettingsComplete);
+            s = Connected();
+            s.CredentialsPassword = "geheim";
+            s.Theme = Themes.Blue;
+            Assert.True(s.ConnectionSettingsComplete);
+            s.LoadCompaniesFromHost();
+            Assert.Equal(new[] { "CRONUS AG", "Demo GmbH" }, s.CompanyList);
+            s.CompanyName = s.CompanyList[1];
+            s.LoadApplicationsFromHost();
+            Assert.Equal(new[] { "LAGER" }, s.ApplicationList);
+            s.Save();
+
+            var restarted = new Settings();
+            Assert.Equal(server.Port, restarted.ServerPort);
+            Assert.Equal("Demo GmbH", restarted.CompanyName);
+            Assert.Equal("geheim", restarted.CredentialsPassword);
+            Assert.Equal(Themes.Blue, restarted.Theme);
+
+            File.Delete(file);
+            var quick = Connected("");
+            quick.DeviceId = "HT-07";
+            Assert.False(quick.ConnectionSettingsComplete);
+            quick.DownloadConfig("");
+            Assert.Null(quick.LastError);
+            Assert.True(quick.ConnectionSettingsComplete);
+            Assert.Equal("HT-07", new Settings().CredentialsUserName);
+            Assert.Equal("CRONUS AG", new Settings().CompanyName);
+        }
+
+        // J07 error paths: a wrong port, a request without user, an unknown company, an unknown configuration.
+        [Fact]
+        public void ConnectionErrorsAreReported()
+        {
+            var s = Connected();
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            s.ServerPort = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            Run(s.LoadCompaniesFromHost, () => true);
+            Assert.Empty(s.CompanyList);
+            Assert.StartsWith("Could not connect to server.", s.LastError);
+
+            var e = Assert.Throws<MobileApplicationException>(() => new ServerConnection(Connected("")).GetCompanies());
+            Assert.Contains("401", e.Message);
+            var n = Assert.Throws<NavException>(() => new ServerConnection(Connected()).GetApplications("Unbekannt"));
+            Assert.Equal("Mandant Unbekannt existiert nicht.", n.Message);
+
+            s = Connected();
+            Run(() => s.DownloadConfig("LAGER2"), () => true);
+            Assert.Contains("404", s.LastError);
+            Assert.False(File.Exists(file));
+        }
+
+        // J07/J08/J09 end to end: the main window gets the company's application from the server and
+        // runs it: a button opens the card, assist edit opens the list as a lookup, paging turns the
+        // page, OK takes the line back into the card, a rule gives an error, a delete is confirmed,
+        // log-off closes the window.
+        [Fact]
+        public void MainWindowRunsTheServersApplication()
+        {
+            var s = Connected();
+            s.CompanyName = "CRONUS AG";
+            s.DeviceId = "HT-07";
+            s.Save();
+            using (var main = new frmMain())
+            {
+                Run(main.Show, () => Field(main, "USER") is DynamicUserControl user && user.Value as string != "");
+                var app = main.Controls.OfType<MobileAppPanel>().Single();
+                Assert.Equal("Benutzer MOBIL1, Gerät HT-07", Field(app, "USER").Value);
+
+                Run(() => Click(Field(app, "CARD")), () => Field(app, "NO")?.Parent.Visible == true);
+                Run(() => Field(app, "NO").CallAssistEditClick(Field(app, "NO"), EventArgs.Empty), () => Field(app, "ITEMS")?.Parent.Visible == true);
+                var grid = (DynamicDataGrid)Field(app, "ITEMS");
+                Assert.True(grid.LookupMode);
+                Assert.Equal("ART-1001", grid.Position);
+                Run(() => app.ClickToolBar("NAV_NEXT"), () => grid.Position == "ART-1006");
+                Assert.Equal(1, grid.PageNo);
+                Run(() => Click(grid.Controls.OfType<DynamicButton>().First(b => b.Visible)), () => Field(app, "NO").Parent.Visible);
+                Assert.Equal("ART-1006", Field(app, "NO").Value);
+                Assert.Equal("Artikel 1006", Field(app, "NAME").Value);
+
+                ((DynamicTextBox)Field(app, "NAME")).SetValue("", ValueSource.Empty);
+                Assert.Empty(dialogs);
+                Run(() => Click(Field(app, "SAVE")), () => dialogs.Count > 0);
+                Assert.Equal(new[] { "Beschreibung darf nicht leer sein." }, dialogs);
+
+                answer = DialogResult.Yes;
+                Run(() => Click(Field(app, "DELETE")), () => dialogs.Count == 3);
+                Assert.Equal(new[] { "Artikel ART-1006 löschen?", "Artikel ART-1006 gelöscht." }, dialogs.Skip(1));
+                Assert.Equal("", Field(app, "NO").Value);
+
+                Run(() => main.Menu.MenuItems[0].PerformClick(), () => main.IsDisposed);
+            }
+        }
+    }
+}
