@@ -100,6 +100,11 @@ class Session:
                 keys = [i['NO'] for i in items(self.company)]
                 self.page = keys.index(no) // PAGE if no in keys else 0
                 self.position = no
+            elif reason == 'Submit' and control == 'DELETE':
+                if self.item(no) is None:
+                    err = 'Artikel %s nicht gefunden.' % no
+                else:
+                    self.pending, confirm = no, 'Artikel %s löschen?' % no
             elif reason in ('Submit', 'Validate'):
                 qty = float(text_of(self.card.get('QTY')) or 0)
                 if not text_of(self.card.get('NAME')).strip():
@@ -116,11 +121,6 @@ class Session:
                             items(self.company).append(it)
                         it.update({'NAME': text_of(self.card.get('NAME')), 'QTY': qty})
                         msg = 'Artikel %s gespeichert.' % no
-                elif reason == 'Submit' and control == 'DELETE':
-                    if self.item(no) is None:
-                        err = 'Artikel %s nicht gefunden.' % no
-                    else:
-                        self.pending, confirm = no, 'Artikel %s löschen?' % no
             elif reason == 'ConfirmOk' and self.pending:
                 items(self.company).remove(self.item(self.pending))
                 msg, self.card, self.pending = 'Artikel %s gelöscht.' % self.pending, blank_card(), None

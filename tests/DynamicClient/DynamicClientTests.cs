@@ -167,12 +167,16 @@ namespace Tests.DynamicClient
 
                 ((DynamicTextBox)Field(app, "NAME")).SetValue("", ValueSource.Empty);
                 Assert.Empty(dialogs);
-                Run(() => Click(Field(app, "SAVE")), () => dialogs.Count > 0);
-                Assert.Equal(new[] { "Beschreibung darf nicht leer sein." }, dialogs);
+                Run(() => Click(Field(app, "SAVE")), () => dialogs.Count == 1);
+                Assert.Equal("Beschreibung darf nicht leer sein.", dialogs[0]);
+                Assert.Equal("ART-1006", Field(app, "NO").Value);
+                ((DynamicTextBox)Field(app, "NAME")).SetValue("Schraube M4", ValueSource.Empty);
+                Run(() => Click(Field(app, "SAVE")), () => dialogs.Count == 2);
+                Assert.Equal("Artikel ART-1006 gespeichert.", dialogs[1]);
 
                 answer = DialogResult.Yes;
-                Run(() => Click(Field(app, "DELETE")), () => dialogs.Count == 3);
-                Assert.Equal(new[] { "Artikel ART-1006 löschen?", "Artikel ART-1006 gelöscht." }, dialogs.Skip(1));
+                Run(() => Click(Field(app, "DELETE")), () => dialogs.Count == 4);
+                Assert.Equal(new[] { "Artikel ART-1006 löschen?", "Artikel ART-1006 gelöscht." }, dialogs.Skip(2));
                 Assert.Equal("", Field(app, "NO").Value);
 
                 Run(() => main.Menu.MenuItems[0].PerformClick(), () => main.IsDisposed);
