@@ -16,6 +16,7 @@ namespace Tests.DynamicMobile
     <Field Id='N1'><Value xsi:type='NumericUpDownData' Value='2.5' DecimalPlaces='1' Minimum='0' Maximum='10' /></Field>
     <Field Id='C1'><Value xsi:type='xsd:boolean'>true</Value></Field>
     <Field Id='D1'><Value xsi:type='xsd:dateTime'>2024-03-01T00:00:00</Value></Field>
+    <Field Id='IM'><Value xsi:type='xsd:base64Binary'>iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==</Value></Field>
     <Field Id='LL'><Value xsi:type='xsd:string'>Details</Value></Field>
     <Field Id='CB'><Value xsi:type='xsd:string'>Blue</Value></Field>
     <Field Id='LB'><Value xsi:type='xsd:string'>Two</Value><SelectionItems><Item>One</Item><Item>Two</Item></SelectionItems></Field>
@@ -39,7 +40,7 @@ namespace Tests.DynamicMobile
                 Assert.Equal("Blue", app.Control<DynamicComboBox>("CB").SelectedValue);
                 Assert.Equal("Two", app.Control<DynamicListBox>("LB").SelectedValue);
                 Assert.Equal("Details", app.Control<DynamicLinkLabel>("LL").Text);
-                Assert.Null(app.Control<DynamicPictureBox>("IM").Image);
+                Assert.Equal(70, app.Control<DynamicPictureBox>("IM").Image.Length);
 
                 app.Control<DynamicTextBox>("T1").Text = "xyz";
                 var ok = app.Control<DynamicButton>("OK");
@@ -92,6 +93,21 @@ namespace Tests.DynamicMobile
                 MobileApp.Pump();
                 Assert.Equal(reason, app.Sent.Single().Reason);
                 Assert.Equal(reason == SendBackReason.LogOff, app.Host.IsDisposed);
+            }
+        }
+
+        // A click on the arrow of a field with a lookup asks the server for the lookup.
+        [Fact]
+        public void AssistEditArrowSendsLookupRequest()
+        {
+            using (var app = new MobileApp())
+            {
+                app.Update(CardData);
+                var box = app.Control<DynamicTextBox>("A1");
+                typeof(Control).GetMethod("OnMouseUp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(box.Controls[0], new object[] { new MouseEventArgs(MouseButtons.Left, 1, box.Width - 10, 5, 0) });
+                Assert.Equal(SendBackReason.AssistEdit, app.Sent.Single().Reason);
+                Assert.Equal("A1", app.Sent.Single().Form.SentByControl);
             }
         }
 
