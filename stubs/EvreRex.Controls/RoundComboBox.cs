@@ -51,6 +51,19 @@ namespace EvreRex.RoundComboBox
             }
         }
 
+        /// <summary>Gets or sets the selected value; with items set directly (no DataSource) it is the selected item.</summary>
+        public new object SelectedValue
+        {
+            get { return DataSource == null ? SelectedItem : base.SelectedValue; }
+            set
+            {
+                if (DataSource == null)
+                    SelectedItem = value;
+                else
+                    base.SelectedValue = value;
+            }
+        }
+
         /// <summary>Gets or sets whether the list is dropped down.</summary>
         public bool IsExpanded
         {

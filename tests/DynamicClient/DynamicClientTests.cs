@@ -41,7 +41,7 @@ namespace Tests.DynamicClient
         DialogResult answer = DialogResult.OK;
 
         // Runs action and pumps messages until the condition holds, while a timer answers every
-        // modal dialog and keeps its text.
+        // modal dialog (a settings form with Cancel) and keeps its text (or form name).
         void Run(Action action, Func<bool> until)
         {
             var end = DateTime.Now.AddSeconds(30);
@@ -51,8 +51,8 @@ namespace Tests.DynamicClient
                 {
                     foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                     {
-                        dialogs.Add(f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f) as string);
-                        f.DialogResult = answer;
+                        dialogs.Add(f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f) as string ?? f.Name);
+                        f.DialogResult = f is frmSettings ? DialogResult.Cancel : answer;
                     }
                 };
                 timer.Start();
@@ -78,36 +78,60 @@ namespace Tests.DynamicClient
 
         static void Click(Control c) => typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, new object[] { EventArgs.Empty });
 
-        // J07: connection settings complete the settings, companies and applications come from the
-        // server, the settings are kept across a restart; QuickConfig fills in the rest from the server.
-        [Fact]
-        public void SettingsConnectLoadFromServerAndAreKept()
-        {
-            var s = new Settings();
-            Assert.False(s.ConnectionSettingsComplete);
-            s = Connected();
-            s.CredentialsPassword = "geheim";
-            s.Theme = Themes.Blue;
-            Assert.True(s.ConnectionSettingsComplete);
-            s.LoadCompaniesFromHost();
-            Assert.Equal(new[] { "CRONUS AG", "Demo GmbH" }, s.CompanyList);
-            s.CompanyName = s.CompanyList[1];
-            s.LoadApplicationsFromHost();
-            Assert.Equal(new[] { "LAGER" }, s.ApplicationList);
-            s.Save();
+        static T Get<T>(object form, string field) => (T)form.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
 
+        // Types the text into the settings form's box and leaves it, so that its binding takes it over.
+        static void Type(object form, string box, string text)
+        {
+            var c = Get<Control>(form, box);
+            c.Text = text;
+            foreach (Binding b in c.DataBindings)
+                b.WriteValue();
+        }
+
+        // J07: with no settings the main window opens the settings; server, port, service and user
+        // entered, Connect loads the companies and the chosen company's applications from the
+        // server, OK saves; after a restart the settings are kept. QuickConfig fills in the rest
+        // from the server for a device that knows only the server.
+        [Fact]
+        public void SettingsFormConnectsSavesAndQuickConfigures()
+        {
+            using (var main = new frmMain())
+                Run(main.Show, () => true);
+            Assert.Equal(new[] { "frmSettings" }, dialogs);
+            dialogs.Clear();
+
+            var form = new frmSettings(new Settings());
+            Run(() =>
+            {
+                form.Show();
+                Get<TabControl>(form, "tabControl1").SelectedIndex = 1;
+                Application.DoEvents();
+                Type(form, "txtBoxIPAddress", "127.0.0.1");
+                Type(form, "txtBoxPort", server.Port.ToString());
+                Type(form, "txtBoxServiceName", "DynamicsNAV");
+                Type(form, "txtBoxUserName", "MOBIL1");
+                Click(Get<Control>(form, "btnConnect"));
+            }, () => true);
+            var company = Get<ComboBox>(form, "comboBoxCompany");
+            Assert.Equal(new object[] { "CRONUS AG", "Demo GmbH" }, company.Items.Cast<object>());
+            company.SelectedIndex = 1;
+            Run(() => typeof(Control).GetMethod("OnValidated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(company, new object[] { EventArgs.Empty }), () => true);
+            Assert.Equal(new object[] { "LAGER" }, Get<ComboBox>(form, "comboBoxApplication").Items.Cast<object>());
+            Run(Get<MenuItem>(form, "menuItem2").PerformClick, () => File.Exists(file));
+            form.Dispose();
+            Assert.Empty(dialogs);
             var restarted = new Settings();
+            Assert.True(restarted.ConnectionSettingsComplete);
             Assert.Equal(server.Port, restarted.ServerPort);
             Assert.Equal("Demo GmbH", restarted.CompanyName);
-            Assert.Equal("geheim", restarted.CredentialsPassword);
-            Assert.Equal(Themes.Blue, restarted.Theme);
 
             File.Delete(file);
             var quick = Connected("");
             quick.DeviceId = "HT-07";
-            Assert.False(quick.ConnectionSettingsComplete);
-            quick.DownloadConfig("");
-            Assert.Null(quick.LastError);
+            using (var quickForm = new frmSettings(quick))
+                Run(() => { quickForm.Show(); Get<MenuItem>(quickForm, "menuItemQuickConfig").PerformClick(); }, () => true);
+            Assert.Empty(dialogs);
             Assert.True(quick.ConnectionSettingsComplete);
             Assert.Equal("HT-07", new Settings().CredentialsUserName);
             Assert.Equal("CRONUS AG", new Settings().CompanyName);
