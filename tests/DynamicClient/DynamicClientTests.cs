@@ -17,7 +17,9 @@ using Xunit;
 
 namespace Tests.DynamicClient
 {
-    // The client's settings file is one per process (Settings.FileName): these tests run one after another.
+    // The client's settings file (Settings.FileName) and 005's execution log are one per process:
+    // these tests run one after another and not beside 005's.
+    [Collection("DynamicMobile")]
     public class DynamicClientTests : IDisposable
     {
         readonly NavServer server = new NavServer();
