@@ -1,6 +1,5 @@
 using System;
 using Briradex.Tools.Licensing;
-using Briradex.Tools.UIControls;
 
 namespace Briradex.DynamicRetail
 {
