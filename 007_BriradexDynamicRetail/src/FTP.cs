@@ -92,10 +92,8 @@ namespace Briradex.DynamicRetail {
             reqFtp = ((FtpWebRequest)(WebRequest.Create(new Uri(uri))));
             reqFtp.Credentials = new NetworkCredential(UserName, Password);
             reqFtp.KeepAlive = false;
-            // The server chooses the stored name with unique-name upload (STOU). The file may
-            // therefore land under a different name than remoteFileName, and an existing file is
-            // not overwritten.
-            reqFtp.Method = WebRequestMethods.Ftp.UploadFileWithUniqueName;
+            // Stored under remoteFileName (STOR); an existing file of that name is overwritten.
+            reqFtp.Method = WebRequestMethods.Ftp.UploadFile;
             reqFtp.UseBinary = true;
             // The length comes from the local file. fileInf.Length throws here if the file does
             // not exist, before the try block.

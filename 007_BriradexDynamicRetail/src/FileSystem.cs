@@ -214,9 +214,14 @@ namespace Briradex.DynamicRetail {
 			ArchiveItem archiveItem = new ArchiveItem();
 			// Only the first entry is extracted, which matches the single-file archives written by
 			// CompressFile.
-			flexCompressor.FindFirst( "*.*", ref archiveItem );
-			flexCompressor.ExtractFiles( archiveItem.FileName );
-			flexCompressor.CloseArchive();
+			// Closed also when extracting fails (a wrong key), so the archive is not left locked.
+			try {
+				flexCompressor.FindFirst( "*.*", ref archiveItem );
+				flexCompressor.ExtractFiles( archiveItem.FileName );
+			}
+			finally {
+				flexCompressor.CloseArchive();
+			}
 			
 			try {			
 				File.Delete( fileName );

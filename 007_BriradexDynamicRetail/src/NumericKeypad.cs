@@ -97,6 +97,21 @@ namespace Briradex.DynamicRetail
             }
         }
 
+        /// <summary>
+        /// KeyPad shows and hides the form from the caller's thread; the change is made on the
+        /// form's own thread, which runs its message loop.
+        /// </summary>
+        protected override void SetVisibleCore(bool value)
+        {
+            if (this.IsHandleCreated && this.InvokeRequired)
+            {
+                this.Invoke(new Action<bool>(SetVisibleCore), value);
+                return;
+            }
+
+            base.SetVisibleCore(value);
+        }
+
         public void SetSize(int xPos, int yPos, int width, int height)
         {
             SetSize(new System.Drawing.Rectangle(xPos, yPos, width, height));

@@ -163,7 +163,9 @@ namespace Briradex.DynamicRetail {
         public int LoadPrinterList() {
             RegistryKey regPrinters = Registry.LocalMachine.OpenSubKey( @"Software\Microsoft" +
                 @"\Windows NT\Currentversion\Print\Printers" );
-            // If the Printers key is missing, OpenSubKey returns null and this line throws.
+            // Without the Printers key (no printer set up) the list is empty.
+            printers = null;
+            if (regPrinters == null) return 0;
             int numberOfPrinters = regPrinters.SubKeyCount;
             printers = regPrinters.GetSubKeyNames();
             return numberOfPrinters; 
