@@ -280,7 +280,7 @@ namespace Briradex.DynamicRetail {
 
 
 		/// <summary>
-		/// Any IOException counts as locked, including a file that does not exist.
+		/// An IOException counts as locked only while the file exists.
 		/// </summary>
 		private bool FileIsLocked( string fileName ) {
 			bool isLocked = false;
@@ -292,10 +292,10 @@ namespace Briradex.DynamicRetail {
 				fileStream = new FileStream( fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.None );
 			}
 			catch( IOException ) {
-				isLocked = true;
+				isLocked = File.Exists( fileName );
 			}
 			finally {
-				if( !isLocked )
+				if( fileStream != null )
 					fileStream.Close();
 			}
 

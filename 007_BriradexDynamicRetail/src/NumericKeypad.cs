@@ -14,6 +14,11 @@ namespace Briradex.DynamicRetail
         private const int WS_EX_NOACTIVATE = 0x08000000;
 
         private static readonly string[] NumericRows = { "7 8 9", "4 5 6", "1 2 3", "0 , \u2190" };
+        /// <summary>
+        /// The thread that runs the form's message loop; once it has ended, nothing is handed to it.
+        /// </summary>
+        private System.Threading.Thread formThread;
+
         private static readonly string[] KeyboardRows = { "Q W E R T Z U I O P \u00dc", "A S D F G H J K L \u00d6 \u00c4", "Y X C V B N M . - \u00df", "Leer" };
 
         public NumericKeypad(int style)
@@ -103,13 +108,19 @@ namespace Briradex.DynamicRetail
         /// </summary>
         protected override void SetVisibleCore(bool value)
         {
-            if (this.IsHandleCreated && this.InvokeRequired)
+            if (this.IsHandleCreated && this.InvokeRequired && formThread.IsAlive)
             {
                 this.Invoke(new Action<bool>(SetVisibleCore), value);
                 return;
             }
 
             base.SetVisibleCore(value);
+        }
+
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            formThread = System.Threading.Thread.CurrentThread;
+            base.OnHandleCreated(e);
         }
 
         public void SetSize(int xPos, int yPos, int width, int height)
@@ -122,7 +133,7 @@ namespace Briradex.DynamicRetail
         /// </summary>
         public void SetSize(System.Drawing.Rectangle bounds)
         {
-            if (this.IsHandleCreated && this.InvokeRequired)
+            if (this.IsHandleCreated && this.InvokeRequired && formThread.IsAlive)
             {
                 this.Invoke(new Action<System.Drawing.Rectangle>(SetSize), bounds);
                 return;
