@@ -180,7 +180,7 @@ namespace Tests.DynamicRetailServices
         public void InfoWarningAndErrorEntriesAppearInTheLocalLog()
         {
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + dir);
-            var log = new Briradex.DynamicRetail.EventLog();
+            var log = new global::Briradex.DynamicRetail.EventLog();
             log.WriteEventLogInfo(1, 5, "Kasse gestartet");
             log.WriteEventLogWarning(2, 2345, "Drucker\\Papier fast leer");
             log.WriteEventLogError(3, 1500, "Schublade offen");
