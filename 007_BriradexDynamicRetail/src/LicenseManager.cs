@@ -1,5 +1,6 @@
 using System;
 using Briradex.Tools.Licensing;
+using Briradex.Tools.UIControls;
 
 namespace Briradex.DynamicRetail
 {
