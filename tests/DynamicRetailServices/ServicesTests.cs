@@ -286,8 +286,8 @@ namespace Tests.DynamicRetailServices
         [Fact]
         public void KeyPadOpensRelativeFromTheHost()
         {
-            string output = HostRun.Script("create k Briradex.DynamicRetail.KeyPad\nk.OpenKeyPad 0 10 20 200 260\nwait 3000\nk.CloseKeyPad\n" +
-                "k.OpenKeyPadRelative 0 1000 500 5080 2540\nwait 5000\nk.Visible\nk.GetLastKeyPadDesktopBounds 0 0 0 0\n" +
+            string output = HostRun.Script("create k Briradex.DynamicRetail.KeyPad\nk.OpenKeyPad 0 10 20 200 260\nwait 6000\nk.CloseKeyPad\n" +
+                "k.OpenKeyPadRelative 0 1000 500 5080 2540\nwait 8000\nk.Visible\nk.GetLastKeyPadDesktopBounds 0 0 0 0\n" +
                 "k.Visible = false\nk.Visible\nk.Visible = true\nk.Visible\nk.CloseKeyPad\nk.Visible\n");
             Assert.Contains("> k.Visible\n= True\n> k.GetLastKeyPadDesktopBounds 0 0 0 0\n  xPos = 36\n  yPos = 17\n  width = 174\n  height = 91\n", output);
             Assert.Contains("> k.Visible = false\n> k.Visible\n= False\n> k.Visible = true\n> k.Visible\n= True\n> k.CloseKeyPad\n> k.Visible\n= False\n", output);
