@@ -214,9 +214,14 @@ namespace Briradex.DynamicRetail {
 			ArchiveItem archiveItem = new ArchiveItem();
 			// Only the first entry is extracted, which matches the single-file archives written by
 			// CompressFile.
-			flexCompressor.FindFirst( "*.*", ref archiveItem );
-			flexCompressor.ExtractFiles( archiveItem.FileName );
-			flexCompressor.CloseArchive();
+			// Closed also when extracting fails (a wrong key), so the archive is not left locked.
+			try {
+				flexCompressor.FindFirst( "*.*", ref archiveItem );
+				flexCompressor.ExtractFiles( archiveItem.FileName );
+			}
+			finally {
+				flexCompressor.CloseArchive();
+			}
 			
 			try {			
 				File.Delete( fileName );
@@ -275,7 +280,7 @@ namespace Briradex.DynamicRetail {
 
 
 		/// <summary>
-		/// Any IOException counts as locked, including a file that does not exist.
+		/// An IOException counts as locked only while the file exists.
 		/// </summary>
 		private bool FileIsLocked( string fileName ) {
 			bool isLocked = false;
@@ -287,10 +292,10 @@ namespace Briradex.DynamicRetail {
 				fileStream = new FileStream( fileName, FileMode.Open, FileAccess.ReadWrite, FileShare.None );
 			}
 			catch( IOException ) {
-				isLocked = true;
+				isLocked = File.Exists( fileName );
 			}
 			finally {
-				if( !isLocked )
+				if( fileStream != null )
 					fileStream.Close();
 			}
 
