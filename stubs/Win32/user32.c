@@ -1,12 +1,12 @@
 /* Stand-in for the Windows user32 calls the parts P/Invoke, built as libuser32.so for Mono.
-   There are no native windows here: the desktop is the only window (handle 1, 1024 x 768),
+   There are no native windows here: the desktop is the only window (handle 0, which Mono draws on as the root window; 1024 x 768),
    it is always in front and has no children, and no other window is found by name. */
 #include <stdint.h>
 #include <unistd.h>
 
 typedef struct { int32_t left, top, right, bottom; } RECT;
 
-#define DESKTOP ((void *)1)
+#define DESKTOP ((void *)0)
 
 void *GetForegroundWindow(void) { return DESKTOP; }
 
