@@ -1,5 +1,5 @@
-// Stand-in for EvreRex.MessageBox (EvreRex WinForms control suite): MessageBoxModal makes message
-// boxes modal to the application's active form.
+// Stand-in for EvreRex.MessageBox (EvreRex WinForms control suite): MessageBoxModal.Init prepares
+// the message boxes; WinForms' own MessageBox is modal to the active form already.
 using System.Windows.Forms;
 
 namespace EvreRex.MessageBox

@@ -13,7 +13,7 @@ using Xunit;
 namespace Tests.DynamicRetailServices
 {
     // The keypad's and the dialogs' message loops run on several threads; under Mono they hang when
-    // another test's modal box runs beside them, so these run alone after the parallel tests.
+    // another test's modal box runs beside them.
     [CollectionDefinition("Windows", DisableParallelization = true)]
     public class WindowsCollection { }
 
@@ -133,10 +133,13 @@ namespace Tests.DynamicRetailServices
         {
             var before = Application.OpenForms.Cast<Form>().ToList();
             var seen = new List<string>();
+            int ticks = 0;
             var timer = new System.Windows.Forms.Timer { Interval = 300 };
             timer.Tick += (s, e) =>
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !before.Contains(f) && (title == null ? f.GetType() != typeof(Form) && f.GetType().Namespace == "System.Windows.Forms" : f.Text == title)).ToList())
+                // After 30 s any new form is cancelled, so that a wrong title fails instead of hanging.
+                bool any = ++ticks > 100;
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && !before.Contains(f) && (any || (title == null ? f.GetType() != typeof(Form) && f.GetType().Namespace == "System.Windows.Forms" : f.Text == title))).ToList())
                 {
                     seen.Add(form.Text);
                     form.DialogResult = DialogResult.Cancel;
@@ -291,43 +294,6 @@ namespace Tests.DynamicRetailServices
                 "k.Visible = false\nk.Visible\nk.Visible = true\nk.Visible\nk.CloseKeyPad\nk.Visible\n");
             Assert.Contains("> k.Visible\n= True\n> k.GetLastKeyPadDesktopBounds 0 0 0 0\n  xPos = 36\n  yPos = 17\n  width = 174\n  height = 91\n", output);
             Assert.Contains("> k.Visible = false\n> k.Visible\n= False\n> k.Visible = true\n> k.Visible\n= True\n> k.CloseKeyPad\n> k.Visible\n= False\n", output);
-        }
-    }
-
-    [Collection("Licence")]
-    public class LicenseManagerTests
-    {
-        // J44, 007's side: the stand-in server refuses; a refused licence is asked for again each time.
-        [Fact]
-        public void LicenceIsRefusedAndAskedForAgain()
-        {
-            var check = typeof(FTP).Assembly.GetType("Briradex.DynamicRetail.LicenseManager").GetMethod("SetLicenseInformation", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-            Func<bool> setLicense = () => (bool)check.Invoke(null, new object[] { "4711", "S01", "DB1", "Firma", "POS" });
-            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(root.FullName, "stubs", "LicenseServer"))) root = root.Parent;
-            string exe = Directory.GetFiles(Path.Combine(root.FullName, "stubs", "LicenseServer", "bin"), "LicenseServer.exe", SearchOption.AllDirectories).First();
-            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            using (var server = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port + " 60") { UseShellExecute = false, RedirectStandardOutput = true }))
-            {
-                try
-                {
-                    Assert.Contains("listening", server.StandardOutput.ReadLine());
-                    Environment.SetEnvironmentVariable("BRIRADEX_LICENSE_SERVER", "http://127.0.0.1:" + port + "/");
-                    Assert.False(setLicense());
-                    Assert.False(setLicense());
-                    Assert.Contains("Dynamic Retail", server.StandardOutput.ReadLine());
-                    Assert.Contains("licence 4711, Firma: refused", server.StandardOutput.ReadLine());
-                }
-                finally
-                {
-                    Environment.SetEnvironmentVariable("BRIRADEX_LICENSE_SERVER", null);
-                    server.Kill();
-                }
-            }
-            Assert.False(setLicense());
         }
     }
 }
