@@ -58,26 +58,6 @@ namespace Briradex.DynamicRetail {
             }
         }
         
-        public HTTP() {
-        }
-        
-        ~HTTP() {
-            this.Dispose(false);
-        }
-        
-        public void Dispose() {
-            this.Dispose(true);
-        }
-        
-        /// <summary>
-        /// No unmanaged resources are held, so disposing only stops the finalizer from running.
-        /// </summary>
-        protected virtual void Dispose(bool disposing) {
-            if (disposing) {
-                System.GC.SuppressFinalize(this);
-            }
-        }
-        
         /// <summary>
         /// The address is http:// (https:// with EnableSSL) followed by ServerName, which may
         /// carry a port and a path, and the file name.

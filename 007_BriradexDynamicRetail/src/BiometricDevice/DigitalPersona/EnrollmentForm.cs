@@ -8,7 +8,7 @@ namespace Briradex.DynamicRetail.BiometricDevice.DigitalPersona
     /// Enrols one finger of a user: the chosen finger is laid on the reader until enough samples
     /// make its template, which goes into the user's data; the dialog then closes by itself.
     /// </summary>
-    public class EnrollmentForm : Form, DPFP.Capture.EventHandler
+    public class EnrollmentForm : ReaderForm
     {
         internal static readonly string[] FingerNames =
         {
@@ -17,11 +17,8 @@ namespace Briradex.DynamicRetail.BiometricDevice.DigitalPersona
         };
 
         private readonly AppData Data;
-        private readonly DPFP.Processing.FeatureExtraction Extractor = new DPFP.Processing.FeatureExtraction();
         private readonly DPFP.Processing.Enrollment Enroller = new DPFP.Processing.Enrollment();
-        private DPFP.Capture.Capture Capturer;
         private readonly ComboBox FingerBox = new ComboBox();
-        private readonly Label Prompt = new Label();
 
         public EnrollmentForm(AppData data)
         {
@@ -53,36 +50,12 @@ namespace Briradex.DynamicRetail.BiometricDevice.DigitalPersona
             return Data;
         }
 
-        protected override void OnLoad(EventArgs e)
-        {
-            base.OnLoad(e);
-            try
-            {
-                Capturer = new DPFP.Capture.Capture(DPFP.Capture.Priority.Normal);
-                Capturer.EventHandler = this;
-                Capturer.StartCapture();
-            }
-            catch (Exception ex)
-            {
-                Prompt.Text = ex.Message;
-            }
-        }
-
-        protected override void OnFormClosed(FormClosedEventArgs e)
-        {
-            if (Capturer != null)
-            {
-                Capturer.StopCapture();
-            }
-            base.OnFormClosed(e);
-        }
-
         private void ShowProgress(string remark)
         {
             Prompt.Text = string.Format("{0}Lay the finger on the reader: {1} more sample(s) needed.", remark, Enroller.FeaturesNeeded);
         }
 
-        private void Process(DPFP.Sample sample)
+        protected override void Process(DPFP.Sample sample)
         {
             // A sample that was on its way when the template became ready is not wanted.
             if (Enroller.TemplateStatus == DPFP.Processing.Enrollment.Status.Ready)
@@ -117,21 +90,9 @@ namespace Briradex.DynamicRetail.BiometricDevice.DigitalPersona
             }
         }
 
-        #region DPFP.Capture.EventHandler (on the reader's thread)
-        public void OnComplete(object Capture, string ReaderSerialNumber, DPFP.Sample Sample)
+        protected override void ReaderConnected()
         {
-            BeginInvoke(new MethodInvoker(delegate { Process(Sample); }));
+            ShowProgress("Reader connected. ");
         }
-
-        public void OnReaderConnect(object Capture, string ReaderSerialNumber)
-        {
-            BeginInvoke(new MethodInvoker(delegate { ShowProgress("Reader connected. "); }));
-        }
-
-        public void OnReaderDisconnect(object Capture, string ReaderSerialNumber)
-        {
-            BeginInvoke(new MethodInvoker(delegate { Prompt.Text = "Reader disconnected."; }));
-        }
-        #endregion
     }
 }

@@ -9,16 +9,13 @@ namespace Briradex.DynamicRetail.BiometricDevice.DigitalPersona
     /// user found (an empty AppData while none is). With retry false the dialog closes after the
     /// first sample that could be read, found or not.
     /// </summary>
-    public class VerificationForm : Form, DPFP.Capture.EventHandler
+    public class VerificationForm : ReaderForm
     {
         public AppData Verified = new AppData();
 
         private readonly AppDataList DataList;
         private readonly bool Retry;
-        private readonly DPFP.Processing.FeatureExtraction Extractor = new DPFP.Processing.FeatureExtraction();
         private readonly DPFP.Verification.Verification Verificator = new DPFP.Verification.Verification();
-        private DPFP.Capture.Capture Capturer;
-        private readonly Label Prompt = new Label();
 
         public VerificationForm(AppDataList dataList, bool retry)
         {
@@ -36,30 +33,6 @@ namespace Briradex.DynamicRetail.BiometricDevice.DigitalPersona
             cancel.SetBounds(273, 65, 75, 25);
             CancelButton = cancel;
             Controls.AddRange(new Control[] { Prompt, cancel });
-        }
-
-        protected override void OnLoad(EventArgs e)
-        {
-            base.OnLoad(e);
-            try
-            {
-                Capturer = new DPFP.Capture.Capture(DPFP.Capture.Priority.Normal);
-                Capturer.EventHandler = this;
-                Capturer.StartCapture();
-            }
-            catch (Exception ex)
-            {
-                Prompt.Text = ex.Message;
-            }
-        }
-
-        protected override void OnFormClosed(FormClosedEventArgs e)
-        {
-            if (Capturer != null)
-            {
-                Capturer.StopCapture();
-            }
-            base.OnFormClosed(e);
         }
 
         /// <summary>
@@ -80,7 +53,7 @@ namespace Briradex.DynamicRetail.BiometricDevice.DigitalPersona
             return null;
         }
 
-        private void Process(DPFP.Sample sample)
+        protected override void Process(DPFP.Sample sample)
         {
             DPFP.Capture.CaptureFeedback feedback;
             DPFP.FeatureSet features = Extractor.CreateFeatureSet(sample, out feedback);
@@ -108,21 +81,9 @@ namespace Briradex.DynamicRetail.BiometricDevice.DigitalPersona
             }
         }
 
-        #region DPFP.Capture.EventHandler (on the reader's thread)
-        public void OnComplete(object Capture, string ReaderSerialNumber, DPFP.Sample Sample)
+        protected override void ReaderConnected()
         {
-            BeginInvoke(new MethodInvoker(delegate { Process(Sample); }));
+            Prompt.Text = "Lay your finger on the reader.";
         }
-
-        public void OnReaderConnect(object Capture, string ReaderSerialNumber)
-        {
-            BeginInvoke(new MethodInvoker(delegate { Prompt.Text = "Lay your finger on the reader."; }));
-        }
-
-        public void OnReaderDisconnect(object Capture, string ReaderSerialNumber)
-        {
-            BeginInvoke(new MethodInvoker(delegate { Prompt.Text = "Reader disconnected."; }));
-        }
-        #endregion
     }
 }
