@@ -77,7 +77,7 @@ namespace Briradex.Controls.HTMLEdit
 
         }
 
-        private void editor_InsertHelpLinkClick(object sender, HtmlElementEventArgs e)
+        private void editor_InsertHelpLinkClick(object sender, EventArgs e)
         {
             if( InsertHelpLinkClicked != null ) InsertHelpLinkClicked( sender, e );
         }

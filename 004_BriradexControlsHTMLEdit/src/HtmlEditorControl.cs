@@ -14,46 +14,63 @@ namespace Briradex.Controls.HTMLEdit
     {
         private readonly ToolStrip toolbar = new ToolStrip();
         private readonly WebBrowser browser = new WebBrowser();
-        private readonly ToolStripButton helpLinkButton = new ToolStripButton("Hilfelink");
+        private readonly ToolStripButton helpLinkButton = new ToolStripButton( "Hilfelink" );
         private string innerHtml = "";
         private string stylesheetUrl;
         private bool loading;
 
         /// <summary>
-        /// Raised by the help link button; the host answers with InsertLink. HtmlElementEventArgs
-        /// cannot be made outside the browser's own events, so the button passes none.
+        /// Raised by the help link button; the host answers with InsertLink.
         /// </summary>
-        public event HtmlElementEventHandler InsertHelpLinkClick;
+        public event EventHandler InsertHelpLinkClick;
 
         public HtmlEditorControl()
         {
             browser.Dock = DockStyle.Fill;
             browser.AllowWebBrowserDrop = false;
             browser.IsWebBrowserContextMenuEnabled = false;
-            browser.DocumentCompleted += (s, e) => loading = false;
-            AddCommand("F", "Fett", "Bold");
-            AddCommand("K", "Kursiv", "Italic");
-            AddCommand("U", "Unterstrichen", "Underline");
-            AddCommand("1.", "Nummerierung", "InsertOrderedList");
-            AddCommand("•", "Aufzählung", "InsertUnorderedList");
-            AddCommand("Link", "Link einfügen", "CreateLink");
-            AddCommand("Link x", "Link entfernen", "Unlink");
+            browser.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler( browser_DocumentCompleted );
+            AddCommand( "F", "Fett", "Bold" );
+            AddCommand( "K", "Kursiv", "Italic" );
+            AddCommand( "U", "Unterstrichen", "Underline" );
+            AddCommand( "1.", "Nummerierung", "InsertOrderedList" );
+            AddCommand( "•", "Aufzählung", "InsertUnorderedList" );
+            AddCommand( "Link", "Link einfügen", "CreateLink" );
+            AddCommand( "Link x", "Link entfernen", "Unlink" );
             helpLinkButton.ToolTipText = "Hilfelink einfügen";
             helpLinkButton.Available = false;
-            helpLinkButton.Click += (s, e) => InsertHelpLinkClick?.Invoke(this, null);
-            toolbar.Items.Add(helpLinkButton);
+            helpLinkButton.Click += new EventHandler( helpLinkButton_Click );
+            toolbar.Items.Add( helpLinkButton );
             toolbar.Dock = DockStyle.Top;
-            Controls.Add(browser);
-            Controls.Add(toolbar);
+            Controls.Add( browser );
+            Controls.Add( toolbar );
             Render();
         }
 
-        private void AddCommand(string text, string toolTip, string command)
+        private void browser_DocumentCompleted( object sender, WebBrowserDocumentCompletedEventArgs e )
         {
-            var button = new ToolStripButton(text) { ToolTipText = toolTip };
+            loading = false;
+        }
+
+        private void helpLinkButton_Click( object sender, EventArgs e )
+        {
+            if( InsertHelpLinkClick != null ) InsertHelpLinkClick( this, EventArgs.Empty );
+        }
+
+        private void AddCommand( string text, string toolTip, string command )
+        {
+            ToolStripButton button = new ToolStripButton( text );
+            button.ToolTipText = toolTip;
+            button.Tag = command;
+            button.Click += new EventHandler( commandButton_Click );
+            toolbar.Items.Add( button );
+        }
+
+        private void commandButton_Click( object sender, EventArgs e )
+        {
+            string command = (string)((ToolStripButton)sender).Tag;
             // CreateLink asks IE for the address with its own dialog.
-            button.Click += (s, e) => browser.Document?.ExecCommand(command, command == "CreateLink", null);
-            toolbar.Items.Add(button);
+            if( browser.Document != null ) browser.Document.ExecCommand( command, command == "CreateLink", null );
         }
 
         public DockStyle ToolbarDock
@@ -97,8 +114,8 @@ namespace Briradex.Controls.HTMLEdit
         {
             get
             {
-                HtmlElement body = loading ? null : browser.Document?.Body;
-                return body != null ? body.InnerHtml : innerHtml;
+                if( loading || browser.Document == null || browser.Document.Body == null ) return innerHtml;
+                return browser.Document.Body.InnerHtml;
             }
             set
             {
@@ -113,17 +130,17 @@ namespace Briradex.Controls.HTMLEdit
         /// </summary>
         public void InsertLink(string link, string name)
         {
-            var dom = browser.Document?.DomDocument as IHTMLDocument2;
-            var range = dom?.selection.createRange() as IHTMLTxtRange;
-            range?.pasteHTML(string.Format("<a href=\"{0}\">{1}</a>", WebUtility.HtmlEncode(link), WebUtility.HtmlEncode(name)));
+            IHTMLDocument2 dom = browser.Document != null ? browser.Document.DomDocument as IHTMLDocument2 : null;
+            IHTMLTxtRange range = dom != null ? dom.selection.createRange() as IHTMLTxtRange : null;
+            if( range != null ) range.pasteHTML( string.Format( "<a href=\"{0}\">{1}</a>", WebUtility.HtmlEncode( link ), WebUtility.HtmlEncode( name ) ) );
         }
 
         private void Render()
         {
-            string link = string.IsNullOrEmpty(stylesheetUrl) ? ""
-                : string.Format("<link rel=\"stylesheet\" type=\"text/css\" href=\"{0}\">", WebUtility.HtmlEncode(stylesheetUrl));
+            string link = string.IsNullOrEmpty( stylesheetUrl ) ? ""
+                : string.Format( "<link rel=\"stylesheet\" type=\"text/css\" href=\"{0}\">", WebUtility.HtmlEncode( stylesheetUrl ) );
             loading = true;
-            browser.DocumentText = string.Format("<html><head>{0}</head><body contentEditable=\"true\">{1}</body></html>", link, innerHtml);
+            browser.DocumentText = string.Format( "<html><head>{0}</head><body contentEditable=\"true\">{1}</body></html>", link, innerHtml );
         }
     }
 }

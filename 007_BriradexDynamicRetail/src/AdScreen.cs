@@ -68,6 +68,7 @@ namespace Briradex.DynamicRetail
                             _adscreenWindow = new AdScreenForm();
                             _adscreenWindow.BackColor = System.Drawing.Color.Black;
                             _adscreenWindow.Enabled = true;
+                            _adscreenWindow.FormClosed += new FormClosedEventHandler(_adscreenWindow_FormClosed);
                             _adscreenWindow.Show();
                             // Bounds are set after Show so the form is moved onto the secondary
                             // monitor's area.
@@ -99,6 +100,11 @@ namespace Briradex.DynamicRetail
                 _adscreenWindow = null;
                 _adscreenWindowStarted = false;
             }
+        }
+
+        private void _adscreenWindow_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            if (AdScreenClosed != null) AdScreenClosed();
         }
         #endregion
         #region viewer methods

@@ -65,14 +65,21 @@ namespace HostExample
             }
             var prop = w.Count == 1 ? type.GetProperty(member) : null;
             if (prop != null) { Console.WriteLine("= " + Format(prop.GetValue(instance))); return; }
-            var method = type.GetMethods().FirstOrDefault(m => m.Name == member && m.GetParameters().Length == w.Count - 1)
-                ?? throw new MissingMethodException(type.FullName, member);
+            // Among the overloads with this many parameters, the first whose arguments convert.
+            var (method, values) = type.GetMethods().Where(m => m.Name == member && m.GetParameters().Length == w.Count - 1)
+                .Select(m => (m, Arguments(m, w))).FirstOrDefault(c => c.Item2 != null);
+            if (method == null) throw new MissingMethodException(type.FullName, member);
             var pars = method.GetParameters();
-            var values = pars.Select((p, i) => p.IsOut ? null : Convert(w[i + 1], p.ParameterType)).ToArray();
             var result = method.Invoke(instance, values);
             if (method.ReturnType != typeof(void)) Console.WriteLine("= " + Format(result));
             for (int i = 0; i < pars.Length; i++)
                 if (pars[i].ParameterType.IsByRef) Console.WriteLine("  " + pars[i].Name + " = " + Format(values[i]));
+        }
+
+        static object[] Arguments(MethodInfo method, List<string> w)
+        {
+            try { return method.GetParameters().Select((p, i) => p.IsOut ? null : Convert(w[i + 1], p.ParameterType)).ToArray(); }
+            catch (Exception) { return null; }
         }
 
         static void Create(string name, string typeName, List<string> args)
