@@ -31,15 +31,14 @@ namespace Briradex.DynamicRetail
             Devices = Explorer.GetDevices("Keylock", DeviceCompatibilities.OposAndCompatibilityLevel1);
         }
 
-        /// <summary>
-        /// Enables the device even when the base open failed; CommonDevice is then null and the
-        /// cast or enable throws.
-        /// </summary>
         public override bool OpenDevice(string DeviceName)
         {
             bool ret = base.OpenDevice(DeviceName);
-            KeyLock = (Microsoft.PointOfService.Keylock)CommonDevice;
-            KeyLock.DeviceEnabled = true;
+            if (ret == true)
+            {
+                KeyLock = (Microsoft.PointOfService.Keylock)CommonDevice;
+                KeyLock.DeviceEnabled = true;
+            }
             return ret;
         }
 
@@ -96,8 +95,8 @@ namespace Briradex.DynamicRetail
 
         /// <summary>
         /// SessionId 0 asks for a new id, one above the last registered, or 1 if none. An existing
-        /// id is moved to the end, making it the event target. Each call adds another
-        /// StatusUpdateEvent handler.
+        /// id is moved to the end, making it the event target. The StatusUpdateEvent handler is
+        /// attached only once.
         /// </summary>
         public int Register(int SessionId)
         {
@@ -116,6 +115,7 @@ namespace Briradex.DynamicRetail
                     RegisteredSessions.Remove(SessionId);
                 }
                 RegisteredSessions.Add(SessionId);
+                KeyLock.StatusUpdateEvent -= new StatusUpdateEventHandler(KeyLock_StatusUpdateEvent);
                 KeyLock.StatusUpdateEvent += new StatusUpdateEventHandler(KeyLock_StatusUpdateEvent);
 
             }

@@ -121,8 +121,8 @@ namespace Briradex.DynamicRetail
         }
 
         /// <summary>
-        /// Same allocation rule as the other wrappers; returns 0 on failure. Each call attaches
-        /// another DataEvent handler.
+        /// Same allocation rule as the other wrappers; returns 0 on failure. The DataEvent handler
+        /// is attached only once.
         /// </summary>
         public int Register(int SessionId)
         {
@@ -141,6 +141,7 @@ namespace Briradex.DynamicRetail
                     RegisteredSessions.Remove(SessionId);
                 }
                 RegisteredSessions.Add(SessionId);
+                Msr.DataEvent -= new DataEventHandler(Msr_DataEvent);
                 Msr.DataEvent += new DataEventHandler(Msr_DataEvent);
 
                 return SessionId;

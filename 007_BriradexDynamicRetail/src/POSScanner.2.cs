@@ -83,8 +83,8 @@ namespace Briradex.DynamicRetail
         }
 
         /// <summary>
-        /// SessionId 0 allocates last+1, for example sessions 4 and 7 give 8. Repeated calls attach
-        /// duplicate DataEvent handlers, so one scan can fire several times.
+        /// SessionId 0 allocates last+1, for example sessions 4 and 7 give 8. The DataEvent handler
+        /// is attached only once.
         /// </summary>
         public int Register(int SessionId)
         {
@@ -103,6 +103,7 @@ namespace Briradex.DynamicRetail
                     RegisteredSessions.Remove(SessionId);
                 }
                 RegisteredSessions.Add(SessionId);
+                Scanner.DataEvent -= new DataEventHandler(Scanner_DataEvent);
                 Scanner.DataEvent += new DataEventHandler(Scanner_DataEvent);
 
             }

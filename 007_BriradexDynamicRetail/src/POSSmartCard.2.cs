@@ -33,19 +33,18 @@ namespace Briradex.DynamicRetail
             Devices = Explorer.GetDevices("SmartCardRW", DeviceCompatibilities.OposAndCompatibilityLevel1);
         }
 
-        /// <summary>
-        /// Claims and enables even when the base open failed, where CommonDevice may be null and
-        /// this throws.
-        /// </summary>
         public override bool OpenDevice(string DeviceName)
         {
             bool ret = base.OpenDevice(DeviceName);
-            SmartCard = (Microsoft.PointOfService.SmartCardRW)CommonDevice;
-            if (SmartCard.Claimed == false)
+            if (ret == true)
             {
-                SmartCard.Claim(100);
-                SmartCard.DeviceEnabled = true;
-                SmartCard.DataEventEnabled = true;
+                SmartCard = (Microsoft.PointOfService.SmartCardRW)CommonDevice;
+                if (SmartCard.Claimed == false)
+                {
+                    SmartCard.Claim(100);
+                    SmartCard.DeviceEnabled = true;
+                    SmartCard.DataEventEnabled = true;
+                }
             }
             return ret;
         }
@@ -109,6 +108,7 @@ namespace Briradex.DynamicRetail
                     RegisteredSessions.Remove(SessionId);
                 }
                 RegisteredSessions.Add(SessionId);
+                SmartCard.DataEvent -= new DataEventHandler(SmartCard_DataEvent);
                 SmartCard.DataEvent += new DataEventHandler(SmartCard_DataEvent);
 
                 return SessionId;

@@ -94,8 +94,8 @@ namespace Briradex.DynamicRetail {
                     RegisteredSessions.Remove( sessionId );
                 }
                 RegisteredSessions.Add( sessionId );
-                // Each call adds another handler, so after n registrations one status change
-                // raises the event n times.
+                // The handler is attached only once
+                KeyLock.StatusUpdateEvent -= new StatusUpdateEventHandler( KeyLock_StatusUpdateEvent );
                 KeyLock.StatusUpdateEvent += new StatusUpdateEventHandler( KeyLock_StatusUpdateEvent ); 
             return sessionId;
         }

@@ -79,7 +79,7 @@ namespace Briradex.DynamicRetail
             }
             // Any lines buffered before this call are discarded.
             printjob = new Printjob();
-            return true;
+            return printerFound;
         }
 
         /// <summary>

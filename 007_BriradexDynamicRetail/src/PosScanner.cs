@@ -72,8 +72,8 @@ namespace Briradex.DynamicRetail {
                     RegisteredSessions.Remove( sessionId );
                 }
                 RegisteredSessions.Add( sessionId );
-                // Each registration adds a handler, so repeated calls deliver every scan several
-                // times.
+                // The handler is attached only once
+                Scanner.DataEvent -= new DataEventHandler( Scanner_DataEvent );
                 Scanner.DataEvent += new DataEventHandler( Scanner_DataEvent ); 
             return sessionId;
         }

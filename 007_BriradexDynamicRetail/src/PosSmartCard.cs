@@ -118,8 +118,8 @@ namespace Briradex.DynamicRetail
                 RegisteredSessions.Remove(sessionId);
             }
             RegisteredSessions.Add(sessionId);
-            // A handler is attached on every call. After two registrations, each data event reads
-            // the card and raises DataReceivedEventHandler twice.
+            // The handler is attached only once
+            SmartCard.DataEvent -= new DataEventHandler(SmartCard_DataEvent);
             SmartCard.DataEvent += new DataEventHandler(SmartCard_DataEvent);
             return sessionId;
         }

@@ -78,10 +78,12 @@ namespace Tests.DynamicRetail
             using (new PosFolder("LineDisplay;Display1"))
             {
                 var display = new PosLineDisplay();
-                bool opened = true;
-                var shown = PosFolder.Answering(() => opened = display.OpenDevice("Display9"));
+                bool opened = true, printerOpened = true;
+                var shown = PosFolder.Answering(() => { opened = display.OpenDevice("Display9"); printerOpened = new PosPrinter().OpenDevice("Printer9"); });
                 Assert.False(opened);
-                Assert.Equal("Device 'Display9' does not exist. Please check your configuration", Assert.Single(shown));
+                Assert.False(printerOpened);
+                Assert.Equal(new[] { "Device 'Display9' does not exist. Please check your configuration",
+                    "Device 'Printer9' does not exist. Please check your configuration" }, shown);
             }
         }
 
@@ -138,13 +140,14 @@ namespace Tests.DynamicRetail
                 keyLock.KeyPositionChangedEventHandler += (s, p) => { lock (events) events.Add(s + ":" + p); };
                 Assert.True(keyLock.OpenDevice("Lock1"));
                 Assert.True(keyLock.IsElectronic);
-                int session = keyLock.Register(0);
+                int first = keyLock.Register(0), session = keyLock.Register(0);
                 dir.Input("Lock1", "position 2");
                 dir.Input("Lock1", "key 0A1B");
                 Assert.True(PosFolder.WaitFor(() => events.Count == 2));
                 Assert.Equal(new[] { session + ":2", session + ":2" }, events);
                 Assert.Equal("0A1B", keyLock.ElectronicKeyValue);
                 keyLock.Unregister(session);
+                keyLock.Unregister(first);
                 dir.Input("Lock1", "position 3");
                 Assert.True(PosFolder.WaitFor(() => keyLock.Position == 3));
                 Assert.False(PosFolder.WaitFor(() => events.Count > 2, 300));
@@ -164,11 +167,11 @@ namespace Tests.DynamicRetail
                 int first = scanner.Register(0), second = scanner.Register(0);
                 Assert.Equal(first + 1, second);
                 dir.Input("Scanner1", "scan 4001234567890");
-                Assert.True(PosFolder.WaitFor(() => events.Count == 2));
+                Assert.True(PosFolder.WaitFor(() => events.Count == 1));
                 scanner.Unregister(second);
                 dir.Input("Scanner1", "scan 42");
-                Assert.True(PosFolder.WaitFor(() => events.Count == 4));
-                Assert.Equal(new[] { second + ":4001234567890", second + ":4001234567890", first + ":42", first + ":42" }, events);
+                Assert.True(PosFolder.WaitFor(() => events.Count == 2));
+                Assert.Equal(new[] { second + ":4001234567890", first + ":42" }, events);
                 scanner.CloseDevice();
             }
         }
@@ -204,11 +207,12 @@ namespace Tests.DynamicRetail
                 var events = new List<string>();
                 card.DataReceivedEventHandler += (s, d) => { lock (events) events.Add(s + ":" + d); };
                 Assert.True(card.OpenDevice("Card1"));
+                card.Register(0);
                 int session = card.Register(0);
                 dir.Input("Card1", "card Kunde 4711");
                 Assert.True(PosFolder.WaitFor(() => events.Count == 1));
-                Assert.Equal(session + ":Kunde 4711", events[0]);
                 Assert.True(card.WriteData("Bonus 12"));
+                Assert.Equal(new[] { session + ":Kunde 4711" }, events);
                 Assert.Equal("WriteData StoreData: Bonus 12", dir.Output("Card1").Last());
                 card.CloseDevice();
             }
