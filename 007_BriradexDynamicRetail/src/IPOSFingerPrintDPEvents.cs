@@ -17,7 +17,7 @@ namespace Briradex.DynamicRetail {
      InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IPOSFingerPrintDPEvents {
         [ComVisible(true), DispId(71)]
-        void Enrolled(string finger);
+        void Enrolled(string userID, string finger);
         /// <summary>
         /// userID is one of the ids supplied earlier through AddTemplate or Enroll.
         /// </summary>
