@@ -359,7 +359,6 @@ namespace Briradex.DynamicRetail.Signature
                 EventLog.WriteEventLogError("", 0, 768, e.GetType().ToString() + "\n" + e.Message + "\n" + e.StackTrace);
                 LastErrorCode = "";
                 LastErrorText = e.Message;
-                _sessionId = "";
             }
 
             return _sessionId;

@@ -110,15 +110,16 @@ namespace Tests.Signature
         public void J40_RegistersReportsAndChecksAReceiptAtFinanzOnline()
         {
             string serial = Run("sh.ReadCard")[0].Split(';')[0], start = Start("KASSE-J40");
-            var r = Run(Bmf + "bmf.Login TID00001 BENUTZER1 PIN00001 true \"\" \"\"\n"
+            var r = Run(Bmf + "bmf.Login TID00001 BENUTZER1 PIN00001 true \"\" \"\"\nbmf.Login TID00001 BENUTZER1 PIN00001 true \"\" \"\"\nbmf.LastErrorText\n"
                 + $"bmf.SendRegistrierungSE {serial} AT1\nbmf.SendRegistrierungKasse KASSE-J40 \"Kasse J40\" {Key}\n"
                 + $"bmf.SendAusfallSE {serial} 2026-12-13T11:00:00 1\nbmf.SendWiederinbetriebnahmeSE {serial} 2026-12-13T12:00:00\n"
                 + $"bmf.SendBeleg {start}\nbmf.SendAusfallRegKasse KASSE-J40 2026-12-13T13:00:00 2\n"
                 + "bmf.SendWiederinbetriebnahmeKasse KASSE-J40 2026-12-13T14:00:00\nbmf.SendAusserbetriebnahmeRegKasse KASSE-J40 3\nbmf.Logout\n"
                 + "bmf.Login TID00001 BENUTZER1 falsch true \"\" \"\"\nbmf.LastErrorCode");
             Assert.Matches("^[0-9a-f]{32}$", r[0]);
-            Assert.All(r.Skip(1).Take(9), v => Assert.Equal("True", v));
-            Assert.Equal(new[] { "", "-4" }, r.Skip(10));
+            Assert.Equal(new[] { r[0], "Bereits angemeldet!!!" }, r.Skip(1).Take(2));
+            Assert.All(r.Skip(3).Take(9), v => Assert.Equal("True", v));
+            Assert.Equal(new[] { "", "-4" }, r.Skip(12));
         }
 
         [Fact]
