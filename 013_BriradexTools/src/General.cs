@@ -289,8 +289,8 @@ namespace Briradex.Tools
                     return String.Empty;
                 }
 
-                // The result is the extracted file's full path inside the archive's folder.
-                fileName = newDir + Path.DirectorySeparatorChar + ai.FileName;
+                // The result is the extracted file's path inside the archive's folder.
+                fileName = Path.Combine(newDir, ai.FileName);
             }
             return fileName;
         }
