@@ -5,6 +5,7 @@ using Briradex.DynamicMobile.ControlInfo;
 using System.ComponentModel;
 using System.Drawing;
 using ControlData = Briradex.DynamicMobile.ControlData;
+using Briradex.Tools;
 using EvreRex.TransparentControls;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;

@@ -6,3 +6,7 @@ namespace Briradex.DynamicMobile.Forms
 namespace Briradex.DynamicMobile.ThirdPartyControls
 {
 }
+
+namespace Briradex.Tools
+{
+}

@@ -4,6 +4,7 @@ using Briradex.DynamicMobile.ControlInfo;
 using System.Globalization;
 using System.Drawing;
 using EvreRex.TransparentControls;
+using Briradex.Tools;
 using Briradex.DynamicMobile.Controls;
 using Briradex.DynamicMobile;
 

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Globalization;
 using EvreRex.TransparentControls;
 using EvreRex.Common.Layout;
+using Briradex.Tools;
 
 namespace Briradex.DynamicMobile.Controls
 {

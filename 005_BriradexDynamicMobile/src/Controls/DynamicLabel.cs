@@ -5,6 +5,7 @@ using System.Drawing;
 using EvreRex.TransparentControls;
 using EvreRex.Common.TextRenderer;
 using EvreRex.Common.Layout;
+using Briradex.Tools;
 using Briradex.DynamicMobile.Controls;
 using Briradex.DynamicMobile;
 

@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using Briradex.DynamicMobile.ControlInfo;
 using System.Drawing;
+using Briradex.Tools;
 
 namespace Briradex.DynamicMobile.Controls
 {
