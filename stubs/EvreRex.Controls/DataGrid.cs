@@ -118,14 +118,12 @@ namespace EvreRex.DataGrid
             // Its own binding context, so that rows can be bound before the grid is placed on a form.
             BindingContext = new BindingContext();
             BackColor = Color.White;
-            SelectionBackColor = SystemColors.Highlight;
         }
 
         public int Radius { get; set; }
         public DataGridBar Header { get; private set; }
         public DataGridBar Footer { get; private set; }
         public Collection<DataGridTableStyle> TableStyles { get; private set; }
-        public Color SelectionBackColor { get; set; }
 
         public object DataSource
         {
@@ -284,8 +282,7 @@ namespace EvreRex.DataGrid
                 int y = area.Top + i * RowHeight;
                 bool current = row == _Manager.Position;
                 if (current)
-                    using (var brush = new SolidBrush(SelectionBackColor))
-                        g.FillRectangle(brush, 0, y, Width, RowHeight);
+                    g.FillRectangle(SystemBrushes.Highlight, 0, y, Width, RowHeight);
                 object item = _Manager.List[row];
                 x = 0;
                 foreach (DataGridTextColumn column in columns)

@@ -6,16 +6,10 @@ namespace EvreRex.MessageBox
 {
     public static class MessageBoxModal
     {
-        /// <summary>Gets whether Init has run.</summary>
-        public static bool Initialized { get; private set; }
-
-        /// <summary>Prepares the modal message boxes; repeated calls do nothing more.</summary>
+        /// <summary>Prepares the modal message boxes.</summary>
         public static void Init()
         {
-            if (Initialized)
-                return;
             Application.EnableVisualStyles();
-            Initialized = true;
         }
     }
 }

@@ -335,8 +335,6 @@ namespace EvreRex.TransparentControls
         private Alignment _ImageAlignment = Alignment.MiddleLeft;
         private Alignment _TextAlignment = Alignment.MiddleLeft;
 
-        public event EventHandler CheckedChanged;
-
         public TCheckBox()
         {
             SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.Selectable | ControlStyles.UserPaint
@@ -352,8 +350,6 @@ namespace EvreRex.TransparentControls
                     return;
                 _Checked = value;
                 Invalidate();
-                if (CheckedChanged != null)
-                    CheckedChanged(this, EventArgs.Empty);
             }
         }
 

@@ -94,8 +94,8 @@ namespace Microsoft.PointOfService
             AssertEnabled();
             if ((station == PrinterStation.Journal && !CapJrnPresent) || (station == PrinterStation.Slip && !CapSlpPresent))
                 throw new PosControlException("The printer has no " + station + " station", ErrorCode.Illegal);
-            if (Flag("CoverOpen", false)) throw new PosControlException("The printer cover is open", ErrorCode.Extended, 201);
-            if (station == PrinterStation.Receipt && Flag("RecEmpty", false)) throw new PosControlException("The receipt paper is empty", ErrorCode.Extended, 203);
+            if (Flag("CoverOpen", false)) throw new PosControlException("The printer cover is open", ErrorCode.Extended);
+            if (station == PrinterStation.Receipt && Flag("RecEmpty", false)) throw new PosControlException("The receipt paper is empty", ErrorCode.Extended);
         }
 
         void Output(PrinterStation station, string data, bool buffered)
@@ -235,13 +235,12 @@ namespace Microsoft.PointOfService
     {
         public bool DecodeData { get; set; }
         public byte[] ScanData { get; private set; }
-        public byte[] ScanDataLabel { get; private set; }
 
         protected override bool OnInput(string command, string argument)
         {
             if (!command.Equals("scan", StringComparison.OrdinalIgnoreCase)) return base.OnInput(command, argument);
             byte[] data = Encoding.ASCII.GetBytes(argument.Trim());
-            QueueData(() => { ScanData = data; ScanDataLabel = DecodeData ? data : new byte[0]; });
+            QueueData(() => { ScanData = data; });
             return true;
         }
     }

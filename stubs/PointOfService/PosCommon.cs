@@ -27,12 +27,9 @@ namespace Microsoft.PointOfService
     public class PosControlException : PosException
     {
         public ErrorCode ErrorCode { get; private set; }
-        public int ErrorCodeExtended { get; private set; }
-        public PosControlException(string message, ErrorCode errorCode) : this(message, errorCode, 0) { }
-        public PosControlException(string message, ErrorCode errorCode, int errorCodeExtended) : base(message)
+        public PosControlException(string message, ErrorCode errorCode) : base(message)
         {
             ErrorCode = errorCode;
-            ErrorCodeExtended = errorCodeExtended;
         }
     }
 
@@ -104,7 +101,6 @@ namespace Microsoft.PointOfService
         public bool Claimed { get; private set; }
         public bool FreezeEvents { get; set; }
         public string DeviceName { get { return Option("DeviceName", info.ServiceObjectName + " (" + info.Description + ")"); } }
-        public string DeviceDescription { get { return info.Description; } }
         public string CheckHealthText { get; private set; }
         public bool CapCompareFirmwareVersion { get { return true; } }
         public bool CapUpdateFirmware { get { return true; } }

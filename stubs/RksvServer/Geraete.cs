@@ -51,8 +51,7 @@ namespace RksvServer
         public JObject ZertifikatJson() => new JObject
         {
             ["Signaturzertifikat"] = Convert.ToBase64String(Zertifikat.GetEncoded()),
-            ["Zertifizierungsstellen"] = new JArray(Convert.ToBase64String(Aussteller.GetEncoded())),
-            ["ZertifikatsseriennummerHex"] = SerienNr
+            ["Zertifizierungsstellen"] = new JArray(Convert.ToBase64String(Aussteller.GetEncoded()))
         };
     }
 

@@ -66,14 +66,6 @@ short EPS48_InitProt(short port, short baud)
 	return NO_ERROR;
 }
 
-short EPS48_InitProt_USB(void)
-{
-	if (started)
-		return E_PROT_ALREADY_STARTED;
-	initialised = 1;
-	return NO_ERROR;
-}
-
 /* The work directory (where the driver keeps its FIFO buffers) comes without a terminating null. */
 short EPS48_InitProtEx(short port, short baud, const char *work_dir, short len)
 {
