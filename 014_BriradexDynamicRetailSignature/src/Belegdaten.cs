@@ -6,13 +6,13 @@ using System.Text;
 namespace Briradex.DynamicRetail.Signature
 {
     /// <summary>
-    /// Daten eines Belegs nach der Registrierkassensicherheitsverordnung (Algorithmus R1):
-    /// Beträge, Umsatzzähler, Verkettung zum vorigen Beleg und die signierte Darstellung.
+    /// Data of a Beleg under the Registrierkassensicherheitsverordnung (algorithm R1): amounts,
+    /// Umsatzzähler, chaining to the previous Beleg and the signed form.
     /// </summary>
     public class Belegdaten
     {
         /// <summary>
-        /// Status des Signaturwerts eines Belegs.
+        /// Status of the Signaturwert of a Beleg.
         /// </summary>
         public enum SignatureStatus
         {
@@ -22,19 +22,19 @@ namespace Briradex.DynamicRetail.Signature
             Ausgefallen
         }
 
-        /// <summary>Signaturwert eines Belegs bei ausgefallener Signaturerstellungseinheit.</summary>
+        /// <summary>Signaturwert of a Beleg made while the Signaturerstellungseinheit has failed.</summary>
         internal const string SignaturAusgefallen = "Sicherheitseinrichtung ausgefallen";
 
-        /// <summary>Umsatzzählerfeld eines Trainingsbelegs (BASE64 von "TRA").</summary>
+        /// <summary>Umsatzzähler field of a Trainingsbeleg (BASE64 of "TRA").</summary>
         internal const string Trainingsbuchung = "VFJB";
 
         /// <summary>
-        /// Neuer Beleg, der an den vorigen signierten Beleg anschließt.
+        /// New Beleg that follows the previous signed Beleg.
         /// </summary>
-        /// <param name="vorigerBeleg">vorheriger signierter Beleg (JWS-Kompaktdarstellung)</param>
-        /// <param name="aesKey">AES-Verschlüsselungsschlüssel der Kasse (B_Key) in BASE64.</param>
-        /// <param name="belegNummer">Fortlaufende Belegnummer.</param>
-        /// <param name="datumUhrzeit">Datum / Uhrzeit im Format yyyy-MM-ddTHH:mm:ss</param>
+        /// <param name="vorigerBeleg">previous signed Beleg (JWS compact serialization)</param>
+        /// <param name="aesKey">AES key of the Kasse (B_Key) in BASE64.</param>
+        /// <param name="belegNummer">Consecutive Belegnummer.</param>
+        /// <param name="datumUhrzeit">Date / time in the format yyyy-MM-ddTHH:mm:ss</param>
         public Belegdaten(string vorigerBeleg, string aesKey, string belegNummer, string datumUhrzeit,
             double betragNormal, double betragErm1, double betragErm2, double betragNull, double betragBesonders)
         {
@@ -47,19 +47,19 @@ namespace Briradex.DynamicRetail.Signature
         }
 
         /// <summary>
-        /// Setzt die fünf Bruttobeträge.
+        /// Sets the five gross amounts.
         /// </summary>
-        /// <param name="umsatzZaehlen">false für einen Trainingsbeleg: die Beträge gehen nicht in den Umsatzzähler ein.</param>
+        /// <param name="umsatzZaehlen">false for a Trainingsbeleg: the amounts are not added to the Umsatzzähler.</param>
         public void SetzeBetraege(bool umsatzZaehlen, double betragNormal, double betragErm1, double betragErm2, double betragNull, double betragBesonders)
         {
             UmsatzZaehlen = umsatzZaehlen;
             Betraege = new double[] { betragNormal, betragErm1, betragErm2, betragNull, betragBesonders };
         }
 
-        /// <summary>Signierter Beleg in der JWS-Kompaktdarstellung.</summary>
+        /// <summary>Signed Beleg in the JWS compact serialization.</summary>
         public string SignedDocumentData { get; internal set; }
 
-        /// <summary>Stand des Umsatzzählers, AES-256-ICM verschlüsselt, in BASE64.</summary>
+        /// <summary>Umsatzzähler value, AES-256-ICM encrypted, in BASE64.</summary>
         public string StandUmsatzZaehlerAES256ICM { get; internal set; }
 
         public string ZertifikatsdienstAnbieter { get; internal set; }
@@ -76,20 +76,20 @@ namespace Briradex.DynamicRetail.Signature
         internal double[] Betraege { get; private set; }
         internal bool UmsatzZaehlen { get; private set; }
 
-        /// <summary>Stand des Umsatzzählers nach diesem Beleg in Cent.</summary>
+        /// <summary>Umsatzzähler value after this Beleg in cents.</summary>
         internal long Umsatzzaehler { get; set; }
 
-        /// <summary>Summe der Beträge in Cent.</summary>
+        /// <summary>Sum of the amounts in cents.</summary>
         internal long SummeCent
         {
             get { return Betraege.Sum(b => (long)Math.Round(b * 100, MidpointRounding.AwayFromZero)); }
         }
 
         /// <summary>
-        /// Verschlüsselt den Umsatzzähler (8 Bytes, Big-Endian) mit dem AES-Schlüssel der Kasse,
-        /// oder setzt die Kennung des Trainingsbelegs.
+        /// Encrypts the Umsatzzähler (8 bytes, big-endian) with the AES key of the Kasse, or sets
+        /// the mark of a Trainingsbeleg.
         /// </summary>
-        internal void SetzeUmsatzzaehler(long stand)
+        internal void SetUmsatzzaehler(long stand)
         {
             Umsatzzaehler = stand;
             if (!UmsatzZaehlen)
@@ -100,15 +100,15 @@ namespace Briradex.DynamicRetail.Signature
             byte[] wert = BitConverter.GetBytes(stand);
             if (BitConverter.IsLittleEndian)
                 Array.Reverse(wert);
-            StandUmsatzZaehlerAES256ICM = Convert.ToBase64String(Jws.AesIcm(Jws.AesSchluessel(AesKey), KassenId, BelegNummer, wert));
+            StandUmsatzZaehlerAES256ICM = Convert.ToBase64String(Jws.AesIcm(Jws.DecodeAesSchluessel(AesKey), KassenId, BelegNummer, wert));
         }
 
         /// <summary>
-        /// Entschlüsselt den Umsatzzähler eines Belegs (Zweierkomplement, Big-Endian).
+        /// Decrypts the Umsatzzähler of a Beleg (two's complement, big-endian).
         /// </summary>
-        internal static long LeseUmsatzzaehler(string aesKey, string kassenId, string belegNummer, string feld)
+        internal static long ReadUmsatzzaehler(string aesKey, string kassenId, string belegNummer, string feld)
         {
-            byte[] wert = Jws.AesIcm(Jws.AesSchluessel(aesKey), kassenId, belegNummer, Convert.FromBase64String(feld));
+            byte[] wert = Jws.AesIcm(Jws.DecodeAesSchluessel(aesKey), kassenId, belegNummer, Convert.FromBase64String(feld));
             long stand = (wert[0] & 0x80) != 0 ? -1 : 0;
             foreach (byte b in wert)
                 stand = (stand << 8) | b;
@@ -116,9 +116,9 @@ namespace Briradex.DynamicRetail.Signature
         }
 
         /// <summary>
-        /// Maschinenlesbarer Code ohne Signaturwert (Nutzdaten der Signatur).
+        /// Maschinenlesbarer Code without the Signaturwert (the payload of the signature).
         /// </summary>
-        internal string MaschinenlesbarerCode(string sigVorigerBeleg)
+        internal string GetMaschinenlesbarerCode(string sigVorigerBeleg)
         {
             DateTime.ParseExact(DatumUhrzeit, "yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture);
             if (string.IsNullOrEmpty(KassenId) || KassenId.Contains("_") || string.IsNullOrEmpty(BelegNummer) || BelegNummer.Contains("_"))
@@ -129,27 +129,27 @@ namespace Briradex.DynamicRetail.Signature
         }
 
         /// <summary>
-        /// QR-Code-Darstellung: maschinenlesbarer Code und Signaturwert in BASE64.
+        /// QR code form: maschinenlesbarer Code and Signaturwert in BASE64.
         /// </summary>
         public static string GetQrCodeData(string signedDocumentData)
         {
             string payload;
             byte[] signatur;
-            Jws.Zerlege(signedDocumentData, out payload, out signatur);
-            Jws.Felder(payload);
+            Jws.Split(signedDocumentData, out payload, out signatur);
+            Jws.GetFelder(payload);
             return payload + "_" + Convert.ToBase64String(signatur);
         }
 
         /// <summary>
-        /// OCR-Darstellung: wie die QR-Code-Darstellung, Umsatzzähler, Verkettungswert und
-        /// Signaturwert jedoch in BASE32.
+        /// OCR form: as the QR code form, but with Umsatzzähler, Verkettungswert and Signaturwert
+        /// in BASE32.
         /// </summary>
         public static string GetOcrCodeData(string signedDocumentData)
         {
             string payload;
             byte[] signatur;
-            Jws.Zerlege(signedDocumentData, out payload, out signatur);
-            string[] felder = Jws.Felder(payload);
+            Jws.Split(signedDocumentData, out payload, out signatur);
+            string[] felder = Jws.GetFelder(payload);
             felder[10] = Jws.Base32Encode(Convert.FromBase64String(felder[10]));
             felder[12] = Jws.Base32Encode(Convert.FromBase64String(felder[12]));
             return string.Join("_", felder) + "_" + Jws.Base32Encode(signatur);

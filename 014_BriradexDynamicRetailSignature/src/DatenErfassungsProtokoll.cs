@@ -7,15 +7,15 @@ using Newtonsoft.Json.Linq;
 namespace Briradex.DynamicRetail.Signature
 {
     /// <summary>
-    /// Datenerfassungsprotokoll (DEP) im Exportformat der RKSV: Beleggruppen je Signaturzertifikat.
+    /// Datenerfassungsprotokoll (DEP) in the RKSV export format: one Beleggruppe per Signaturzertifikat.
     /// </summary>
     public class DatenErfassungsProtokoll
     {
         public List<Beleggruppe> Beleggruppen { get; } = new List<Beleggruppe>();
 
         /// <summary>
-        /// Exportformat: {"Belege-Gruppe":[{"Signaturzertifikat", "Zertifizierungsstellen", "Belege-kompakt"}]},
-        /// Zertifikate als BASE64-kodiertes DER.
+        /// Export format: {"Belege-Gruppe":[{"Signaturzertifikat", "Zertifizierungsstellen", "Belege-kompakt"}]},
+        /// certificates as BASE64 encoded DER.
         /// </summary>
         public string GetSerializedData()
         {
@@ -31,7 +31,7 @@ namespace Briradex.DynamicRetail.Signature
             return dep.ToString(Formatting.Indented);
         }
 
-        /// <summary>Entfernt die PEM-Kopf- und Fußzeilen und Zeilenumbrüche.</summary>
+        /// <summary>Removes the PEM header and footer lines and the line breaks.</summary>
         private static string Der(string pem)
         {
             return string.Concat((pem ?? "").Split('\n').Select(z => z.Trim()).Where(z => !z.StartsWith("-----", StringComparison.Ordinal)));
@@ -39,7 +39,7 @@ namespace Briradex.DynamicRetail.Signature
     }
 
     /// <summary>
-    /// Belege, die mit einem Signaturzertifikat signiert wurden, mit den Zertifikaten der Zertifizierungsstellen.
+    /// Belege signed with one Signaturzertifikat, with the certificates of the Zertifizierungsstellen.
     /// </summary>
     public class Beleggruppe
     {

@@ -5,12 +5,12 @@ using System.Text;
 namespace Briradex.DynamicRetail.Signature
 {
     /// <summary>
-    /// Kodierungen der RKSV-Belegdaten: JWS-Kompaktdarstellung (ES256), BASE64-URL, BASE32 und
-    /// die Hilfswerte Verkettungswert und AES-256-ICM.
+    /// Encodings of the RKSV Belegdaten: JWS compact serialization (ES256), BASE64-URL, BASE32 and
+    /// the helper values Verkettungswert and AES-256-ICM.
     /// </summary>
     internal static class Jws
     {
-        /// <summary>BASE64-URL von {"alg":"ES256"}.</summary>
+        /// <summary>BASE64-URL of {"alg":"ES256"}.</summary>
         public const string Header = "eyJhbGciOiJFUzI1NiJ9";
 
         public static string Base64UrlEncode(byte[] data)
@@ -47,10 +47,10 @@ namespace Briradex.DynamicRetail.Signature
         }
 
         /// <summary>
-        /// Zerlegt die kompakte JWS-Darstellung in Signatureingabe, Nutzdaten (maschinenlesbarer
-        /// Code) und Signaturwert.
+        /// Splits the JWS compact serialization into Signatureingabe, payload (maschinenlesbarer
+        /// Code) and Signaturwert.
         /// </summary>
-        public static string Zerlege(string jws, out string payload, out byte[] signatur)
+        public static string Split(string jws, out string payload, out byte[] signatur)
         {
             string[] teile = (jws ?? "").Trim().Split('.');
             if (teile.Length != 3 || teile[0] != Header)
@@ -61,9 +61,9 @@ namespace Briradex.DynamicRetail.Signature
         }
 
         /// <summary>
-        /// Zerlegt den maschinenlesbaren Code in seine 13 Felder (Feld 0 ist leer, Feld 1 "R1-ATx").
+        /// Splits the maschinenlesbarer Code into its 13 fields (field 0 is empty, field 1 "R1-ATx").
         /// </summary>
-        public static string[] Felder(string payload)
+        public static string[] GetFelder(string payload)
         {
             string[] felder = payload.Split('_');
             if (felder.Length != 13 || felder[0] != "" || !felder[1].StartsWith("R1-", StringComparison.Ordinal))
@@ -72,9 +72,9 @@ namespace Briradex.DynamicRetail.Signature
         }
 
         /// <summary>
-        /// Verkettungswert: die ersten 8 Bytes des SHA-256-Werts, BASE64-kodiert.
+        /// Verkettungswert: the first 8 bytes of the SHA-256 hash, BASE64 encoded.
         /// </summary>
-        public static string Verkettungswert(string text)
+        public static string CalcVerkettungswert(string text)
         {
             using (SHA256 sha = SHA256.Create())
             {
@@ -84,8 +84,8 @@ namespace Briradex.DynamicRetail.Signature
         }
 
         /// <summary>
-        /// AES-256 im ICM-Modus: IV sind die ersten 16 Bytes von SHA-256(Kassen-ID + Belegnummer).
-        /// Ver- und Entschlüsselung sind dieselbe Operation.
+        /// AES-256 in ICM mode: the IV is the first 16 bytes of SHA-256(Kassen-ID + Belegnummer).
+        /// Encryption and decryption are the same operation.
         /// </summary>
         public static byte[] AesIcm(byte[] key, string kassenId, string belegNummer, byte[] daten)
         {
@@ -103,7 +103,7 @@ namespace Briradex.DynamicRetail.Signature
             }
         }
 
-        public static byte[] AesSchluessel(string base64AesKey)
+        public static byte[] DecodeAesSchluessel(string base64AesKey)
         {
             byte[] key;
             try { key = Convert.FromBase64String(base64AesKey ?? ""); }

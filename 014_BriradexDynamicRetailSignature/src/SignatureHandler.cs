@@ -9,9 +9,9 @@ using Org.BouncyCastle.X509;
 namespace Briradex.DynamicRetail.Signature
 {
     /// <summary>
-    /// Signiert Belege nach der Registrierkassensicherheitsverordnung (R1: ES256, SHA-256,
-    /// AES-256-ICM) mit der gewählten Signaturerstellungseinheit. Ohne gewählte Verbindung wird
-    /// die Signaturkarte im Kartenleser (Einstellung Kartenleser) verwendet.
+    /// Signs Belege under the Registrierkassensicherheitsverordnung (R1: ES256, SHA-256,
+    /// AES-256-ICM) with the chosen Signaturerstellungseinheit. Without a chosen connection the
+    /// Signaturkarte in the card reader (setting Kartenleser) is used.
     /// </summary>
     public static class SignatureHandler
     {
@@ -31,23 +31,23 @@ namespace Briradex.DynamicRetail.Signature
             }
         }
 
-        /// <summary>Signaturzertifikat der Signaturerstellungseinheit im PEM-Format.</summary>
+        /// <summary>Signaturzertifikat of the Signaturerstellungseinheit in PEM format.</summary>
         public static string SigningCertificate
         {
             get
             {
                 try { return Pem(Einheit.Zertifikat); }
-                catch (Exception e) { return Fehler(e, ""); }
+                catch (Exception e) { return SetError(e, ""); }
             }
         }
 
-        /// <summary>Zertifikat der Zertifizierungsstelle im PEM-Format.</summary>
+        /// <summary>Certificate of the Zertifizierungsstelle in PEM format.</summary>
         public static string IssuerCertificate
         {
             get
             {
                 try { return Einheit.Aussteller.Count == 0 ? "" : Pem(Einheit.Aussteller[0]); }
-                catch (Exception e) { return Fehler(e, ""); }
+                catch (Exception e) { return SetError(e, ""); }
             }
         }
 
@@ -55,28 +55,28 @@ namespace Briradex.DynamicRetail.Signature
         {
             LastErrorText = "";
             if (_einheit != null)
-                _einheit.Zuruecksetzen();
+                _einheit.Reset();
             return true;
         }
 
         public static bool CreateTcpEndpoint(string ipAddress, int portNumber)
         {
-            return Verbinde(new NetzwerkHsmTcp(ipAddress, portNumber));
+            return Connect(new NetzwerkHsmTcp(ipAddress, portNumber));
         }
 
         public static bool CreateHttpEndpoint(string ipAddress, int portNumber)
         {
-            return Verbinde(new NetzwerkHsmHttp(ipAddress, portNumber) { Proxy = _proxy });
+            return Connect(new NetzwerkHsmHttp(ipAddress, portNumber) { Proxy = _proxy });
         }
 
         public static bool CreateATrustOnlineEndpoint(string username, string password, string address)
         {
-            return Verbinde(new ATrustOnline(username, password, address) { Proxy = _proxy });
+            return Connect(new ATrustOnline(username, password, address) { Proxy = _proxy });
         }
 
         /// <summary>
-        /// Web-Proxy für die HTTP-Verbindungen zur Signaturerstellungseinheit; gilt für die
-        /// danach aufgebauten Verbindungen.
+        /// Web proxy for the HTTP connections to the Signaturerstellungseinheit; applies to the
+        /// connections made after it.
         /// </summary>
         public static void CreateWebProxy(string server, string user, string password, string domain)
         {
@@ -86,17 +86,17 @@ namespace Briradex.DynamicRetail.Signature
         }
 
         /// <summary>
-        /// Liefert Seriennummer des Signaturzertifikats und Zertifizierungsdiensteanbieter
-        /// ("Seriennummer;ZDA"), bei einem Fehler eine leere Zeichenkette.
+        /// Returns the serial number of the Signaturzertifikat and the Zertifizierungsdiensteanbieter
+        /// ("Seriennummer;ZDA"), on an error an empty string.
         /// </summary>
         public static string ReadCard()
         {
             try { return Einheit.SerienNr + ";" + Einheit.ZdaId; }
-            catch (Exception e) { return Fehler(e, ""); }
+            catch (Exception e) { return SetError(e, ""); }
         }
 
         /// <summary>
-        /// Signiert den Startbeleg einer Kasse: Beträge und Umsatzzähler 0, verkettet mit der Kassen-ID.
+        /// Signs the Startbeleg of a Kasse: amounts and Umsatzzähler 0, chained to the Kassen-ID.
         /// </summary>
         public static Belegdaten SignStartBeleg(string kassenId, string aesKey, string zertSerienNr, string zdAnbieter, string belegNr, string datumUhrzeit)
         {
@@ -106,19 +106,19 @@ namespace Briradex.DynamicRetail.Signature
                 beleg.KassenId = kassenId;
                 beleg.ZertifikatsSerienNr = zertSerienNr;
                 beleg.ZertifikatsdienstAnbieter = zdAnbieter;
-                beleg.SetzeUmsatzzaehler(0);
-                Signiere(beleg, Jws.Verkettungswert(kassenId));
+                beleg.SetUmsatzzaehler(0);
+                SignBeleg(beleg, Jws.CalcVerkettungswert(kassenId));
             }
             catch (Exception e)
             {
-                Fehler(e, beleg);
+                SetError(e, beleg);
             }
             return beleg;
         }
 
         /// <summary>
-        /// Signiert einen Beleg, der an den vorigen Beleg (beleg.VorigerBeleg) anschließt: Kassen-ID
-        /// und Umsatzzähler kommen aus dem vorigen Beleg, die Verkettung ist dessen Hashwert.
+        /// Signs a Beleg that follows the previous Beleg (beleg.VorigerBeleg): Kassen-ID and
+        /// Umsatzzähler come from the previous Beleg, the chaining is its hash.
         /// </summary>
         public static Belegdaten SignDocument(Belegdaten beleg)
         {
@@ -126,15 +126,15 @@ namespace Briradex.DynamicRetail.Signature
             {
                 string payload;
                 byte[] signatur;
-                Jws.Zerlege(beleg.VorigerBeleg, out payload, out signatur);
-                string[] felder = Jws.Felder(payload);
+                Jws.Split(beleg.VorigerBeleg, out payload, out signatur);
+                string[] felder = Jws.GetFelder(payload);
                 beleg.KassenId = felder[2];
                 long stand;
                 if (felder[10] != Belegdaten.Trainingsbuchung)
-                    stand = Belegdaten.LeseUmsatzzaehler(beleg.AesKey, felder[2], felder[3], felder[10]);
+                    stand = Belegdaten.ReadUmsatzzaehler(beleg.AesKey, felder[2], felder[3], felder[10]);
                 else if (!_umsatzzaehler.TryGetValue(felder[2], out stand))
                     throw new InvalidOperationException("Der Umsatzzähler vor dem Trainingsbeleg " + felder[3] + " ist nicht bekannt.");
-                beleg.SetzeUmsatzzaehler(beleg.UmsatzZaehlen ? stand + beleg.SummeCent : stand);
+                beleg.SetUmsatzzaehler(beleg.UmsatzZaehlen ? stand + beleg.SummeCent : stand);
                 try
                 {
                     beleg.ZertifikatsSerienNr = Einheit.SerienNr;
@@ -145,17 +145,17 @@ namespace Briradex.DynamicRetail.Signature
                     beleg.ZertifikatsSerienNr = felder[11];
                     beleg.ZertifikatsdienstAnbieter = felder[1].Substring(3);
                 }
-                Signiere(beleg, Jws.Verkettungswert(beleg.VorigerBeleg.Trim()));
+                SignBeleg(beleg, Jws.CalcVerkettungswert(beleg.VorigerBeleg.Trim()));
             }
             catch (Exception e)
             {
-                Fehler(e, beleg);
+                SetError(e, beleg);
             }
             return beleg;
         }
 
         /// <summary>
-        /// Prüft den Signaturwert eines Belegs mit dem Signaturzertifikat der Signaturerstellungseinheit.
+        /// Verifies the Signaturwert of a Beleg with the Signaturzertifikat of the Signaturerstellungseinheit.
         /// </summary>
         public static bool VerifySignature(string signedDocumentData)
         {
@@ -163,13 +163,13 @@ namespace Briradex.DynamicRetail.Signature
             {
                 string payload;
                 byte[] signatur;
-                string eingabe = Jws.Zerlege(signedDocumentData, out payload, out signatur);
-                string[] felder = Jws.Felder(payload);
+                string eingabe = Jws.Split(signedDocumentData, out payload, out signatur);
+                string[] felder = Jws.GetFelder(payload);
                 if (Encoding.UTF8.GetString(signatur) == Belegdaten.SignaturAusgefallen)
                     throw new InvalidOperationException("Der Beleg wurde bei ausgefallener Sicherheitseinrichtung erstellt.");
                 if (!string.Equals(felder[11], Einheit.SerienNr, StringComparison.OrdinalIgnoreCase))
                     throw new InvalidOperationException("Der Beleg ist mit dem Zertifikat " + felder[11] + " signiert, nicht mit " + Einheit.SerienNr + ".");
-                if (!Pruefe(Einheit.Zertifikat, eingabe, signatur))
+                if (!VerifySignaturwert(Einheit.Zertifikat, eingabe, signatur))
                     throw new InvalidOperationException("Der Signaturwert des Belegs ist ungültig.");
                 return true;
             }
@@ -180,20 +180,20 @@ namespace Briradex.DynamicRetail.Signature
             }
         }
 
-        private static void Signiere(Belegdaten beleg, string sigVorigerBeleg)
+        private static void SignBeleg(Belegdaten beleg, string sigVorigerBeleg)
         {
-            string eingabe = Jws.Header + "." + Jws.Base64UrlEncode(Encoding.UTF8.GetBytes(beleg.MaschinenlesbarerCode(sigVorigerBeleg)));
+            string eingabe = Jws.Header + "." + Jws.Base64UrlEncode(Encoding.UTF8.GetBytes(beleg.GetMaschinenlesbarerCode(sigVorigerBeleg)));
             byte[] signatur;
             try
             {
-                signatur = Einheit.Signiere(eingabe);
-                beleg.SignatureValid = Pruefe(Einheit.Zertifikat, eingabe, signatur) ? Belegdaten.SignatureStatus.Valid : Belegdaten.SignatureStatus.Invalid;
+                signatur = Einheit.Sign(eingabe);
+                beleg.SignatureValid = VerifySignaturwert(Einheit.Zertifikat, eingabe, signatur) ? Belegdaten.SignatureStatus.Valid : Belegdaten.SignatureStatus.Invalid;
                 if (beleg.SignatureValid == Belegdaten.SignatureStatus.Invalid)
                     LastErrorText = "Der Signaturwert der Signaturerstellungseinheit ist ungültig.";
             }
             catch (Exception e)
             {
-                // Ausfall der Signaturerstellungseinheit: der Beleg trägt den Hinweis statt der Signatur.
+                // The Signaturerstellungseinheit has failed: the Beleg carries the notice instead of the signature.
                 EventLog.WriteEventLogError("", 0, 910, e);
                 LastErrorText = e.Message;
                 signatur = Encoding.UTF8.GetBytes(Belegdaten.SignaturAusgefallen);
@@ -203,7 +203,7 @@ namespace Briradex.DynamicRetail.Signature
             _umsatzzaehler[beleg.KassenId] = beleg.Umsatzzaehler;
         }
 
-        private static bool Pruefe(X509Certificate zertifikat, string eingabe, byte[] signatur)
+        private static bool VerifySignaturwert(X509Certificate zertifikat, string eingabe, byte[] signatur)
         {
             ISigner signer = SignerUtilities.GetSigner("SHA-256withPLAIN-ECDSA");
             signer.Init(false, zertifikat.GetPublicKey());
@@ -212,7 +212,7 @@ namespace Briradex.DynamicRetail.Signature
             return signer.VerifySignature(signatur);
         }
 
-        private static bool Verbinde(Signatureinheit einheit)
+        private static bool Connect(Signatureinheit einheit)
         {
             _einheit = einheit;
             try
@@ -222,7 +222,7 @@ namespace Briradex.DynamicRetail.Signature
             }
             catch (Exception e)
             {
-                Fehler(e, "");
+                SetError(e, "");
                 return false;
             }
         }
@@ -233,16 +233,16 @@ namespace Briradex.DynamicRetail.Signature
             return "-----BEGIN CERTIFICATE-----\n" + base64.Replace("\r\n", "\n") + "\n-----END CERTIFICATE-----";
         }
 
-        private static string Fehler(Exception e, string ergebnis)
+        private static string SetError(Exception e, string ergebnis)
         {
             EventLog.WriteEventLogError("", 0, 911, e);
             LastErrorText = e.Message;
             return ergebnis;
         }
 
-        private static void Fehler(Exception e, Belegdaten beleg)
+        private static void SetError(Exception e, Belegdaten beleg)
         {
-            Fehler(e, "");
+            SetError(e, "");
             beleg.SignedDocumentData = "";
             beleg.SignatureValid = Belegdaten.SignatureStatus.NichtSigniert;
         }

@@ -12,8 +12,8 @@ using Org.BouncyCastle.X509;
 namespace Briradex.DynamicRetail.Signature
 {
     /// <summary>
-    /// Signaturerstellungseinheit (Signaturkarte, Netzwerk-HSM, A-Trust Online): liefert das
-    /// Signaturzertifikat samt Zertifizierungsstellen und signiert die JWS-Signatureingabe (ES256).
+    /// Signaturerstellungseinheit (Signaturkarte, Netzwerk-HSM, A-Trust Online): supplies the
+    /// Signaturzertifikat with its Zertifizierungsstellen and signs the JWS Signatureingabe (ES256).
     /// </summary>
     internal abstract class Signatureinheit
     {
@@ -27,7 +27,7 @@ namespace Briradex.DynamicRetail.Signature
                 if (_zertifikat == null)
                 {
                     List<byte[]> aussteller;
-                    byte[] zertifikat = LadeZertifikate(out aussteller);
+                    byte[] zertifikat = LoadZertifikate(out aussteller);
                     X509CertificateParser parser = new X509CertificateParser();
                     _aussteller = aussteller.Select(a => parser.ReadCertificate(a)).ToList();
                     _zertifikat = parser.ReadCertificate(zertifikat);
@@ -41,15 +41,15 @@ namespace Briradex.DynamicRetail.Signature
             get { return Zertifikat == null ? null : _aussteller; }
         }
 
-        /// <summary>Seriennummer des Signaturzertifikats (hexadezimal).</summary>
+        /// <summary>Serial number of the Signaturzertifikat (hexadecimal).</summary>
         public string SerienNr
         {
             get { return Zertifikat.SerialNumber.ToString(16).ToUpperInvariant(); }
         }
 
         /// <summary>
-        /// Kennung des Zertifizierungsdiensteanbieters nach dem Aussteller des Zertifikats
-        /// (AT0 für ein Zertifikat ohne Zertifizierungsdiensteanbieter).
+        /// Id of the Zertifizierungsdiensteanbieter, taken from the issuer of the certificate
+        /// (AT0 for a certificate without a Zertifizierungsdiensteanbieter).
         /// </summary>
         public virtual string ZdaId
         {
@@ -63,25 +63,25 @@ namespace Briradex.DynamicRetail.Signature
             }
         }
 
-        public void Zuruecksetzen()
+        public void Reset()
         {
             _zertifikat = null;
         }
 
-        /// <summary>Liefert das Signaturzertifikat (DER) und die Zertifikate der Aussteller.</summary>
-        protected abstract byte[] LadeZertifikate(out List<byte[]> aussteller);
+        /// <summary>Returns the Signaturzertifikat (DER) and the certificates of its issuers.</summary>
+        protected abstract byte[] LoadZertifikate(out List<byte[]> aussteller);
 
-        /// <summary>Signiert die Signatureingabe; Ergebnis ist der ES256-Signaturwert (R || S, 64 Bytes).</summary>
-        public abstract byte[] Signiere(string signatureingabe);
+        /// <summary>Signs the Signatureingabe; the result is the ES256 Signaturwert (R || S, 64 bytes).</summary>
+        public abstract byte[] Sign(string signatureingabe);
 
-        protected static List<byte[]> Zertifikate(JToken liste)
+        protected static List<byte[]> DecodeZertifikate(JToken liste)
         {
             return liste == null ? new List<byte[]>() : liste.Select(z => Convert.FromBase64String((string)z)).ToList();
         }
     }
 
     /// <summary>
-    /// Signaturkarte in einem Kartenleser im Netz: APDUs mit zwei Bytes Längenangabe über TCP.
+    /// Signaturkarte in a network card reader: APDUs with a two-byte length over TCP.
     /// </summary>
     internal class Signaturkarte : Signatureinheit
     {
@@ -92,34 +92,34 @@ namespace Briradex.DynamicRetail.Signature
             _leser = leser;
         }
 
-        protected override byte[] LadeZertifikate(out List<byte[]> aussteller)
+        protected override byte[] LoadZertifikate(out List<byte[]> aussteller)
         {
-            using (TcpClient client = Verbinde())
+            using (TcpClient client = Connect())
             {
                 NetworkStream stream = client.GetStream();
-                byte[] zertifikat = LeseDatei(stream, 0xC000);
-                aussteller = new List<byte[]> { LeseDatei(stream, 0xC001) };
+                byte[] zertifikat = ReadFile(stream, 0xC000);
+                aussteller = new List<byte[]> { ReadFile(stream, 0xC001) };
                 return zertifikat;
             }
         }
 
-        public override byte[] Signiere(string signatureingabe)
+        public override byte[] Sign(string signatureingabe)
         {
             byte[] hash;
             using (SHA256 sha = SHA256.Create())
                 hash = sha.ComputeHash(Encoding.ASCII.GetBytes(signatureingabe));
-            using (TcpClient client = Verbinde())
+            using (TcpClient client = Connect())
             {
-                // PERFORM SECURITY OPERATION: COMPUTE DIGITAL SIGNATURE über den Hashwert
+                // PERFORM SECURITY OPERATION: COMPUTE DIGITAL SIGNATURE over the hash
                 byte[] apdu = new byte[] { 0x00, 0x2A, 0x9E, 0x9A, 0x20 }.Concat(hash).Concat(new byte[] { 0x00 }).ToArray();
-                byte[] signatur = Sende(client.GetStream(), apdu);
+                byte[] signatur = Send(client.GetStream(), apdu);
                 if (signatur.Length != 64)
                     throw new IOException("Signaturkarte: ungültiger Signaturwert.");
                 return signatur;
             }
         }
 
-        private TcpClient Verbinde()
+        private TcpClient Connect()
         {
             int trenner = _leser.LastIndexOf(':');
             TcpClient client = new TcpClient();
@@ -129,27 +129,27 @@ namespace Briradex.DynamicRetail.Signature
             return client;
         }
 
-        private static byte[] LeseDatei(NetworkStream stream, int dateiId)
+        private static byte[] ReadFile(NetworkStream stream, int dateiId)
         {
-            // SELECT FILE (EF) und READ BINARY in Blöcken zu 256 Bytes
-            Sende(stream, new byte[] { 0x00, 0xA4, 0x02, 0x0C, 0x02, (byte)(dateiId >> 8), (byte)dateiId });
+            // SELECT FILE (EF) and READ BINARY in blocks of 256 bytes
+            Send(stream, new byte[] { 0x00, 0xA4, 0x02, 0x0C, 0x02, (byte)(dateiId >> 8), (byte)dateiId });
             MemoryStream inhalt = new MemoryStream();
             byte[] block;
             do
             {
                 int offset = (int)inhalt.Length;
-                block = Sende(stream, new byte[] { 0x00, 0xB0, (byte)(offset >> 8), (byte)offset, 0x00 });
+                block = Send(stream, new byte[] { 0x00, 0xB0, (byte)(offset >> 8), (byte)offset, 0x00 });
                 inhalt.Write(block, 0, block.Length);
             } while (block.Length == 256);
             return inhalt.ToArray();
         }
 
-        private static byte[] Sende(NetworkStream stream, byte[] apdu)
+        private static byte[] Send(NetworkStream stream, byte[] apdu)
         {
             stream.Write(new byte[] { (byte)(apdu.Length >> 8), (byte)apdu.Length }, 0, 2);
             stream.Write(apdu, 0, apdu.Length);
-            byte[] laenge = Lese(stream, 2);
-            byte[] antwort = Lese(stream, (laenge[0] << 8) | laenge[1]);
+            byte[] laenge = Read(stream, 2);
+            byte[] antwort = Read(stream, (laenge[0] << 8) | laenge[1]);
             if (antwort.Length < 2)
                 throw new IOException("Signaturkarte: keine Antwort.");
             int sw = (antwort[antwort.Length - 2] << 8) | antwort[antwort.Length - 1];
@@ -158,7 +158,7 @@ namespace Briradex.DynamicRetail.Signature
             return antwort.Take(antwort.Length - 2).ToArray();
         }
 
-        private static byte[] Lese(NetworkStream stream, int anzahl)
+        private static byte[] Read(NetworkStream stream, int anzahl)
         {
             byte[] puffer = new byte[anzahl];
             int gelesen = 0;
@@ -174,7 +174,7 @@ namespace Briradex.DynamicRetail.Signature
     }
 
     /// <summary>
-    /// Netzwerk-HSM über TCP: je Anfrage eine JSON-Zeile, je Antwort eine JSON-Zeile.
+    /// Netzwerk-HSM over TCP: one JSON line per request, one JSON line per response.
     /// </summary>
     internal class NetzwerkHsmTcp : Signatureinheit
     {
@@ -187,20 +187,20 @@ namespace Briradex.DynamicRetail.Signature
             _port = port;
         }
 
-        protected override byte[] LadeZertifikate(out List<byte[]> aussteller)
+        protected override byte[] LoadZertifikate(out List<byte[]> aussteller)
         {
-            JObject antwort = Anfrage(new JObject { ["Befehl"] = "Zertifikat" });
-            aussteller = Zertifikate(antwort["Zertifizierungsstellen"]);
+            JObject antwort = SendRequest(new JObject { ["Befehl"] = "Zertifikat" });
+            aussteller = DecodeZertifikate(antwort["Zertifizierungsstellen"]);
             return Convert.FromBase64String((string)antwort["Signaturzertifikat"]);
         }
 
-        public override byte[] Signiere(string signatureingabe)
+        public override byte[] Sign(string signatureingabe)
         {
-            JObject antwort = Anfrage(new JObject { ["Befehl"] = "Signatur", ["Daten"] = signatureingabe });
+            JObject antwort = SendRequest(new JObject { ["Befehl"] = "Signatur", ["Daten"] = signatureingabe });
             return Jws.Base64UrlDecode((string)antwort["Signatur"]);
         }
 
-        private JObject Anfrage(JObject anfrage)
+        private JObject SendRequest(JObject anfrage)
         {
             using (TcpClient client = new TcpClient())
             {
@@ -214,19 +214,19 @@ namespace Briradex.DynamicRetail.Signature
                 string zeile = new StreamReader(stream, Encoding.UTF8).ReadLine();
                 if (zeile == null)
                     throw new IOException("HSM: keine Antwort.");
-                return HttpSignatureinheit.Pruefe(JObject.Parse(zeile));
+                return HttpSignatureinheit.CheckResponse(JObject.Parse(zeile));
             }
         }
     }
 
     /// <summary>
-    /// Gemeinsame Teile der über HTTP erreichbaren Signaturerstellungseinheiten.
+    /// Common parts of the Signaturerstellungseinheiten reached over HTTP.
     /// </summary>
     internal abstract class HttpSignatureinheit : Signatureinheit
     {
         public WebProxy Proxy { get; set; }
 
-        protected JObject Anfrage(string url, JObject inhalt)
+        protected JObject SendRequest(string url, JObject inhalt)
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
             request.Timeout = 10000;
@@ -244,7 +244,7 @@ namespace Briradex.DynamicRetail.Signature
             {
                 using (WebResponse response = request.GetResponse())
                 using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
-                    return Pruefe(JObject.Parse(reader.ReadToEnd()));
+                    return CheckResponse(JObject.Parse(reader.ReadToEnd()));
             }
             catch (WebException e) when (e.Response != null)
             {
@@ -253,7 +253,7 @@ namespace Briradex.DynamicRetail.Signature
             }
         }
 
-        internal static JObject Pruefe(JObject antwort)
+        internal static JObject CheckResponse(JObject antwort)
         {
             if (antwort["Fehler"] != null)
                 throw new IOException((string)antwort["Fehler"]);
@@ -262,7 +262,7 @@ namespace Briradex.DynamicRetail.Signature
     }
 
     /// <summary>
-    /// Netzwerk-HSM über HTTP: GET Zertifikat, POST Signatur.
+    /// Netzwerk-HSM over HTTP: GET Zertifikat, POST Signatur.
     /// </summary>
     internal class NetzwerkHsmHttp : HttpSignatureinheit
     {
@@ -273,22 +273,22 @@ namespace Briradex.DynamicRetail.Signature
             _url = "http://" + adresse + ":" + port + "/";
         }
 
-        protected override byte[] LadeZertifikate(out List<byte[]> aussteller)
+        protected override byte[] LoadZertifikate(out List<byte[]> aussteller)
         {
-            JObject antwort = Anfrage(_url + "Zertifikat", null);
-            aussteller = Zertifikate(antwort["Zertifizierungsstellen"]);
+            JObject antwort = SendRequest(_url + "Zertifikat", null);
+            aussteller = DecodeZertifikate(antwort["Zertifizierungsstellen"]);
             return Convert.FromBase64String((string)antwort["Signaturzertifikat"]);
         }
 
-        public override byte[] Signiere(string signatureingabe)
+        public override byte[] Sign(string signatureingabe)
         {
-            JObject antwort = Anfrage(_url + "Signatur", new JObject { ["Daten"] = signatureingabe });
+            JObject antwort = SendRequest(_url + "Signatur", new JObject { ["Daten"] = signatureingabe });
             return Jws.Base64UrlDecode((string)antwort["Signatur"]);
         }
     }
 
     /// <summary>
-    /// A-Trust Online (a.sign RK Online, REST): Zertifikat und JWS-Signatur je Benutzer.
+    /// A-Trust Online (a.sign RK Online, REST): Zertifikat and JWS signature per user.
     /// </summary>
     internal class ATrustOnline : HttpSignatureinheit
     {
@@ -308,18 +308,18 @@ namespace Briradex.DynamicRetail.Signature
             get { return "AT1"; }
         }
 
-        protected override byte[] LadeZertifikate(out List<byte[]> aussteller)
+        protected override byte[] LoadZertifikate(out List<byte[]> aussteller)
         {
-            JObject antwort = Anfrage(_url + "Certificate", null);
-            aussteller = Zertifikate(antwort["Zertifizierungsstellen"]);
+            JObject antwort = SendRequest(_url + "Certificate", null);
+            aussteller = DecodeZertifikate(antwort["Zertifizierungsstellen"]);
             return Convert.FromBase64String((string)antwort["Signaturzertifikat"]);
         }
 
-        public override byte[] Signiere(string signatureingabe)
+        public override byte[] Sign(string signatureingabe)
         {
-            // Der Dienst bildet die JWS selbst aus den Nutzdaten; sie muss dieselbe Signatureingabe ergeben.
+            // The service builds the JWS itself from the payload; it must give the same Signatureingabe.
             string payload = Encoding.UTF8.GetString(Jws.Base64UrlDecode(signatureingabe.Substring(signatureingabe.IndexOf('.') + 1)));
-            JObject antwort = Anfrage(_url + "Sign/JWS", new JObject { ["password"] = _passwort, ["jws_payload"] = payload });
+            JObject antwort = SendRequest(_url + "Sign/JWS", new JObject { ["password"] = _passwort, ["jws_payload"] = payload });
             string jws = (string)antwort["result"] ?? "";
             int ende = jws.LastIndexOf('.');
             if (ende < 0 || jws.Substring(0, ende) != signatureingabe)
