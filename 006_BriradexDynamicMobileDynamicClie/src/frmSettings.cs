@@ -352,7 +352,7 @@ namespace Briradex.DynamicMobile.DynamicClient
             this.comboBoxCompany.Radius = 3;
             this.comboBoxCompany.Size = new System.Drawing.Size(225, 22);
             this.comboBoxCompany.TabIndex = 10;
-            this.comboBoxCompany.Validated += new System.EventHandler(this.comboBoxCompany_SelectedItemChanged);
+            this.comboBoxCompany.SelectedItemChanged += new System.EventHandler(this.comboBoxCompany_SelectedItemChanged);
             // 
             // comboBoxLanguage
             // 
@@ -716,6 +716,12 @@ namespace Briradex.DynamicMobile.DynamicClient
             this.txtBoxReceiveTimeout.Focus();
             this.comboBoxTheme.Focus();
 
+            // A settings password made only of '*' characters is treated as unchanged, so the
+            // stored password is left alone. Any other non-empty text replaces it.
+            string m_SettingsPasswd = this.txtBoxSettingsPasswd.Text;
+            if (!String.IsNullOrEmpty(m_SettingsPasswd.Trim('*')))
+                this.m_settings.Password = this.txtBoxSettingsPasswd.Text;
+
             // DialogResult is set before Save, so the caller sees OK even if Save throws.
             DialogResult = System.Windows.Forms.DialogResult.OK;
             this.m_settings.Save();
@@ -739,12 +745,6 @@ namespace Briradex.DynamicMobile.DynamicClient
             comboBoxLanguage.DisplayMember = "EnglishName";
             comboBoxLanguage.ValueMember = "LCID";
             comboBoxLanguage.DataSource = Settings.Cultures;
-
-            // A settings password made only of '*' characters is treated as unchanged, so the
-            // stored password is left alone. Any other non-empty text replaces it.
-            string m_SettingsPasswd = this.txtBoxSettingsPasswd.Text;
-            if (!String.IsNullOrEmpty(m_SettingsPasswd.Trim('*')))
-                this.m_settings.Password = this.txtBoxSettingsPasswd.Text;
 
             Binding b;
 
@@ -1038,9 +1038,8 @@ namespace Briradex.DynamicMobile.DynamicClient
         }
 
         /// <summary>
-        /// Wired to Validated, so this runs when focus leaves the company combo. SelectedValue that
-        /// is not a string gives a null company name. Applications are reloaded for the chosen
-        /// company.
+        /// SelectedValue that is not a string gives a null company name. Applications are reloaded
+        /// for the chosen company.
         /// </summary>
         private void comboBoxCompany_SelectedItemChanged(object sender, EventArgs e)
         {
@@ -1074,11 +1073,18 @@ namespace Briradex.DynamicMobile.DynamicClient
         }
 
         /// <summary>
-        /// An empty string is passed as the configuration argument to DownloadConfig.
+        /// An empty string is passed as the configuration argument to DownloadConfig. The focus
+        /// moves to the tab control first, so that the box edited last writes its value (see
+        /// btnSave_Click); the bindings are read again to show the downloaded values.
         /// </summary>
         private void menuItemQuickConfig_Click(object sender, EventArgs e)
         {
+            this.tabControl1.Focus();
             this.m_settings.DownloadConfig("");
+            foreach (Control page in this.tabControl1.Controls)
+                foreach (Control c in page.Controls)
+                    foreach (Binding b in c.DataBindings)
+                        b.ReadValue();
         }
 
 
