@@ -151,15 +151,14 @@ namespace Briradex.DynamicMobile
             }
         }
         /// <summary>
-        /// Keys.Return and Keys.Enter are the same value. A single Return press therefore raises
-        /// Navigate twice: on key down as Return, and on key up as Enter.
+        /// Only Tab: Return navigates on key down (IsNavigationKey), so that one Return press
+        /// raises Navigate once.
         /// </summary>
         public static bool IsEnterKey(Keys keyData)
         {
             switch (keyData)
             {
-                case Keys.Tab:
-                case Keys.Return: return true;
+                case Keys.Tab: return true;
                 default: return false;
             }
         }
@@ -234,8 +233,7 @@ namespace Briradex.DynamicMobile
         }
 
         /// <summary>
-        /// Both Tab and Return are reported as Keys.Enter, so Navigate handlers cannot tell them
-        /// apart on key up.
+        /// Tab is reported as Keys.Enter on key up.
         /// </summary>
         protected override void OnKeyUp(KeyEventArgs e)
         {

@@ -771,6 +771,7 @@ namespace Briradex.DynamicMobile
                 else
                 {
                     MobileControlDataInfo controlInfo = record.GetControl(mci.Id);
+                    XmlControls[mci.Id].DataSequenceId = info.SequenceId;
                     if (controlInfo != null)
                     {
                         // Value source and selection lists are replaced before the value is
@@ -800,11 +801,9 @@ namespace Briradex.DynamicMobile
                     }
                     else
                     {
-                        // Fields missing from the response are cleared and tagged with its
-                        // sequence id.
+                        // Fields missing from the response are cleared.
                         XmlControls[mci.Id].Value = null;
                         XmlControls[mci.Id].ValueSource = Briradex.DynamicMobile.ControlInfo.ValueSource.Empty;
-                        XmlControls[mci.Id].DataSequenceId = info.SequenceId;
                     }
                 }
             }

@@ -156,8 +156,16 @@ namespace Briradex.DynamicMobile.Controls
             // Minimum and Maximum are set before Value because NumericUpDown throws
             // ArgumentOutOfRangeException when Value falls outside the current range. For example,
             // moving from a range of 0 to 10 to a range of 100 to 200 with a value of 150 works
-            // only in this order. DecimalPlaces is set last and changes only the display.
-            set { this._TextBox.Minimum = value.Minimum; this._TextBox.Maximum = value.Maximum; this._TextBox.Value = value.Value; this._TextBox.DecimalPlaces = value.DecimalPlaces; }
+            // only in this order. DecimalPlaces is set last and changes only the display. Each is
+            // set only when it differs: after an assignment that leaves the text as it is, Mono's
+            // NumericUpDown does not count the next typing as an edit.
+            set
+            {
+                if (this._TextBox.Minimum != value.Minimum) this._TextBox.Minimum = value.Minimum;
+                if (this._TextBox.Maximum != value.Maximum) this._TextBox.Maximum = value.Maximum;
+                if (this._TextBox.Value != value.Value) this._TextBox.Value = value.Value;
+                if (this._TextBox.DecimalPlaces != value.DecimalPlaces) this._TextBox.DecimalPlaces = value.DecimalPlaces;
+            }
         }
 
         /// <summary>

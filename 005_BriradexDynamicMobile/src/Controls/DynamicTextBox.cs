@@ -277,8 +277,9 @@ namespace Briradex.DynamicMobile.Controls
 
         private void TextBoxKeyDown(object sender, KeyEventArgs e)
         {
-            // Tab and Return ask CallNavigate to move on, and its result decides whether the key
-            // counts as handled. This control's KeyDown is raised either way.
+            // Tab asks CallNavigate to move on, and its result decides whether the key counts as
+            // handled. This control's KeyDown, which navigates on arrows and Return, is raised
+            // either way.
             if (IsEnterKey(e.KeyData))
                 e.Handled = CallNavigate(new NavigateEventArgs(e.KeyData, this.DataSequenceId));
 
@@ -286,11 +287,10 @@ namespace Briradex.DynamicMobile.Controls
         }
         private void TextBoxKeyPress(object sender, KeyPressEventArgs e)
         {
-            // Character 13 is a carriage return. It is reported as a Return key-down on this
-            // control and marked handled, so the box does not insert it.
+            // Character 13 is a carriage return. Its key-down has navigated already; it is marked
+            // handled, so the box does not insert it.
             if (e.KeyChar == 13)
             {
-                this.OnKeyDown(new KeyEventArgs(Keys.Return));
                 e.Handled = true;
             }
             else
