@@ -17,6 +17,7 @@ namespace Briradex.DynamicMobile.DynamicClient
         private readonly Settings settings = new Settings();
         private ServerConnection connection;
         private MobileAppPanel app;
+        private readonly NavigationToolBar toolBar = new NavigationToolBar();
 
         /// <summary>
         /// Only Windows CE devices have a soft input panel.
@@ -33,6 +34,11 @@ namespace Briradex.DynamicMobile.DynamicClient
             this.Menu = new MainMenu();
             this.Menu.MenuItems.Add("Settings", (sender, e) => ShowSettings());
             this.Menu.MenuItems.Add("Exit", (sender, e) => Close());
+            // Paging of the application's lists: the buttons are shown as the form allows.
+            toolBar.GripStyle = ToolStripGripStyle.Hidden;
+            toolBar.Dock = DockStyle.Bottom;
+            toolBar.ItemClicked += (sender, e) => app.ClickToolBar(e.ClickedItem.Tag as string);
+            this.Controls.Add(toolBar);
         }
 
         /// <summary>
@@ -77,6 +83,7 @@ namespace Briradex.DynamicMobile.DynamicClient
                 app = new MobileAppPanel(connection.GetApplication(settings.CompanyName, settings.DeviceId), settings.DeviceId, theme);
                 app.OnSendBack += AppSendBack;
                 app.OnRequestCloseApp += (sender, e) => Close();
+                app.OnEnableNavigation += (sender, e) => toolBar.NavigationEnabled = e.Navigation;
                 this.Controls.Add(app);
                 app.RefreshContent();
             }
