@@ -93,8 +93,9 @@ namespace Tests.DynamicClient
 
         // J07: with no settings the main window opens the settings; server, port, service and user
         // entered, Connect loads the companies and the chosen company's applications from the
-        // server, OK saves; after a restart the settings are kept. QuickConfig fills in the rest
-        // from the server for a device that knows only the server.
+        // server, OK saves (with the settings password); after a restart the settings are kept.
+        // QuickConfig fills in the rest from the server for a device that knows only the server,
+        // the dialog shows it and OK keeps it.
         [Fact]
         public void SettingsFormConnectsSavesAndQuickConfigures()
         {
@@ -113,12 +114,12 @@ namespace Tests.DynamicClient
                 Type(form, "txtBoxPort", server.Port.ToString());
                 Type(form, "txtBoxServiceName", "DynamicsNAV");
                 Type(form, "txtBoxUserName", "MOBIL1");
+                Type(form, "txtBoxSettingsPasswd", "geheim");
                 Click(Get<Control>(form, "btnConnect"));
             }, () => true);
             var company = Get<ComboBox>(form, "comboBoxCompany");
             Assert.Equal(new object[] { "CRONUS AG", "Demo GmbH" }, company.Items.Cast<object>());
             company.SelectedIndex = 1;
-            Run(() => typeof(Control).GetMethod("OnValidated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(company, new object[] { EventArgs.Empty }), () => true);
             Assert.Equal(new object[] { "LAGER" }, Get<ComboBox>(form, "comboBoxApplication").Items.Cast<object>());
             Run(Get<MenuItem>(form, "menuItem2").PerformClick, () => File.Exists(file));
             form.Dispose();
@@ -127,14 +128,20 @@ namespace Tests.DynamicClient
             Assert.True(restarted.ConnectionSettingsComplete);
             Assert.Equal(server.Port, restarted.ServerPort);
             Assert.Equal("Demo GmbH", restarted.CompanyName);
+            Assert.Equal("geheim", restarted.Password);
 
             File.Delete(file);
             var quick = Connected("");
             quick.DeviceId = "HT-07";
             using (var quickForm = new frmSettings(quick))
+            {
                 Run(() => { quickForm.Show(); Get<MenuItem>(quickForm, "menuItemQuickConfig").PerformClick(); }, () => true);
+                Assert.Equal("HT-07", Get<Control>(quickForm, "txtBoxUserName").Text);
+                Run(Get<MenuItem>(quickForm, "menuItem2").PerformClick, () => true);
+            }
             Assert.Empty(dialogs);
             Assert.True(quick.ConnectionSettingsComplete);
+            Assert.Equal("CRONUS AG", quick.CompanyName);
             Assert.Equal("HT-07", new Settings().CredentialsUserName);
             Assert.Equal("CRONUS AG", new Settings().CompanyName);
         }
@@ -185,7 +192,10 @@ namespace Tests.DynamicClient
                 var grid = (DynamicDataGrid)Field(app, "ITEMS");
                 Assert.True(grid.LookupMode);
                 Assert.Equal("ART-1001", grid.Position);
-                Run(() => app.ClickToolBar("NAV_NEXT"), () => grid.Position == "ART-1006");
+                var bar = main.Controls.OfType<NavigationToolBar>().Single();
+                var next = bar.Items.Cast<ToolStripItem>().Single(i => (string)i.Tag == "NAV_NEXT");
+                Assert.True(next.Available && next.Enabled);
+                Run(() => typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bar, new object[] { new ToolStripItemClickedEventArgs(next) }), () => grid.Position == "ART-1006");
                 Assert.Equal(1, grid.PageNo);
                 Run(() => Click(grid.Controls.OfType<DynamicButton>().First(b => b.Visible)), () => Field(app, "NO").Parent.Visible);
                 Assert.Equal("ART-1006", Field(app, "NO").Value);

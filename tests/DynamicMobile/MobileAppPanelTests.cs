@@ -23,7 +23,8 @@ namespace Tests.DynamicMobile
   </Fields></Record>";
 
         // J08: the definition builds every control type, UpdateForm fills them, an edited field and
-        // a submit raise OnSendBack with the changed values only, in XML the server reads.
+        // a submit raise OnSendBack with the changed values only, in XML the server reads; a
+        // quantity typed after a second, unchanged answer is sent as typed.
         [Fact]
         public void BuildsFillsAndSubmitsForm()
         {
@@ -42,7 +43,9 @@ namespace Tests.DynamicMobile
                 Assert.Equal("Details", app.Control<DynamicLinkLabel>("LL").Text);
                 Assert.Equal(70, app.Control<DynamicPictureBox>("IM").Image.Length);
 
+                app.Update(CardData);
                 app.Control<DynamicTextBox>("T1").Text = "xyz";
+                app.Control<DynamicNumericUpDown>("N1").TextBox.Text = "7";
                 var ok = app.Control<DynamicButton>("OK");
                 app.Form.ActiveControl = ok;
                 app.App.ProcessNavigationEvent(ok, new Briradex.DynamicMobile.NavigateEventArgs(Keys.Return, 1));
@@ -52,6 +55,7 @@ namespace Tests.DynamicMobile
                 Assert.Equal(SendBackReason.Submit, sent.Reason);
                 Assert.Equal("OK", sent.Form.SentByControl);
                 Assert.Equal("xyz", app.SentField("T1").Value);
+                Assert.Equal(7m, app.SentField("N1").Value);
                 Assert.Null(app.SentField("CB"));
                 string xml = MobileApp.Xml(sent.Form);
                 Assert.Contains("SentByCommand=\"Submit\"", xml);
@@ -111,8 +115,9 @@ namespace Tests.DynamicMobile
             }
         }
 
-        // Arrow keys move to the nearest field in their direction; Enter in an edited text box sends
-        // it for validation, in an unedited one moves on; a scan box left holds its code upper-cased.
+        // Arrow keys move to the nearest field in their direction, also from a field the answer
+        // filled; Enter in an edited text box sends it for validation, in an unedited one moves on;
+        // a scan box left holds its code upper-cased.
         [Fact]
         public void NavigatesAndValidatesOnEnter()
         {
@@ -121,7 +126,7 @@ namespace Tests.DynamicMobile
                 app.Update(CardData);
                 var text = app.Control<DynamicTextBox>("T1");
                 app.Form.ActiveControl = text;
-                app.App.ProcessNavigationEvent(text, new Briradex.DynamicMobile.NavigateEventArgs(Keys.Down, 1));
+                app.App.ProcessNavigationEvent(text, new Briradex.DynamicMobile.NavigateEventArgs(Keys.Down, text.DataSequenceId));
                 var scan = app.Control<DynamicTextBox>("S1");
                 Assert.Same(scan, app.Form.ActiveControl);
                 MobileApp.Pump();
