@@ -82,15 +82,8 @@ namespace Briradex.DynamicRetail {
                 reqHttp.ContentType = "application/octet-stream";
                 fs = System.IO.File.OpenRead(localFileName);
                 reqHttp.ContentLength = fs.Length;
-                int buffLength = 2048;
-                byte[] buff = new byte[buffLength];
-                int contentLen;
                 System.IO.Stream strm = reqHttp.GetRequestStream();
-                contentLen = fs.Read(buff, 0, buffLength);
-                while ((contentLen != 0)) {
-                    strm.Write(buff, 0, contentLen);
-                    contentLen = fs.Read(buff, 0, buffLength);
-                }
+                fs.CopyTo(strm);
                 strm.Close();
                 // The server's answer tells whether it stored the file; an error status throws.
                 response = ((HttpWebResponse)(reqHttp.GetResponse()));
@@ -122,15 +115,8 @@ namespace Briradex.DynamicRetail {
                 reqHttp.Credentials = new NetworkCredential(UserName, Password);
                 response = ((HttpWebResponse)(reqHttp.GetResponse()));
                 Stream strm = response.GetResponseStream();
-                int bufferSize = 2048;
-                int readCount;
-                byte[] buffer = new byte[bufferSize];
                 FileStream fs = System.IO.File.Create(localFileName);
-                readCount = strm.Read(buffer, 0, bufferSize);
-                while ((readCount > 0)) {
-                    fs.Write(buffer, 0, readCount);
-                    readCount = strm.Read(buffer, 0, bufferSize);
-                }
+                strm.CopyTo(fs);
                 strm.Close();
                 fs.Close();
                 return true;
