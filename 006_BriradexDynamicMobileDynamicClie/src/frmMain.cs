@@ -85,6 +85,7 @@ namespace Briradex.DynamicMobile.DynamicClient
                 app.OnRequestCloseApp += (sender, e) => Close();
                 app.OnEnableNavigation += (sender, e) => toolBar.NavigationEnabled = e.Navigation;
                 this.Controls.Add(app);
+                app.BringToFront();
                 app.RefreshContent();
             }
             catch (Exception ex)

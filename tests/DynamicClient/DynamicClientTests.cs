@@ -171,9 +171,9 @@ namespace Tests.DynamicClient
         }
 
         // J07/J08/J09 end to end: the main window gets the company's application from the server and
-        // runs it: a button opens the card, assist edit opens the list as a lookup, paging turns the
-        // page, OK takes the line back into the card, a rule gives an error, a delete is confirmed,
-        // log-off closes the window.
+        // runs it above the paging bar: a button opens the card (its buttons stay in place), assist
+        // edit opens the list as a lookup, paging turns the page, OK takes the line back into the
+        // card, a rule gives an error, a delete is confirmed, log-off closes the window.
         [Fact]
         public void MainWindowRunsTheServersApplication()
         {
@@ -188,11 +188,13 @@ namespace Tests.DynamicClient
                 Assert.Equal("Benutzer MOBIL1, Gerät HT-07", Field(app, "USER").Value);
 
                 Run(() => Click(Field(app, "CARD")), () => Field(app, "NO")?.Parent.Visible == true);
+                var bar = main.Controls.OfType<NavigationToolBar>().Single();
+                Assert.Equal(bar.Top, app.Bottom);
+                var save = Field(app, "SAVE").Bounds;
                 Run(() => Field(app, "NO").CallAssistEditClick(Field(app, "NO"), EventArgs.Empty), () => Field(app, "ITEMS")?.Parent.Visible == true);
                 var grid = (DynamicDataGrid)Field(app, "ITEMS");
                 Assert.True(grid.LookupMode);
                 Assert.Equal("ART-1001", grid.Position);
-                var bar = main.Controls.OfType<NavigationToolBar>().Single();
                 var next = bar.Items.Cast<ToolStripItem>().Single(i => (string)i.Tag == "NAV_NEXT");
                 Assert.True(next.Available && next.Enabled);
                 Run(() => typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bar, new object[] { new ToolStripItemClickedEventArgs(next) }), () => grid.Position == "ART-1006");
@@ -200,6 +202,7 @@ namespace Tests.DynamicClient
                 Run(() => Click(grid.Controls.OfType<DynamicButton>().First(b => b.Visible)), () => Field(app, "NO").Parent.Visible);
                 Assert.Equal("ART-1006", Field(app, "NO").Value);
                 Assert.Equal("Artikel 1006", Field(app, "NAME").Value);
+                Assert.Equal(save, Field(app, "SAVE").Bounds);
 
                 ((DynamicTextBox)Field(app, "NAME")).SetValue("", ValueSource.Empty);
                 Assert.Empty(dialogs);
