@@ -285,11 +285,12 @@ namespace Tests.DynamicRetailServices
 
         // J24 from the host: open, close, then open relative (hundredths of an inch on the foreground
         // window, the whole desktop in the user32 stand-in; at 96 dpi 1000 -> 38 - 2, 500 -> 19 - 2,
-        // 5080 -> 192 * 0.87 + 7, 2540 -> 96 * 0.87 + 7), hide, show and close.
+        // 5080 -> 192 * 0.87 + 7, 2540 -> 96 * 0.87 + 7), hide, show and close. Under Mono, ShowDialog
+        // walks the forms of all threads, so the closed keypad's thread is let end first.
         [Fact]
         public void KeyPadOpensRelativeFromTheHost()
         {
-            string output = HostRun.Script("create k Briradex.DynamicRetail.KeyPad\nk.OpenKeyPad 0 10 20 200 260\nwait 6000\nk.CloseKeyPad\n" +
+            string output = HostRun.Script("create k Briradex.DynamicRetail.KeyPad\nk.OpenKeyPad 0 10 20 200 260\nwait 6000\nk.CloseKeyPad\nwait 1000\n" +
                 "k.OpenKeyPadRelative 0 1000 500 5080 2540\nwait 8000\nk.Visible\nk.GetLastKeyPadDesktopBounds 0 0 0 0\n" +
                 "k.Visible = false\nk.Visible\nk.Visible = true\nk.Visible\nk.CloseKeyPad\nk.Visible\n");
             Assert.Contains("> k.Visible\n= True\n> k.GetLastKeyPadDesktopBounds 0 0 0 0\n  xPos = 36\n  yPos = 17\n  width = 174\n  height = 91\n", output);
