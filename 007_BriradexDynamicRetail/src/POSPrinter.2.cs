@@ -133,8 +133,8 @@ namespace Briradex.DynamicRetail
         }
 
         /// <summary>
-        /// The job is replaced only after PrintProcess returns, so queued lines are reset even when
-        /// PrintProcess caught a device error.
+        /// The job is replaced only after PrintProcess succeeded; after a device error it answers
+        /// false and the lines not printed stay queued.
         /// </summary>
         public bool Print(int LogoID, int Codepage)
         {
@@ -142,7 +142,10 @@ namespace Briradex.DynamicRetail
             {
                 printjob.PrintLogo = LogoID;
                 printjob.CodePage = Codepage;
-                PrintProcess(printjob);
+                if (PrintProcess(printjob) == false)
+                {
+                    return false;
+                }
                 printjob = new Printjob();
             }
             catch (System.Exception ex)
@@ -157,7 +160,7 @@ namespace Briradex.DynamicRetail
         /// Each station prints inside its own transaction, so its lines reach the paper together
         /// when the transaction returns to Normal.
         /// </summary>
-        private void PrintProcess(Object WhatToPrint)
+        private bool PrintProcess(Object WhatToPrint)
         {
             try
             {
@@ -234,11 +237,18 @@ namespace Briradex.DynamicRetail
                     // End transction
                     Printer.TransactionPrint(PrinterStation.Slip, PrinterTransactionControl.Normal);
                 }
+                return true;
             }
             catch (System.Exception ex)
             {
                 System.Windows.Forms.MessageBox.Show(ex.Message + "\n" + ex.StackTrace);
             }
+            // Cancels a transaction the error interrupted, with the lines it buffered
+            if ((Printer != null) && (Printer.Claimed == true))
+            {
+                Printer.ClearOutput();
+            }
+            return false;
         }
 
     }

@@ -83,21 +83,23 @@ namespace Briradex.DynamicRetail
         }
 
         /// <summary>
-        /// Only a claimed printer is cleared and closed; an unclaimed one is left open and reported
-        /// as success. PrintProcess releases the claim after each job, so after a normal print this
-        /// path returns without closing.
+        /// Every open printer is closed; only a claimed one has output to clear. PrintProcess
+        /// releases the claim after each job, so after a normal print there is none.
         /// </summary>
         public bool CloseDevice()
         {
             try
             {
-                if (!Printer.Claimed)
+                if (Printer.State == ControlState.Closed)
                 {
                     return true;
                 }
                 else
                 {
-                    Printer.ClearOutput();
+                    if (Printer.Claimed)
+                    {
+                        Printer.ClearOutput();
+                    }
                     Printer.Close();
                     return true;
                 }
@@ -172,6 +174,7 @@ namespace Briradex.DynamicRetail
             // reported empty.
             get
             {
+                bool claimed = (Printer != null) && Printer.Claimed;
                 try
                 {
                     if (DeviceReady)
@@ -188,6 +191,10 @@ namespace Briradex.DynamicRetail
                 }
                 catch(PosException)
                 { }
+                finally
+                {
+                    ReleaseAfterQuery(claimed);
+                }
                 return true;
             }
         }
@@ -201,6 +208,7 @@ namespace Briradex.DynamicRetail
             // only from a ready device that has a cover sensor.
             get
             {
+                bool claimed = (Printer != null) && Printer.Claimed;
                 try
                 {
                     if (DeviceReady)
@@ -212,6 +220,10 @@ namespace Briradex.DynamicRetail
                 {
                     return false;
                 }
+                finally
+                {
+                    ReleaseAfterQuery(claimed);
+                }
                 return false;
             }
         }
@@ -220,9 +232,27 @@ namespace Briradex.DynamicRetail
         {
             get
             {
-                // Requires the printer to be open and claimed. PrintProcess releases the claim
-                // after each job, so this is normally false between prints.
+                // Requires the printer to be open. PrintProcess releases the claim after each job,
+                // so between prints it is claimed and enabled here to read its sensors.
+                if ((Printer != null) && (Printer.State != ControlState.Closed) && !Printer.Claimed)
+                {
+                    Printer.Claim(50);
+                    Printer.DeviceEnabled = true;
+                }
                 return (Printer != null) && (Printer.State != ControlState.Closed) && (Printer.Claimed);
+            }
+        }
+
+        /// <summary>
+        /// Gives back a claim that DeviceReady took only for a status query, as PrintProcess does
+        /// after a job.
+        /// </summary>
+        private void ReleaseAfterQuery(bool claimed)
+        {
+            if (!claimed && (Printer != null) && Printer.Claimed)
+            {
+                Printer.DeviceEnabled = false;
+                Printer.Release();
             }
         }
 
@@ -239,10 +269,13 @@ namespace Briradex.DynamicRetail
                 // page. A value of 0 means no logo, and leaves the code page as it was.
                 printjob.PrintLogo = Math.Abs(logoId);
                 printjob.CodePage = Math.Abs(codePage);
-                // PrintProcess reports its own errors and does not rethrow them. Print therefore
-                // returns true and starts a new job even when printing failed.
-                PrintProcess(printjob);
-                // The job is replaced only after PrintProcess returns. If it throws, the buffered
+                // PrintProcess reports its own errors and then answers false; the lines it did not
+                // print remain for the next Print.
+                if (!PrintProcess(printjob))
+                {
+                    return false;
+                }
+                // The job is replaced only after PrintProcess succeeded. If it throws, the buffered
                 // lines remain for the next Print.
                 printjob = new Printjob();
             }
@@ -263,7 +296,7 @@ namespace Briradex.DynamicRetail
         /// Printing Method
         /// </summary>
         /// <param name="whatToPrint"></param>
-        private void PrintProcess(object whatToPrint)
+        private bool PrintProcess(object whatToPrint)
         {
             try
             {
@@ -344,6 +377,7 @@ namespace Briradex.DynamicRetail
                 Printer.ClearOutput();                                                      //clear remaining output
                 Printer.DeviceEnabled = false;
                 Printer.Release();
+                return true;
             }
             catch(PosException e)
             {
@@ -354,6 +388,13 @@ namespace Briradex.DynamicRetail
             {
                 General.ShowMessage(string.Format("{0}\n{1}", Resources.ErrorPrinting, e.Message));
             }
+            // A transaction the error interrupted is cancelled with the lines it buffered, so that
+            // they do not print with the next job.
+            if ((Printer != null) && Printer.Claimed)
+            {
+                Printer.ClearOutput();
+            }
+            return false;
         }
     }
 

@@ -36,6 +36,8 @@ namespace Tests.DynamicRetail
                 Assert.True(printer.Print(-3, 1252));
                 Assert.Equal(new[] { "CharacterSet 1252", "Receipt: ESCp\\030", "Receipt: Hello", "Receipt: ESC|bCESC|rATotal", "Receipt: ",
                     "CutPaper 90", "Journal: J", "Slip: S", "Disable", "Release" }, dir.Output("Printer1").Skip(3));
+                Assert.True(printer.CloseDevice());
+                Assert.Equal("Close", dir.Output("Printer1").Last());
             }
         }
 
@@ -54,21 +56,39 @@ namespace Tests.DynamicRetail
                 dir.Input("Printer1", "CoverOpen=true");
                 Assert.True(PosFolder.WaitFor(() => printer.CoverOpen));
                 Assert.False(printer.ReceiptPaperOK);
+                printer.AddReceiptLine("B");
+                bool printed = true;
+                Assert.Single(PosFolder.Answering(() => printed = printer.Print(0, 0)));
+                Assert.False(printed);
+                dir.Input("Printer1", "CoverOpen=false");
+                dir.Input("Printer1", "RecEmpty=false");
+                Assert.True(PosFolder.WaitFor(() => printer.ReceiptPaperOK));
+                Assert.True(printer.Print(0, 0));
+                Assert.Equal("Receipt: B", dir.Output("Printer1").Last());
                 printer.CloseDevice();
             }
         }
 
-        [Fact] // J14 error path: a print the device refuses is reported, the lines are not printed
+        [Fact] // J14 error path: the open cover is seen between prints; a print the device refuses is reported
+               // and answered false, and its lines print once the cover is closed
         public void PrintingWithTheCoverOpenShowsThePrintingError()
         {
             using (var dir = new PosFolder("PosPrinter;Printer1;;CoverOpen=true"))
             {
                 var printer = new PosPrinter();
                 Assert.True(printer.OpenDevice("Printer1"));
+                Assert.True(printer.CoverOpen);
+                Assert.Equal("Release", dir.Output("Printer1").Last());
                 printer.AddReceiptLine("Hello");
-                var shown = PosFolder.Answering(() => printer.Print(0, 0));
+                bool printed = true;
+                var shown = PosFolder.Answering(() => printed = printer.Print(0, 0));
+                Assert.False(printed);
                 Assert.Equal("Error printing\nThe printer cover is open", Assert.Single(shown));
                 Assert.DoesNotContain(dir.Output("Printer1"), l => l.Contains("Hello"));
+                dir.Input("Printer1", "CoverOpen=false");
+                Assert.True(PosFolder.WaitFor(() => !printer.CoverOpen));
+                Assert.True(printer.Print(0, 0));
+                Assert.Contains("Receipt: Hello", dir.Output("Printer1"));
             }
         }
 
