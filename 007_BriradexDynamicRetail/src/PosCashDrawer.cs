@@ -66,12 +66,13 @@ namespace Briradex.DynamicRetail
                 // applications can use it in between.
                 ClaimDevice();
                 CashDrawer.OpenDrawer();
-                // If OpenDrawer throws, the release is skipped and the device stays claimed.
                 ReleaseDevice();
                 return true;
             }
             catch (PosException)
             {
+                // If OpenDrawer throws, the drawer is released here.
+                ReleaseDevice();
                 return false;
             }
         }
@@ -89,6 +90,7 @@ namespace Briradex.DynamicRetail
             catch (PosException ex)
             {
                 General.ShowExceptionMessage(ex);
+                ReleaseDevice();
             }
         }
 
