@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Microsoft.PointOfService;
 using System.Collections;
+using System.Linq;
 
 namespace Briradex.DynamicRetail
 {
@@ -94,7 +95,7 @@ namespace Briradex.DynamicRetail
         }
 
         /// <summary>
-        /// SessionId 0 asks for a new id, one above the last registered, or 1 if none. An existing
+        /// SessionId 0 asks for a new id, one above the highest registered, or 1 if none. An existing
         /// id is moved to the end, making it the event target. The StatusUpdateEvent handler is
         /// attached only once.
         /// </summary>
@@ -106,7 +107,7 @@ namespace Briradex.DynamicRetail
                 {
                     if (RegisteredSessions.Count > 0)
                     {
-                        SessionId = (int)RegisteredSessions[RegisteredSessions.Count - 1];
+                        SessionId = RegisteredSessions.Cast<int>().Max();
                     }
                     SessionId++;
                 }
@@ -125,7 +126,7 @@ namespace Briradex.DynamicRetail
             return SessionId;
         }
         /// <summary>
-        /// Unknown ids are ignored; the device handler stays attached.
+        /// Unknown ids are ignored; the device handler is detached with the last session.
         /// </summary>
         public void Unregister(int SessionId)
         {
@@ -134,6 +135,11 @@ namespace Briradex.DynamicRetail
                 if (RegisteredSessions.Contains(SessionId))
                 {
                     RegisteredSessions.Remove(SessionId);
+                    // The handler goes with the last session; Register attaches it again
+                    if (RegisteredSessions.Count == 0)
+                    {
+                        KeyLock.StatusUpdateEvent -= new StatusUpdateEventHandler(KeyLock_StatusUpdateEvent);
+                    }
                 }
 
             }

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Microsoft.PointOfService;
 using System.Collections;
+using System.Linq;
 
 namespace Briradex.DynamicRetail
 {
@@ -132,7 +133,7 @@ namespace Briradex.DynamicRetail
                 {
                     if (RegisteredSessions.Count > 0)
                     {
-                        SessionId = (int)RegisteredSessions[RegisteredSessions.Count - 1];
+                        SessionId = RegisteredSessions.Cast<int>().Max();
                     }
                     SessionId++;
                 }
@@ -143,6 +144,8 @@ namespace Briradex.DynamicRetail
                 RegisteredSessions.Add(SessionId);
                 Msr.DataEvent -= new DataEventHandler(Msr_DataEvent);
                 Msr.DataEvent += new DataEventHandler(Msr_DataEvent);
+                // A swipe that came while it was detached turned data events off
+                Msr.DataEventEnabled = true;
 
                 return SessionId;
             }
@@ -158,6 +161,11 @@ namespace Briradex.DynamicRetail
                 if (RegisteredSessions.Contains(SessionId))
                 {
                     RegisteredSessions.Remove(SessionId);
+                    // The handler goes with the last session; Register attaches it again
+                    if (RegisteredSessions.Count == 0)
+                    {
+                        Msr.DataEvent -= new DataEventHandler(Msr_DataEvent);
+                    }
                 }
 
             }

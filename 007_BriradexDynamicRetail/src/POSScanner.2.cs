@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Microsoft.PointOfService;
 using System.Collections;
+using System.Linq;
 
 namespace Briradex.DynamicRetail
 {
@@ -34,7 +35,7 @@ namespace Briradex.DynamicRetail
 
         /// <summary>
         /// Setup runs only when no claim is held yet; DecodeData asks the service to decode the
-        /// label.
+        /// label into ScanDataLabel.
         /// </summary>
         public override bool OpenDevice(string DeviceName)
         {
@@ -68,7 +69,7 @@ namespace Briradex.DynamicRetail
         /// </summary>
         private void Scanner_DataEvent(object sender, Microsoft.PointOfService.DataEventArgs e)
         {
-            string data = DRLibClass.ByteArray2String(Scanner.ScanData);
+            string data = DRLibClass.ByteArray2String(Scanner.ScanDataLabel);
             if (RegisteredSessions.Count > 0)
             {
                 try
@@ -83,8 +84,8 @@ namespace Briradex.DynamicRetail
         }
 
         /// <summary>
-        /// SessionId 0 allocates last+1, for example sessions 4 and 7 give 8. The DataEvent handler
-        /// is attached only once.
+        /// SessionId 0 allocates highest+1, for example sessions 7 and 4 give 8. The DataEvent
+        /// handler is attached only once.
         /// </summary>
         public int Register(int SessionId)
         {
@@ -94,7 +95,7 @@ namespace Briradex.DynamicRetail
                 {
                     if (RegisteredSessions.Count > 0)
                     {
-                        SessionId = (int)RegisteredSessions[RegisteredSessions.Count - 1];
+                        SessionId = RegisteredSessions.Cast<int>().Max();
                     }
                     SessionId++;
                 }
@@ -105,6 +106,8 @@ namespace Briradex.DynamicRetail
                 RegisteredSessions.Add(SessionId);
                 Scanner.DataEvent -= new DataEventHandler(Scanner_DataEvent);
                 Scanner.DataEvent += new DataEventHandler(Scanner_DataEvent);
+                // A scan that came while it was detached turned data events off
+                Scanner.DataEventEnabled = true;
 
             }
             catch
@@ -122,6 +125,11 @@ namespace Briradex.DynamicRetail
                 if (RegisteredSessions.Contains(SessionId))
                 {
                     RegisteredSessions.Remove(SessionId);
+                    // The handler goes with the last session; Register attaches it again
+                    if (RegisteredSessions.Count == 0)
+                    {
+                        Scanner.DataEvent -= new DataEventHandler(Scanner_DataEvent);
+                    }
                 }
 
             }

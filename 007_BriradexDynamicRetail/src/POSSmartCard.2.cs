@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Microsoft.PointOfService;
 using System.Collections;
+using System.Linq;
 
 namespace Briradex.DynamicRetail
 {
@@ -39,11 +40,19 @@ namespace Briradex.DynamicRetail
             if (ret == true)
             {
                 SmartCard = (Microsoft.PointOfService.SmartCardRW)CommonDevice;
-                if (SmartCard.Claimed == false)
+                try
                 {
-                    SmartCard.Claim(100);
-                    SmartCard.DeviceEnabled = true;
-                    SmartCard.DataEventEnabled = true;
+                    if (SmartCard.Claimed == false)
+                    {
+                        SmartCard.Claim(100);
+                        SmartCard.DeviceEnabled = true;
+                        SmartCard.DataEventEnabled = true;
+                    }
+                }
+                catch (System.Exception ex)
+                {
+                    System.Windows.Forms.MessageBox.Show(ex.Message + "\n\n" + ex.StackTrace);
+                    ret = false;
                 }
             }
             return ret;
@@ -99,7 +108,7 @@ namespace Briradex.DynamicRetail
                 {
                     if (RegisteredSessions.Count > 0)
                     {
-                        SessionId = (int)RegisteredSessions[RegisteredSessions.Count - 1];
+                        SessionId = RegisteredSessions.Cast<int>().Max();
                     }
                     SessionId++;
                 }
@@ -110,6 +119,8 @@ namespace Briradex.DynamicRetail
                 RegisteredSessions.Add(SessionId);
                 SmartCard.DataEvent -= new DataEventHandler(SmartCard_DataEvent);
                 SmartCard.DataEvent += new DataEventHandler(SmartCard_DataEvent);
+                // A card that came while it was detached turned data events off
+                SmartCard.DataEventEnabled = true;
 
                 return SessionId;
             }
@@ -125,6 +136,11 @@ namespace Briradex.DynamicRetail
                 if (RegisteredSessions.Contains(SessionId))
                 {
                     RegisteredSessions.Remove(SessionId);
+                    // The handler goes with the last session; Register attaches it again
+                    if (RegisteredSessions.Count == 0)
+                    {
+                        SmartCard.DataEvent -= new DataEventHandler(SmartCard_DataEvent);
+                    }
                 }
 
             }

@@ -2,6 +2,7 @@ namespace Briradex.DynamicRetail {
     using System;
     using System.Runtime.InteropServices;
     using System.Collections;
+    using System.Linq;
     using Microsoft.PointOfService;
 
     [ClassInterface( ClassInterfaceType.None )]
@@ -81,10 +82,10 @@ namespace Briradex.DynamicRetail {
         }
         #region Implementation of IPosKeyLock
         public int Register( int sessionId ) {
-                // Passing 0 asks for a new id, which is the last registered id plus 1; for
-                // example, if 4 is last, the result is 5.
+                // Passing 0 asks for a new id, which is the highest registered id plus 1; for
+                // example, if 4 is the highest, the result is 5.
                 if (sessionId == 0) { // first time used by POS, else re-register with the new session id
-                    if (RegisteredSessions.Count > 0) sessionId = (int)RegisteredSessions[RegisteredSessions.Count-1];
+                    if (RegisteredSessions.Count > 0) sessionId = RegisteredSessions.Cast<int>().Max();
                     sessionId = sessionId + 1;
                 }
                 // Removing the id first moves an existing id to the end, making it the active
@@ -100,8 +101,11 @@ namespace Briradex.DynamicRetail {
             return sessionId;
         }
         public void Unregister( int sessionId ) {
-            if (RegisteredSessions.Contains( sessionId ))
+            if (RegisteredSessions.Contains( sessionId )) {
                 RegisteredSessions.Remove( sessionId );
+                // The handler goes with the last session; Register attaches it again
+                if (RegisteredSessions.Count == 0) KeyLock.StatusUpdateEvent -= new StatusUpdateEventHandler( KeyLock_StatusUpdateEvent );
+            }
         }
         #endregion
     } //  Briradex.DynamicRetail.PosKeyLock

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.InteropServices;
 using Briradex.DynamicRetail;
 using Microsoft.PointOfService;
@@ -131,12 +132,12 @@ namespace Briradex.DynamicRetail
 
             if (Msr != null)
             {
-                // Zero asks for a new id: the last registered id plus one. For example, [3, 7]
+                // Zero asks for a new id: the highest registered id plus one. For example, [7, 3]
                 // gives 8, and an empty list gives 1.
                 if (sessionId == 0)
                 {
                     if (RegisteredSessions.Count > 0)
-                        sessionId = (int)RegisteredSessions[(RegisteredSessions.Count - 1)];
+                        sessionId = RegisteredSessions.Cast<int>().Max();
                     sessionId = sessionId + 1;
                 }
                 // Registering an existing id again moves it to the end, so it becomes the
@@ -150,6 +151,8 @@ namespace Briradex.DynamicRetail
                 //The handler is attached only once
                 Msr.DataEvent -= new DataEventHandler(Msr_DataEvent);
                 Msr.DataEvent += new DataEventHandler(Msr_DataEvent);
+                // A swipe that came while it was detached turned data events off
+                Msr.DataEventEnabled = true;
 
                 return sessionId;
             }
@@ -167,6 +170,11 @@ namespace Briradex.DynamicRetail
             if (RegisteredSessions.Contains(sessionId))
             {
                 RegisteredSessions.Remove(sessionId);
+                // The handler goes with the last session; Register attaches it again
+                if (RegisteredSessions.Count == 0)
+                {
+                    Msr.DataEvent -= new DataEventHandler(Msr_DataEvent);
+                }
             }
 
         }

@@ -2,6 +2,7 @@ namespace Briradex.DynamicRetail {
     using System;
     using System.Runtime.InteropServices;
     using System.Collections;
+    using System.Linq;
     using Microsoft.PointOfService;
 
     [ClassInterface( ClassInterfaceType.None )]
@@ -28,8 +29,8 @@ namespace Briradex.DynamicRetail {
                         Scanner.Claim(100);
                         Scanner.DeviceEnabled = true;
                         Scanner.DataEventEnabled = true;
-                        // The scanner then delivers decoded label text rather than raw bytes in
-                        // ScanData.
+                        // The scanner then also delivers the decoded label text, without the raw
+                        // data's header, in ScanDataLabel.
                         Scanner.DecodeData = true; // enables decoding of the barcode
                     }
                 } catch ( Microsoft.PointOfService.PosException pe ) {
@@ -43,9 +44,9 @@ namespace Briradex.DynamicRetail {
         // Scanner_DataEvent
         //
         void Scanner_DataEvent( object sender, DataEventArgs e ) {
-            // The data is read before the session check, so a scan made while no session is
-            // registered is still taken from the device.
-            string BarCodeString = DRLibClass.ByteArray2String( Scanner.ScanData );
+            // The data is read before the session check; after the last session unregistered,
+            // the handler is detached and a scan is not taken from the device.
+            string BarCodeString = DRLibClass.ByteArray2String( Scanner.ScanDataLabel );
             if (RegisteredSessions.Count > 0) {
                 int SessionId = (int)RegisteredSessions[RegisteredSessions.Count-1];
                 try {
@@ -59,12 +60,12 @@ namespace Briradex.DynamicRetail {
         }
         #region Implementation of IPosScanner
         /// <summary>
-        /// The ids work as in PosKeyLock: 0 asks for the last id plus 1, and a reused id moves to
-        /// the end of the stack.
+        /// The ids work as in PosKeyLock: 0 asks for the highest id plus 1, and a reused id moves
+        /// to the end of the stack.
         /// </summary>
         public int Register( int sessionId ) {
                 if (sessionId == 0) { // first time used by POS, else re-register with the new session id
-                    if (RegisteredSessions.Count > 0) sessionId = (int)RegisteredSessions[RegisteredSessions.Count-1];
+                    if (RegisteredSessions.Count > 0) sessionId = RegisteredSessions.Cast<int>().Max();
                     sessionId = sessionId + 1;
                 }
                 while ( RegisteredSessions.Contains( sessionId ) ) {
@@ -75,11 +76,16 @@ namespace Briradex.DynamicRetail {
                 // The handler is attached only once
                 Scanner.DataEvent -= new DataEventHandler( Scanner_DataEvent );
                 Scanner.DataEvent += new DataEventHandler( Scanner_DataEvent ); 
+                // A scan that came while it was detached turned data events off
+                Scanner.DataEventEnabled = true;
             return sessionId;
         }
         public void Unregister( int sessionId ) {
-            if (RegisteredSessions.Contains( sessionId ))
+            if (RegisteredSessions.Contains( sessionId )) {
                 RegisteredSessions.Remove( sessionId );
+                // The handler goes with the last session; Register attaches it again
+                if (RegisteredSessions.Count == 0) Scanner.DataEvent -= new DataEventHandler( Scanner_DataEvent );
+            }
         }
         #endregion
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.PointOfService;
 using System.Runtime.InteropServices;
 
@@ -60,8 +61,8 @@ namespace Briradex.DynamicRetail
         private void SmartCard_DataEvent(Object sender, DataEventArgs e)
         {
             byte[] bufffer = null;
-            // Runs on every data event. The data is read even when no session is registered, and
-            // is then discarded.
+            // Runs on every data event while the handler is attached. Unregister detaches it with
+            // the last session, so a card is not read while none is registered.
             bufffer = SmartCard.ReadData(SmartCardReadAction.Data, bufffer);
             int sessionId = 0;
             if (RegisteredSessions.Count > 0)
@@ -100,7 +101,7 @@ namespace Briradex.DynamicRetail
         }
 
         /// <summary>
-        /// A session id of 0 asks for a new id: one more than the last registered id, or 1 if none.
+        /// A session id of 0 asks for a new id: one more than the highest registered id, or 1 if none.
         /// The chosen id is moved to the end of the list, so it becomes the one that receives data.
         /// </summary>
         public int Register(int sessionId)
@@ -109,7 +110,7 @@ namespace Briradex.DynamicRetail
             {
                 if (RegisteredSessions.Count != 0)
                 {
-                    sessionId = (int)RegisteredSessions[RegisteredSessions.Count - 1];
+                    sessionId = RegisteredSessions.Cast<int>().Max();
                 }
                 sessionId++;
             }
@@ -121,17 +122,23 @@ namespace Briradex.DynamicRetail
             // The handler is attached only once
             SmartCard.DataEvent -= new DataEventHandler(SmartCard_DataEvent);
             SmartCard.DataEvent += new DataEventHandler(SmartCard_DataEvent);
+            // A card that came while it was detached turned data events off
+            SmartCard.DataEventEnabled = true;
             return sessionId;
         }
 
         /// <summary>
-        /// Removes only the list entry. The data event handler stays attached.
+        /// Removes the list entry; the data event handler is detached with the last one.
         /// </summary>
         public void Unregister(int sessionId)
         {
             if (RegisteredSessions.Contains(sessionId))
             {
                 RegisteredSessions.Remove(sessionId);
+                if (RegisteredSessions.Count == 0)
+                {
+                    SmartCard.DataEvent -= new DataEventHandler(SmartCard_DataEvent);
+                }
             }
         }
 

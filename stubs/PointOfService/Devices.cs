@@ -230,17 +230,26 @@ namespace Microsoft.PointOfService
         }
     }
 
-    /// <summary>Input "scan DATA" reads a label.</summary>
+    /// <summary>
+    /// Input "scan DATA" reads a label; DATA is what the scanner sends, optionally headed by an AIM
+    /// symbology identifier ("]" and two characters, e.g. "]E0" for EAN-13). With DecodeData,
+    /// ScanDataLabel holds the label without it.
+    /// </summary>
     public class Scanner : PosCommon
     {
         public bool DecodeData { get; set; }
         public byte[] ScanData { get; private set; }
+        public byte[] ScanDataLabel { get; private set; }
 
         protected override bool OnInput(string command, string argument)
         {
             if (!command.Equals("scan", StringComparison.OrdinalIgnoreCase)) return base.OnInput(command, argument);
             byte[] data = Encoding.ASCII.GetBytes(argument.Trim());
-            QueueData(() => { ScanData = data; });
+            QueueData(() =>
+            {
+                ScanData = data;
+                ScanDataLabel = !DecodeData ? new byte[0] : data.Length >= 3 && data[0] == (byte)']' ? data.Skip(3).ToArray() : data;
+            });
             return true;
         }
     }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -98,12 +99,11 @@ namespace Tests.DynamicRetail
             using (new PosFolder("LineDisplay;Display1"))
             {
                 var display = new PosLineDisplay();
-                bool opened = true, printerOpened = true;
-                var shown = PosFolder.Answering(() => { opened = display.OpenDevice("Display9"); printerOpened = new PosPrinter().OpenDevice("Printer9"); });
-                Assert.False(opened);
-                Assert.False(printerOpened);
-                Assert.Equal(new[] { "Device 'Display9' does not exist. Please check your configuration",
-                    "Device 'Printer9' does not exist. Please check your configuration" }, shown);
+                var opened = new List<bool>();
+                var shown = PosFolder.Answering(() => opened.AddRange(new[] { display.OpenDevice("Display9"), new PosPrinter().OpenDevice("Printer9"),
+                    new POSKeyLock().OpenDevice("Lock9"), new POSSmartCard().OpenDevice("Card9") }));
+                Assert.Equal(new[] { false, false, false, false }, opened);
+                Assert.Equal(new[] { "Display9", "Printer9", "Lock9", "Card9" }.Select(d => "Device '" + d + "' does not exist. Please check your configuration"), shown);
             }
         }
 
@@ -186,12 +186,13 @@ namespace Tests.DynamicRetail
                 Assert.True(scanner.OpenDevice("Scanner1"));
                 int first = scanner.Register(0), second = scanner.Register(0);
                 Assert.Equal(first + 1, second);
-                dir.Input("Scanner1", "scan 4001234567890");
+                dir.Input("Scanner1", "scan ]E04001234567890");
                 Assert.True(PosFolder.WaitFor(() => events.Count == 1));
                 scanner.Unregister(second);
                 dir.Input("Scanner1", "scan 42");
                 Assert.True(PosFolder.WaitFor(() => events.Count == 2));
                 Assert.Equal(new[] { second + ":4001234567890", first + ":42" }, events);
+                scanner.Unregister(first);
                 scanner.CloseDevice();
             }
         }
@@ -212,6 +213,9 @@ namespace Tests.DynamicRetail
                 Assert.True(PosFolder.WaitFor(() => events.Count == 2));
                 Assert.Equal(new[] { session + "|%B4111111111111111^MUSTERMANN/MAX^2712101?|;4111111111111111=2712101?||",
                     session + "|4111111111111111|2712|MAX|MUSTERMANN" }, events);
+                int second = msr.Register(0);
+                msr.Register(session);
+                Assert.Equal(second + 1, msr.Register(0));
                 Assert.True(msr.WriteTracks("T1", null, "T3", "", 1000));
                 Assert.Equal("WriteTracks T1||T3|", dir.Output("Msr1").Last());
                 msr.CloseDevice();
@@ -227,14 +231,77 @@ namespace Tests.DynamicRetail
                 var events = new List<string>();
                 card.DataReceivedEventHandler += (s, d) => { lock (events) events.Add(s + ":" + d); };
                 Assert.True(card.OpenDevice("Card1"));
-                card.Register(0);
-                int session = card.Register(0);
+                int first = card.Register(0), session = card.Register(0);
                 dir.Input("Card1", "card Kunde 4711");
                 Assert.True(PosFolder.WaitFor(() => events.Count == 1));
                 Assert.True(card.WriteData("Bonus 12"));
                 Assert.Equal(new[] { session + ":Kunde 4711" }, events);
                 Assert.Equal("WriteData StoreData: Bonus 12", dir.Output("Card1").Last());
+                card.Unregister(session);
+                card.Unregister(first);
+                dir.Input("Card1", "card Gast");
+                Assert.False(PosFolder.WaitFor(() => dir.Output("Card1").Count(l => l.StartsWith("ReadData")) > 1, 300));
+                session = card.Register(0);
+                dir.Input("Card1", "card Kunde 12");
+                Assert.True(PosFolder.WaitFor(() => events.Count == 2));
+                Assert.Equal(session + ":Kunde 12", events[1]);
+                card.Unregister(session);
                 card.CloseDevice();
+            }
+        }
+
+        [Fact] // J19, J21 second generation: the decoded label, no card read while no session is registered, a reader claimed elsewhere
+        public void SecondGenerationScannerSendsTheLabelAndTheCardWaitsForASession()
+        {
+            using (var dir = new PosFolder("Scanner;Scanner1", "SmartCardRW;Card1"))
+            {
+                var scanner = new POSScanner();
+                var card = new POSSmartCard();
+                var events = new List<string>();
+                scanner.DataReceived += (s, d) => { lock (events) events.Add(s + ":" + d); };
+                card.DataReceived += (s, d) => { lock (events) events.Add(s + ":" + d); };
+                Assert.True(scanner.OpenDevice("Scanner1") && card.OpenDevice("Card1"));
+                int scanSession = scanner.Register(0);
+                dir.Input("Scanner1", "scan ]E04001234567890");
+                Assert.True(PosFolder.WaitFor(() => events.Count == 1));
+                card.Unregister(card.Register(0));
+                dir.Input("Card1", "card Gast");
+                Assert.False(PosFolder.WaitFor(() => dir.Output("Card1").Any(l => l.StartsWith("ReadData")), 300));
+                int cardSession = card.Register(0);
+                dir.Input("Card1", "card Kunde 12");
+                Assert.True(PosFolder.WaitFor(() => events.Count == 2));
+                Assert.Equal(new[] { scanSession + ":4001234567890", cardSession + ":Kunde 12" }, events);
+                bool opened = true;
+                Assert.Single(PosFolder.Answering(() => opened = new POSSmartCard().OpenDevice("Card1")));
+                Assert.False(opened);
+                scanner.Unregister(scanSession);
+                card.Unregister(cardSession);
+                scanner.CloseDevice();
+                card.CloseDevice();
+            }
+        }
+
+        [Fact] // J18-J21, both generations (PosMsr: in its test): a new session's id is above every registered one, also after an older one re-registered
+        public void NewSessionIdsAreAboveEveryRegisteredOne()
+        {
+            using (new PosFolder("Keylock;Lock1", "Keylock;Lock2", "Scanner;Scanner1", "Scanner;Scanner2", "Msr;Msr2", "SmartCardRW;Card1", "SmartCardRW;Card2"))
+            {
+                var keyLock = new PosKeyLock(); var keyLock2 = new POSKeyLock(); var scanner = new PosScanner(); var scanner2 = new POSScanner();
+                var msr2 = new POSMsr(); var card = new PosSmartCard(); var card2 = new POSSmartCard();
+                Assert.True(keyLock.OpenDevice("Lock1") && keyLock2.OpenDevice("Lock2") && scanner.OpenDevice("Scanner1") && scanner2.OpenDevice("Scanner2")
+                    && msr2.OpenDevice("Msr2") && card.OpenDevice("Card1") && card2.OpenDevice("Card2"));
+                foreach (var (register, unregister) in new (Func<int, int>, Action<int>)[] { (keyLock.Register, keyLock.Unregister), (keyLock2.Register, keyLock2.Unregister),
+                    (scanner.Register, scanner.Unregister), (scanner2.Register, scanner2.Unregister), (msr2.Register, msr2.Unregister),
+                    (card.Register, card.Unregister), (card2.Register, card2.Unregister) })
+                {
+                    int first = register(0), second = register(0);
+                    register(first);
+                    int third = register(0);
+                    Assert.Equal(second + 1, third);
+                    foreach (int id in new[] { first, second, third }) unregister(id);
+                }
+                keyLock.CloseDevice(); keyLock2.CloseDevice(); scanner.CloseDevice(); scanner2.CloseDevice();
+                msr2.CloseDevice(); card.CloseDevice(); card2.CloseDevice();
             }
         }
     }
