@@ -7,25 +7,28 @@ namespace Briradex.Tools
     public static class BackgroundSessionSyncManagement
     {
         /// <summary>
-        /// This single static list is shared by every caller. Nothing here ever removes a
-        /// transaction from it.
+        /// This single static list is shared by every caller. A transaction leaves it when its
+        /// last session has ended.
         /// </summary>
         static List<Transaction> _TransactionList = new List<Transaction>(5);
 
         public static Transaction StartTransaction(Guid transactionId)
         {
             Transaction transaction = new Transaction(transactionId);
-            _TransactionList.Add(transaction);
+            lock (_TransactionList) _TransactionList.Add(transaction);
             return transaction;
         }
 
         public static Transaction GetTransaction(Guid transactionId)
         {
-            for (int i = 0; i < _TransactionList.Count; i++)
+            lock (_TransactionList)
             {
-                // Returns the first match. StartTransaction does not check for duplicate ids, so a
-                // later transaction with the same id is never returned here.
-                if (_TransactionList[i].TransactionId == transactionId) return _TransactionList[i];
+                for (int i = 0; i < _TransactionList.Count; i++)
+                {
+                    // Returns the first match. StartTransaction does not check for duplicate ids, so a
+                    // later transaction with the same id is not returned while the earlier one is listed.
+                    if (_TransactionList[i].TransactionId == transactionId) return _TransactionList[i];
+                }
             }
             return null;
         }
@@ -145,15 +148,17 @@ namespace Briradex.Tools
             public bool ErrorSession(string companyName, string errorMessage)
             {
                 this.Companies[companyName] = TransactionStates.Error;
-                // Dictionary.Add throws ArgumentException if the same company reports an error
-                // twice, after its state has already been set to Error.
-                Errors.Add(companyName, errorMessage);
+                // A company that reports an error again keeps its latest message.
+                Errors[companyName] = errorMessage;
                 return true;
             }
 
             public bool EndSession(string companyName)
             {
                 this.Companies[companyName] = TransactionStates.Ended;
+                // Once every session has ended, the transaction leaves the shared list.
+                if (NoOfActiveSessions == 0)
+                    lock (_TransactionList) _TransactionList.Remove(this);
                 return true;
             }
 

@@ -149,6 +149,8 @@ namespace Briradex.Tools
             {
                 // The image is re-encoded in its own source format.
                 image.Save(stream, image.RawFormat);
+                // The decoder reads from the stream's position, which Save left at the end.
+                stream.Position = 0;
 
                 bmi.BeginInit();
                 // OnLoad decodes everything during EndInit, so the stream can be disposed at the
@@ -249,6 +251,12 @@ namespace Briradex.Tools
                 // entries in the archive are ignored.
                 fc.FindFirst("*.*", ref ai);
 
+                // An entry that bears the archive's own name, as CompressFile writes it, cannot be
+                // extracted over the open archive: it goes into a folder of its own and takes the
+                // archive's place once the archive is deleted.
+                String newDir = fc.BaseDir;
+                String aside = String.Equals(ai.FileName, Path.GetFileName(fileName), StringComparison.OrdinalIgnoreCase) ? Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) : null;
+
                 try
                 {
                     // The entry path is checked before the password is set and anything is
@@ -263,15 +271,15 @@ namespace Briradex.Tools
                     {
                         fc.Password = secretKey;
                     }
+                    if (aside != null) fc.BaseDir = Directory.CreateDirectory(aside).FullName;
                     fc.ExtractFiles(ai.FileName);
                 }
                 catch (Exception e)
                 {
                     LastErrorText = e.Message;
+                    if (aside != null && Directory.Exists(aside)) Directory.Delete(aside, true);
                     return String.Empty;
                 }
-
-                String newDir = fc.BaseDir;
 
                 // The archive must be closed before the File.Delete below, because an open handle
                 // would make the delete fail.
@@ -282,6 +290,11 @@ namespace Briradex.Tools
                     // The archive is removed after a successful extraction, leaving only the
                     // extracted file.
                     File.Delete(fileName);
+                    if (aside != null)
+                    {
+                        File.Move(Path.Combine(aside, ai.FileName), Path.Combine(newDir, ai.FileName));
+                        Directory.Delete(aside);
+                    }
                 }
                 catch (Exception e)
                 {
@@ -790,6 +803,7 @@ namespace Briradex.Tools
 
             // PNG is always used here, whatever the source format, so transparency is kept.
             image.Save(stream, ImageFormat.Png);
+            stream.Position = 0;
             bmi.BeginInit();
             bmi.CacheOption = BitmapCacheOption.OnLoad;
             bmi.StreamSource = stream;

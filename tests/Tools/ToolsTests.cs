@@ -95,6 +95,11 @@ namespace Tests.Tools
             Assert.Equal(file, General.DecompressFile(archive, "geheim"));
             Assert.Equal(data, File.ReadAllBytes(file));
             Assert.False(File.Exists(archive));
+
+            // Left under the file's own name, the archive is extracted in its place.
+            Assert.True(General.CompressFile(file, "geheim").Compressed, General.LastErrorText);
+            Assert.Equal(file, General.DecompressFile(file, "geheim"));
+            Assert.Equal(data, File.ReadAllBytes(file));
         }
 
         // J43: a buffer comes back as an archive named "Data".
@@ -210,6 +215,9 @@ namespace Tests.Tools
 
             started.EndSession("Filiale A");
             Assert.Equal(1, started.NoOfActiveSessions);
+            // Once the last session has ended, the transaction is no longer kept.
+            started.EndSession("Filiale B");
+            Assert.Null(BackgroundSessionSyncManagement.GetTransaction(id));
         }
 
         [Fact]
@@ -220,7 +228,8 @@ namespace Tests.Tools
             transaction.ErrorSession("Filiale A", "Buchung fehlgeschlagen");
             Assert.True(transaction.AnySessionError);
             Assert.Equal("Buchung fehlgeschlagen", transaction.Errors["Filiale A"]);
-            Assert.Throws<ArgumentException>(() => transaction.ErrorSession("Filiale A", "noch einmal"));
+            Assert.True(transaction.ErrorSession("Filiale A", "noch einmal"));
+            Assert.Equal("noch einmal", transaction.Errors["Filiale A"]);
             transaction.RollbackAllSessions();
             Assert.True(transaction.MustRollbackSession);
             Assert.False(transaction.MustCommitSession);
