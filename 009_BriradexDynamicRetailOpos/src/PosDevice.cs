@@ -29,6 +29,11 @@ namespace Briradex.DynamicRetail.Opos
         /// We need to keep this around so we can recover the instance in case we have to reconnect.
         /// </summary>
         static String _ServiceObjectName = "";
+
+        /// <summary>
+        /// The logical names of the shared device, which open it as well as its service object name.
+        /// </summary>
+        static String[] _LogicalNames = new String[0];
   
         /// <summary>
         /// Lets us know if a serious error occured (exception situation). 
@@ -82,7 +87,9 @@ namespace Briradex.DynamicRetail.Opos
         ~PosDevice()
         {
             // Disable and release run before close, which reverses the open, claim, enable order.
-            // The finalizer thread runs this, and failures only go to LastError.
+            // The finalizer thread runs this, and failures only go to LastError. The device is
+            // shared, so it is left alone while any session still has it open.
+            if (SessionsRegistered) return;
             ReleaseDevice();
             Close();
         }
@@ -180,10 +187,9 @@ namespace Briradex.DynamicRetail.Opos
             // this is no thread safe application.
             if (_Device != null)
             {
-                // A changed name closes and replaces the shared device. _ServiceObjectName always
-                // holds the service object name, so a device first opened by one of its logical
-                // names does not match here on the next call and is closed and created again.
-                if (!_ServiceObjectName.Equals(deviceName, StringComparison.OrdinalIgnoreCase))
+                // A changed name closes and replaces the shared device. Its service object name and
+                // its logical names both match, as they do in the search below.
+                if (!_ServiceObjectName.Equals(deviceName, StringComparison.OrdinalIgnoreCase) && !_LogicalNames.Contains(deviceName))
                 {
                     Close();
                     _Device = null;
@@ -211,6 +217,7 @@ namespace Briradex.DynamicRetail.Opos
                         // of the type parameter's class.
                         _Device = (PosCommon)(T)posExplorer.CreateInstance(info);
                         _ServiceObjectName = info.ServiceObjectName;
+                        _LogicalNames = info.LogicalNames;
                         break;
                     }
                 }

@@ -49,6 +49,31 @@ namespace Tests.DynamicRetail
             }
         }
 
+        [Fact] // J36: a second session by the same logical name shares the open device, and a dropped instance leaves it open
+        public void SessionsByLogicalNameShareTheDeviceThatADroppedInstanceLeavesOpen()
+        {
+            using (var dir = new PosFolder("CoinDispenser;Coin1;Kasse"))
+            {
+                Guid a = Guid.NewGuid(), b = Guid.NewGuid();
+                var first = new CoinDispenser();
+                var second = new CoinDispenser();
+                Assert.True(first.OpenDevice("Kasse", a));
+                Assert.True(second.OpenDevice("Kasse", b));
+                Drop();
+                Assert.Equal(DeviceState.Enabled, first.DeviceStatus);
+                Assert.Equal(new[] { "Open", "Claim", "Enable" }, dir.Output("Coin1"));
+                second.CloseDevice(b);
+                first.CloseDevice(a);
+            }
+        }
+
+        static void Drop()
+        {
+            new CoinDispenser();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+        }
+
         [Fact] // J36: lights are shared, so they are enabled without a claim
         public void SharableDeviceIsEnabledWithoutClaim()
         {

@@ -337,9 +337,9 @@ namespace Briradex.DynamicRetail
 		}
 
 		/// <summary>
-		/// In slideshow mode a random file is picked from the folder. The timer stops while the
-		/// file is chosen and restarts only after an image loads. Any other file type triggers
-		/// another pick at once by recursion. A missing folder leaves the timer running, so it
+		/// In slideshow mode a random image file is picked from the folder. The timer stops while
+		/// the file is chosen and restarts only after the image loads. Other file types are not
+		/// picked. A missing folder, or one without images, leaves the timer running, so it
 		/// retries on the next tick.
 		/// </summary>
 		private void RefreshTimerTick(object sender, EventArgs e)
@@ -349,7 +349,9 @@ namespace Briradex.DynamicRetail
 				case DisplayMode.Slideshow:
 					if (Directory.Exists(_slideshowPath))
 					{
-						var file = Directory.GetFiles(_slideshowPath);
+						var file = Directory.GetFiles(_slideshowPath).Where(f => GetMimeType(f).StartsWith("IMAGE", StringComparison.OrdinalIgnoreCase)).ToArray();
+						if (file.Length == 0)
+							break;
 					   int next = _slideshowRandomizer.Next(file.GetLength(0));
 						RefreshTimer.Stop();
 						// ArgumentException also covers the ArgumentOutOfRangeException that
