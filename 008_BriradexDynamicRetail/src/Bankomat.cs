@@ -72,8 +72,9 @@ namespace Briradex.DynamicRetail
 			{
 				throw new Exception("Already runnning");
 			}
-			// The handler is added on every construction, and the worker is static, so a second
-			// instance adds a second handler and each message is shown once per instance.
+			// The worker and its handler are static: the handler is taken off before it is added,
+			// so the worker holds it once however many instances are created.
+			MessageWorker.DoWork -= new DoWorkEventHandler(MessageWorker_DoWork);
 			MessageWorker.DoWork += new DoWorkEventHandler(MessageWorker_DoWork);
 			// Turns off cross-thread checks for every control in the process, so that the log form
 			// can be updated from the worker thread.
@@ -87,7 +88,7 @@ namespace Briradex.DynamicRetail
 			}
 		}
 
-		private void MessageWorker_DoWork(object sender, DoWorkEventArgs e)
+		private static void MessageWorker_DoWork(object sender, DoWorkEventArgs e)
 		{
 			MessageArgs args = (MessageArgs)e.Argument;
 			ShowNonModalMessage(args.MessageText, args.MessageButtons, args.MessageIcon);
@@ -355,7 +356,7 @@ namespace Briradex.DynamicRetail
 				MessageWorker.RunWorkerAsync(new MessageArgs(Text.Replace('\\', '\n'), MessageBoxButtons.OK, MessageBoxIcon.Error));
 		}
 
-		private void ShowNonModalMessage(string Text, MessageBoxButtons buttons, MessageBoxIcon icon)
+		private static void ShowNonModalMessage(string Text, MessageBoxButtons buttons, MessageBoxIcon icon)
 		{
 			MessageBox.Show(Text.Replace('\\', '\n'), "Dynamic Retail Bankomat", buttons, icon);
 		}

@@ -13,7 +13,7 @@ namespace Tests
     [Collection("Bankomat")]
     public class DialogTests : IClassFixture<DialogTests.Fixture>
     {
-        // One instance for all tests: each further one adds a handler to the shared message worker.
+        // One instance for all tests; MessageShownOnceWhateverTheInstances makes a second one.
         public class Fixture : IDisposable
         {
             public readonly BankomatInterface Bankomat;
@@ -126,6 +126,21 @@ namespace Tests
             Assert.True(yes);
             Assert.False(no);
             Assert.Equal(new[] { "Version: 1.0\nDatum: 01.10.2007\nModus: " }, Answer(() => bankomat.About()));
+        }
+
+        // The message worker is shared: a second instance must not show each message a second time.
+        [Fact]
+        public void MessageShownOnceWhateverTheInstances()
+        {
+            var worker = (System.ComponentModel.BackgroundWorker)bankomat.GetType().GetField("MessageWorker", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var second = (BankomatInterface)Activator.CreateInstance(bankomat.GetType());
+            Assert.Equal(new[] { "Einmal" }, Answer(() =>
+            {
+                second.MESSAGE("Einmal");
+                for (var end = DateTime.Now.AddSeconds(10); worker.IsBusy && DateTime.Now < end; System.Threading.Thread.Sleep(20))
+                    Application.DoEvents();
+            }));
+            second.TerminateCommunication();
         }
     }
 }
