@@ -208,11 +208,10 @@ namespace Briradex.DynamicRetail.SignatureComWrapper
         public bool SendAusfallRegKasse(string kassenId, string beginnAusfall, int begruendung)
         {
             // ParseExact throws a FormatException if the format does not match, instead of
-            // returning false. ":" in the format is the time separator of CurrentUICulture, so for
-            // cultures with a different separator the input must use it. "-" and "T" are literals.
-            // AssumeLocal treats the time as local time. Example: "2016-04-01T08:30:00" becomes
-            // 08:30 local time.
-            DateTime ausfall = DateTime.ParseExact(beginnAusfall, "yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.CurrentUICulture, DateTimeStyles.AssumeLocal);
+            // returning false. The invariant culture keeps ":" the time separator on every machine;
+            // "-" and "T" are literals. AssumeLocal treats the time as local time. Example:
+            // "2016-04-01T08:30:00" becomes 08:30 local time.
+            DateTime ausfall = DateTime.ParseExact(beginnAusfall, "yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal);
             return Signature.BMFCommunication.SendAusfallRegKasse(kassenId, ausfall, begruendung);
         }
 
@@ -227,7 +226,7 @@ namespace Briradex.DynamicRetail.SignatureComWrapper
         {
             // Same parsing as SendAusfallRegKasse. A wrongly formatted string throws an exception
             // rather than returning false.
-            DateTime ausfall = DateTime.ParseExact(beginnAusfall, "yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.CurrentUICulture, DateTimeStyles.AssumeLocal);
+            DateTime ausfall = DateTime.ParseExact(beginnAusfall, "yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal);
             return Signature.BMFCommunication.SendAusfallSE(zertifikatsseriennr, ausfall, begruendung);
         }
 
@@ -272,14 +271,14 @@ namespace Briradex.DynamicRetail.SignatureComWrapper
         {
             // The end of the outage is parsed with the same rules as the start. Format errors
             // throw an exception.
-            DateTime ausfall = DateTime.ParseExact(endeAusfall, "yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.CurrentUICulture, DateTimeStyles.AssumeLocal);
+            DateTime ausfall = DateTime.ParseExact(endeAusfall, "yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal);
             return Signature.BMFCommunication.SendWiederinbetriebnahmeKasse( kassenId, ausfall);
         }
 
         public bool SendWiederinbetriebnahmeSE(string zertifikatsseriennr, string endeAusfall)
         {
             // Same parsing as SendWiederinbetriebnahmeKasse.
-            DateTime ausfall = DateTime.ParseExact(endeAusfall, "yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.CurrentUICulture, DateTimeStyles.AssumeLocal);
+            DateTime ausfall = DateTime.ParseExact(endeAusfall, "yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture, DateTimeStyles.AssumeLocal);
             return Signature.BMFCommunication.SendWiederinbetriebnahmeSE(zertifikatsseriennr, ausfall);
         }
 

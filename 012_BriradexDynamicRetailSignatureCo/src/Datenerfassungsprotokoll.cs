@@ -73,6 +73,7 @@ namespace Briradex.DynamicRetail.SignatureComWrapper
         {
             // Discards any protocol built earlier, along with all its groups.
             _dep = new DatenErfassungsProtokoll();
+            _bg = null;
             return true;
         }
       
@@ -88,15 +89,15 @@ namespace Briradex.DynamicRetail.SignatureComWrapper
       
         public bool AddIssuerCertificate(BSTRConverter certificate)
         {
-            // Before the first AddSigningCertificate, _bg is null and this call throws.
+            // Before the protocol's first AddSigningCertificate, _bg is null and this call throws.
             _bg.Zertifizierungstellen.Add(certificate.BSTR);
             return true;
         }
       
         public bool AddDocument(string signedDocumentData)
         {
-            // Receipts are stored in compact form. Before the first AddSigningCertificate, _bg is
-            // null and this call throws.
+            // Receipts are stored in compact form. Before the protocol's first
+            // AddSigningCertificate, _bg is null and this call throws.
             _bg.BelegeKompakt.Add(signedDocumentData);
             return true;
         }

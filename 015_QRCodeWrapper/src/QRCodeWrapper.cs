@@ -109,6 +109,7 @@ namespace QRCodeWrapper
                 encodedImage.Save(ms, ImageFormat.Bmp);
                 imageBytes = ms.ToArray();
             }
+            encodedImage.Dispose();
 
             return imageBytes;
         }
@@ -174,6 +175,7 @@ namespace QRCodeWrapper
             var encodedImage = qrCodeEncoder.Encode(textToEncode);
             // The image is written in BMP format whatever extension the filename has.
             encodedImage.Save(filename, ImageFormat.Bmp);
+            encodedImage.Dispose();
             // The path is returned unchanged so the caller can pass it straight on.
             return filename;
         }
