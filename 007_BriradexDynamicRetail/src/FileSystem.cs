@@ -215,9 +215,19 @@ namespace Briradex.DynamicRetail {
 			// Only the first entry is extracted, which matches the single-file archives written by
 			// CompressFile.
 			// Closed also when extracting fails (a wrong key), so the archive is not left locked.
+			// An entry that bears the archive's own name, as CompressFile writes it, cannot be
+			// extracted over the open archive: it goes into a folder of its own and takes the
+			// archive's place once the archive is deleted.
+			string archiveDir = flexCompressor.BaseDir;
 			try {
 				flexCompressor.FindFirst( "*.*", ref archiveItem );
+				if( String.Equals( archiveItem.FileName, Path.GetFileName( fileName ), StringComparison.OrdinalIgnoreCase ) )
+					flexCompressor.BaseDir = Directory.CreateDirectory( Path.Combine( Path.GetTempPath(), Path.GetRandomFileName() ) ).FullName;
 				flexCompressor.ExtractFiles( archiveItem.FileName );
+			}
+			catch {
+				if( flexCompressor.BaseDir != archiveDir ) Directory.Delete( flexCompressor.BaseDir, true );
+				throw;
 			}
 			finally {
 				flexCompressor.CloseArchive();
@@ -225,6 +235,11 @@ namespace Briradex.DynamicRetail {
 			
 			try {			
 				File.Delete( fileName );
+				if( flexCompressor.BaseDir != archiveDir ) {
+					File.Move( Path.Combine( flexCompressor.BaseDir, archiveItem.FileName ), Path.Combine( archiveDir, archiveItem.FileName ) );
+					Directory.Delete( flexCompressor.BaseDir );
+					flexCompressor.BaseDir = archiveDir;
+				}
 			}
 			catch( ArgumentException exception ) {
 				General.ShowExceptionMessage( exception );

@@ -50,6 +50,11 @@ namespace Tests.DynamicRetailServices
             Assert.Equal(Path.Combine(dir, "ablage", "daten.txt"), archive);
             Assert.Equal(data, File.ReadAllBytes(archive));
             Assert.Equal(new[] { archive }, Directory.GetFiles(Path.GetDirectoryName(archive)));
+
+            // Left under the file's own name, the archive is extracted in its place.
+            Assert.True(fs.CompressFile(ref archive, "geheim", out size, out compressed, out crc));
+            Assert.True(fs.DecompressFile(ref archive, "geheim"));
+            Assert.Equal(data, File.ReadAllBytes(archive));
         }
 
         // A missing archive is no locked file to wait for.
