@@ -743,15 +743,17 @@ namespace Briradex.DynamicMobile
         /// <param name="info">Information from the server, containing what needs to be updated on this form.</param>
         public UpdateFormResult UpdateForm(MobileFormDataInfo info)
         {
+            MobileFormDataInfo previous = PreviousRecord;
             // Stored first, so the dialogs and CreateResponseInfo below see the new data.
             PreviousRecord = info;
             _MobileFormInfo.Position = info.Position;
             MobileDataRow record = info.Record;
+            // A response without a record keeps the record of the previous response.
             if (record == null)
             {
-                if (PreviousRecord.Id == info.Id)
-                    if (PreviousRecord.Record != null)
-                        record = PreviousRecord.Record;
+                if (previous != null && previous.Id == info.Id)
+                    if (previous.Record != null)
+                        record = info.Record = previous.Record;
             }
             // A response without a record cannot fill the form.
             if (record == null)

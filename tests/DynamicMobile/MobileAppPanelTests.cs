@@ -62,6 +62,26 @@ namespace Tests.DynamicMobile
                 Assert.Equal("xyz", MobileApp.Parse(xml).Record.GetControl("T1").Value);
             }
         }
+
+        // An answer without a record keeps the form's values from the previous answer; an edit
+        // is then sent as usual.
+        [Fact]
+        public void AnswerWithoutRecordKeepsValues()
+        {
+            using (var app = new MobileApp())
+            {
+                app.Update(CardData);
+                var again = MobileApp.Data("Id='CARD' SequenceId='2'><Record />");
+                again.Record = null;
+                app.App.UpdateForm(again, SendBackReason.None);
+                Assert.Equal("abc", app.Control<DynamicTextBox>("T1").Text);
+                app.Control<DynamicTextBox>("T1").Text = "xyz";
+                var ok = app.Control<DynamicButton>("OK");
+                app.Form.ActiveControl = ok;
+                app.App.ProcessNavigationEvent(ok, new Briradex.DynamicMobile.NavigateEventArgs(Keys.Return, 2));
+                Assert.Equal("xyz", app.SentField("T1").Value);
+            }
+        }
     
         // A confirmation the server asks for is answered with ConfirmOk or ConfirmCancel.
         [Theory]
