@@ -82,6 +82,19 @@ namespace Tests.DynamicMobile
                 Assert.Equal("xyz", app.SentField("T1").Value);
             }
         }
+
+        // Undoing a quantity taken from a lookup whose range leaves out zero gives the range's
+        // nearest value.
+        [Fact]
+        public void UndoAfterLookupStaysInRange()
+        {
+            using (var quantity = new DynamicNumericUpDown())
+            {
+                quantity.SetValue(new NumericUpDownData(7m, 0, 5, 10), Briradex.DynamicMobile.ControlInfo.ValueSource.LookupReturnValue);
+                Assert.True(quantity.UndoChange());
+                Assert.Equal(5m, quantity.Value.Value);
+            }
+        }
     
         // A confirmation the server asks for is answered with ConfirmOk or ConfirmCancel.
         [Theory]

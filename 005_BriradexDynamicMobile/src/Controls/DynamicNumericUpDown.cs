@@ -226,9 +226,9 @@ namespace Briradex.DynamicMobile.Controls
         /// <returns><see langword="true"/> if the value was changed.</returns>
         public bool UndoChange()
         {
-            // OldNumber must lie within Minimum and Maximum, or NumericUpDown throws
-            // ArgumentOutOfRangeException. After a lookup it holds zero.
-            _TextBox.Value = OldNumber;
+            // After a lookup OldNumber holds zero, which may lie outside Minimum and Maximum, where
+            // NumericUpDown throws ArgumentOutOfRangeException; it is brought into the range.
+            _TextBox.Value = Math.Min(Math.Max(OldNumber, _TextBox.Minimum), _TextBox.Maximum);
             Changed = false;
             return true;
         }
