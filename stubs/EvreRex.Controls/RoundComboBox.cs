@@ -64,20 +64,6 @@ namespace EvreRex.RoundComboBox
             }
         }
 
-        /// <summary>Gets the selected part of the text; setting it selects that text where the box holds it, else puts it in at the caret.</summary>
-        public new string SelectedText
-        {
-            get { return base.SelectedText; }
-            set
-            {
-                int start = String.IsNullOrEmpty(value) ? -1 : Text.IndexOf(value, StringComparison.Ordinal);
-                if (start >= 0)
-                    Select(start, value.Length);
-                else
-                    base.SelectedText = value;
-            }
-        }
-
         /// <summary>Gets or sets whether the list is dropped down.</summary>
         public bool IsExpanded
         {

@@ -148,6 +148,28 @@ namespace Tests.DynamicMobile
             }
         }
 
+        // A field with a lookup selects its whole text when focused; read-only, it is skipped by
+        // tabbing.
+        [Fact]
+        public void AssistEditBoxSelectsTextAndReadOnlyIsSkipped()
+        {
+            using (var app = new MobileApp())
+            {
+                app.Update(CardData);
+                var box = app.Control<DynamicTextBox>("A1");
+                box.Text = "ART-1";
+                box.Focus();
+                Assert.Equal("ART-1", box.Text);
+                Assert.Equal("ART-1", ((ComboBox)box.Controls[0]).SelectedText);
+            }
+            var info = new Briradex.DynamicMobile.ControlInfo.MobileControlInfo { AssistEdit = Briradex.DynamicMobile.ControlInfo.AssistEdit.Lookup, ReadOnly = true };
+            using (var readOnly = new DynamicTextBox(info))
+            {
+                Assert.True(readOnly.ReadOnly);
+                Assert.False(readOnly.TabStop);
+            }
+        }
+
         // Arrow keys move to the nearest field in their direction, also from a field the answer
         // filled; Enter in an edited text box sends it for validation, in an unedited one moves on;
         // a scan box left holds its code upper-cased.

@@ -370,7 +370,7 @@ namespace Briradex.DynamicMobile.Controls
         {
             this.Changed = OldText != this.Text;
             if (this.ControlInfo.HasAssistEdit)
-                _AssistBox.SelectedText = this.Text;
+                _AssistBox.SelectAll();
             else
                 _TextBox.SelectAll();
             this.OnGotFocus(e);
@@ -445,7 +445,7 @@ namespace Briradex.DynamicMobile.Controls
             if (this.ControlInfo.HasAssistEdit)
             {
                 _AssistBox.Focus();
-                _AssistBox.SelectedText = _AssistBox.Text;
+                _AssistBox.SelectAll();
             }
             else
             {
@@ -478,7 +478,7 @@ namespace Briradex.DynamicMobile.Controls
             if (this.ControlInfo.HasAssistEdit)
             {
                 result = _AssistBox.Focus();
-                _AssistBox.SelectedText = _AssistBox.Text;
+                _AssistBox.SelectAll();
             }
             else
             {
@@ -534,7 +534,7 @@ namespace Briradex.DynamicMobile.Controls
         /// <value><c>true</c> if read only; otherwise, <c>false</c>.</value>
         public bool ReadOnly
         {
-            get { return this.ControlInfo.HasAssistEdit ? !this._AssistBox.Enabled : this._TextBox.ReadOnly; }
+            get { return this.ControlInfo.HasAssistEdit ? this._AssistBox.DropDownStyle == ComboBoxStyle.DropDownList : this._TextBox.ReadOnly; }
             set
             {
                 if (this.ControlInfo.HasAssistEdit)
