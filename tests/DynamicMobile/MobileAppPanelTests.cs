@@ -170,6 +170,23 @@ namespace Tests.DynamicMobile
             }
         }
 
+        // One Return typed in a text box (key down, carriage return, key up) moves on once.
+        [Fact]
+        public void ReturnNavigatesOnce()
+        {
+            using (var box = new DynamicTextBox())
+            {
+                int moves = 0;
+                box.Navigate += (s, e) => moves++;
+                void Key(string method, object args) => typeof(Control).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(box.Controls[0], new[] { args });
+                Key("OnKeyDown", new KeyEventArgs(Keys.Return));
+                Key("OnKeyPress", new KeyPressEventArgs('\r'));
+                Key("OnKeyUp", new KeyEventArgs(Keys.Return));
+                Assert.Equal(1, moves);
+            }
+        }
+
         // Arrow keys move to the nearest field in their direction, also from a field the answer
         // filled; Enter in an edited text box sends it for validation, in an unedited one moves on;
         // a scan box left holds its code upper-cased.
