@@ -34,7 +34,7 @@ namespace Briradex.DynamicMobile.DynamicClient
         }
 
         /// <summary>
-        /// Focus goes to the Connection page while settings are incomplete, and to the General page
+        /// The Connection page is selected while settings are incomplete, and the General page
         /// once they are complete.
         /// </summary>
         private void ShowPages()
@@ -42,14 +42,17 @@ namespace Briradex.DynamicMobile.DynamicClient
             // hide general and device pages until the connection settings are complete
             if (!m_settings.ConnectionSettingsComplete)
             {
-                tabPageDevice.Hide();
-                tabPageGeneral.Hide();
-                tabPageConnection.Focus();
+                tabControl1.TabPages.Remove(tabPageDevice);
+                tabControl1.TabPages.Remove(tabPageGeneral);
+                tabControl1.SelectedTab = tabPageConnection;
                 return;
             }
-            tabPageDevice.Show();
-            tabPageGeneral.Show();
-            tabPageGeneral.Focus();
+            if (!tabControl1.TabPages.Contains(tabPageGeneral))
+            {
+                tabControl1.TabPages.Insert(0, tabPageGeneral);
+                tabControl1.TabPages.Add(tabPageDevice);
+            }
+            tabControl1.SelectedTab = tabPageGeneral;
         }
 
         #region data binding converters

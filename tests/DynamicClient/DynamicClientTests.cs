@@ -146,6 +146,29 @@ namespace Tests.DynamicClient
             Assert.Equal("CRONUS AG", new Settings().CompanyName);
         }
 
+        // Incomplete connection settings leave the Connection page alone and selected; complete
+        // ones bring back the General and Device pages and select General.
+        [Fact]
+        public void SettingsPagesFollowConnectionSettings()
+        {
+            var settings = new Settings();
+            using (var form = new frmSettings(settings))
+            {
+                var tabs = Get<TabControl>(form, "tabControl1");
+                var showPages = typeof(frmSettings).GetMethod("ShowPages", BindingFlags.Instance | BindingFlags.NonPublic);
+                showPages.Invoke(form, null);
+                Assert.Equal(new[] { "tabPageConnection" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Name));
+                Assert.Equal("tabPageConnection", tabs.SelectedTab.Name);
+                settings.ServerIPAddress = "127.0.0.1";
+                settings.ServerPort = server.Port;
+                settings.ServiceName = "DynamicsNAV";
+                settings.CredentialsUserName = "MOBIL1";
+                showPages.Invoke(form, null);
+                Assert.Equal(new[] { "tabPageGeneral", "tabPageConnection", "tabPageDevice" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Name));
+                Assert.Equal("tabPageGeneral", tabs.SelectedTab.Name);
+            }
+        }
+
         // J07 error paths: a wrong port, a request without user, an unknown company, an unknown configuration.
         [Fact]
         public void ConnectionErrorsAreReported()
