@@ -93,7 +93,7 @@ namespace Briradex.Tools.MarkupConverter
                     data.OutputText = this.markupConverter.ConvertHtmlToXaml(data.InputText);
                     break;
                 case Conversion.XamlToHtml:
-                    data.OutputText = this.markupConverter.ConvertHtmlToRtf(data.InputText);
+                    data.OutputText = this.markupConverter.ConvertXamlToHtml(data.InputText);
                     break;
                 case Conversion.XamlToRtf:
                     data.OutputText = this.markupConverter.ConvertXamlToRtf(data.InputText);

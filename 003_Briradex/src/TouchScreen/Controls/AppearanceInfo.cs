@@ -112,9 +112,10 @@ namespace Briradex.TouchScreen.Controls
                 {
                     using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
                     {
-                        // Saving in the image's own RawFormat keeps the source encoding. The
+                        // Saving in the image's own RawFormat keeps the source encoding; an image
+                        // made in memory has no encoder for its format and is saved as PNG. The
                         // buffer becomes the serialized form and also the key for the cache.
-                        value.Save(stream, value.RawFormat);
+                        value.Save(stream, value.RawFormat.Guid == Drawing.Imaging.ImageFormat.MemoryBmp.Guid ? Drawing.Imaging.ImageFormat.Png : value.RawFormat);
                         _BackgroundImageBuffer = stream.ToArray();
                         _BackgroundImageHash = BitmapImageCache.AddToCache(_BackgroundImageBuffer);
                     }
@@ -349,7 +350,11 @@ namespace Briradex.TouchScreen.Controls
                             using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
                             {
                                 stream.Write(Bytes, 0, Bytes.Length);
-                                _DrawingImage = new Drawing.Bitmap(stream);
+                                // Read from the start; the copy no longer needs the stream, which
+                                // is disposed when the block ends.
+                                stream.Position = 0;
+                                using (Drawing.Bitmap image = new Drawing.Bitmap(stream))
+                                    _DrawingImage = new Drawing.Bitmap(image);
                             }
                         }
                         return _DrawingImage;

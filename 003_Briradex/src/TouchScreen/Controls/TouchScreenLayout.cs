@@ -128,7 +128,7 @@ namespace Briradex.TouchScreen.Controls
 
         /// <summary>
         /// Rebuilds the click info from the button and adds this layout's code before raising the
-        /// event; no handler check is made before the call.
+        /// event, when it has a handler.
         /// </summary>
         void PageTouchButtonClick(object sender, EventArgs e)
         {
@@ -137,7 +137,8 @@ namespace Briradex.TouchScreen.Controls
             info.Index = tb.Index;
             info.PageIndex = tb.PageIndex;
             info.TouchScreenLayoutCode = Code;
-            OnTouchButtonClick(sender, new TouchButtonEventArgs(info));
+            if (OnTouchButtonClick != null)
+                OnTouchButtonClick(sender, new TouchButtonEventArgs(info));
         }
 
         /// <summary>
