@@ -38,11 +38,12 @@ namespace Briradex.DynamicMobile
                 Rectangle bmpRect = new Rectangle(0, 0, newWidth, newHeight);
 
                 bmpNew2 = new Bitmap(newWidth, newHeight);
-                Graphics g = Graphics.FromImage(bmpNew2);
-
-                // The whole source is stretched into the target rectangle, so the aspect ratio is
-                // not kept.
-                g.DrawImage(original, bmpRect, originalRect, GraphicsUnit.Pixel);
+                using (Graphics g = Graphics.FromImage(bmpNew2))
+                {
+                    // The whole source is stretched into the target rectangle, so the aspect ratio
+                    // is not kept.
+                    g.DrawImage(original, bmpRect, originalRect, GraphicsUnit.Pixel);
+                }
 
                 // After the handoff the local is cleared, so the finally block disposes only on
                 // failure. The caller owns the returned bitmap.
