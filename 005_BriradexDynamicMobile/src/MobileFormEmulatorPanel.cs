@@ -280,12 +280,16 @@ namespace Briradex.DynamicMobile
             if (app == null)
                 throw new ArgumentNullException("app");
 
-            // Any earlier app panel is detached, so only the new one fills the screen.
+            // Any earlier app panel is detached, unsubscribed and, unless it is the one loaded
+            // again, disposed, so only the new one fills the screen.
             foreach (Control c in this.Screen.Controls)
             {
                 if (c is MobileAppPanel)
                 {
                     c.Parent = null;
+                    ((MobileAppPanel)c).OnEnableNavigation -= OnEnableNavigation;
+                    if (c != app)
+                        c.Dispose();
                 }
             }
 

@@ -89,6 +89,8 @@ namespace Briradex.DynamicMobile.Designer
                 ButtonDatePicker.Checked = (_ControlType == ControlType.DatePicker);
                 ButtonLabel.Checked = (_ControlType == ControlType.Label);
                 ButtonLinkLabel.Checked = (_ControlType == ControlType.LinkLabel);
+                ButtonListBox.Checked = (_ControlType == ControlType.ListBox);
+                ButtonNumericUpDown.Checked = (_ControlType == ControlType.NumericUpDown);
                 ButtonPictureBox.Checked = (_ControlType == ControlType.Image);
                 ButtonScanBox.Checked = (_ControlType == ControlType.ScanBox);
                 ButtonSubForm.Checked = (_ControlType == ControlType.SubForm);

@@ -423,7 +423,7 @@ namespace EvreRex.ProgressBar
             {
                 this._borderColor = value;
                 _borderPenDispose();
-                this.RedrawForeground();
+                this.RedrawBackground();
             }
         }
         /// <summary>
