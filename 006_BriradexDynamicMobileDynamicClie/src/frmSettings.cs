@@ -42,15 +42,15 @@ namespace Briradex.DynamicMobile.DynamicClient
             // hide general and device pages until the connection settings are complete
             if (!m_settings.ConnectionSettingsComplete)
             {
+                tabControl1.SelectedTab = tabPageConnection;
                 tabControl1.TabPages.Remove(tabPageDevice);
                 tabControl1.TabPages.Remove(tabPageGeneral);
-                tabControl1.SelectedTab = tabPageConnection;
                 return;
             }
             if (!tabControl1.TabPages.Contains(tabPageGeneral))
             {
-                tabControl1.TabPages.Insert(0, tabPageGeneral);
-                tabControl1.TabPages.Add(tabPageDevice);
+                tabControl1.TabPages.Clear();
+                tabControl1.TabPages.AddRange(new TabPage[] { tabPageGeneral, tabPageConnection, tabPageDevice });
             }
             tabControl1.SelectedTab = tabPageGeneral;
         }
@@ -1078,12 +1078,14 @@ namespace Briradex.DynamicMobile.DynamicClient
         /// <summary>
         /// An empty string is passed as the configuration argument to DownloadConfig. The focus
         /// moves to the tab control first, so that the box edited last writes its value (see
-        /// btnSave_Click); the bindings are read again to show the downloaded values.
+        /// btnSave_Click); the pages follow the downloaded settings, and the bindings are read
+        /// again to show the downloaded values.
         /// </summary>
         private void menuItemQuickConfig_Click(object sender, EventArgs e)
         {
             this.tabControl1.Focus();
             this.m_settings.DownloadConfig("");
+            ShowPages();
             foreach (Control page in this.tabControl1.Controls)
                 foreach (Control c in page.Controls)
                     foreach (Binding b in c.DataBindings)

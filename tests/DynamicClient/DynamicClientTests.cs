@@ -137,6 +137,7 @@ namespace Tests.DynamicClient
             {
                 Run(() => { quickForm.Show(); Get<MenuItem>(quickForm, "menuItemQuickConfig").PerformClick(); }, () => true);
                 Assert.Equal("HT-07", Get<Control>(quickForm, "txtBoxUserName").Text);
+                Assert.Equal(3, Get<TabControl>(quickForm, "tabControl1").TabPages.Count);
                 Run(Get<MenuItem>(quickForm, "menuItem2").PerformClick, () => true);
             }
             Assert.Empty(dialogs);
@@ -146,26 +147,24 @@ namespace Tests.DynamicClient
             Assert.Equal("CRONUS AG", new Settings().CompanyName);
         }
 
-        // Incomplete connection settings leave the Connection page alone and selected; complete
-        // ones bring back the General and Device pages and select General.
+        // Incomplete connection settings offer the Connection page alone, selected; Connect brings
+        // back the General and Device pages and selects General.
         [Fact]
         public void SettingsPagesFollowConnectionSettings()
         {
-            var settings = new Settings();
-            using (var form = new frmSettings(settings))
+            using (var form = new frmSettings(new Settings()))
             {
                 var tabs = Get<TabControl>(form, "tabControl1");
-                var showPages = typeof(frmSettings).GetMethod("ShowPages", BindingFlags.Instance | BindingFlags.NonPublic);
-                showPages.Invoke(form, null);
+                Run(form.Show, () => true);
                 Assert.Equal(new[] { "tabPageConnection" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Name));
-                Assert.Equal("tabPageConnection", tabs.SelectedTab.Name);
-                settings.ServerIPAddress = "127.0.0.1";
-                settings.ServerPort = server.Port;
-                settings.ServiceName = "DynamicsNAV";
-                settings.CredentialsUserName = "MOBIL1";
-                showPages.Invoke(form, null);
+                Assert.True(Get<TabPage>(form, "tabPageConnection").Visible);
+                Type(form, "txtBoxIPAddress", "127.0.0.1");
+                Type(form, "txtBoxPort", server.Port.ToString());
+                Type(form, "txtBoxServiceName", "DynamicsNAV");
+                Type(form, "txtBoxUserName", "MOBIL1");
+                Run(() => Click(Get<Control>(form, "btnConnect")), () => true);
                 Assert.Equal(new[] { "tabPageGeneral", "tabPageConnection", "tabPageDevice" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Name));
-                Assert.Equal("tabPageGeneral", tabs.SelectedTab.Name);
+                Assert.True(Get<TabPage>(form, "tabPageGeneral").Visible);
             }
         }
 
