@@ -34,7 +34,7 @@ namespace Briradex.DynamicMobile.DynamicClient
         }
 
         /// <summary>
-        /// Focus goes to the Connection page while settings are incomplete, and to the General page
+        /// The Connection page is selected while settings are incomplete, and the General page
         /// once they are complete.
         /// </summary>
         private void ShowPages()
@@ -42,14 +42,17 @@ namespace Briradex.DynamicMobile.DynamicClient
             // hide general and device pages until the connection settings are complete
             if (!m_settings.ConnectionSettingsComplete)
             {
-                tabPageDevice.Hide();
-                tabPageGeneral.Hide();
-                tabPageConnection.Focus();
+                tabControl1.SelectedTab = tabPageConnection;
+                tabControl1.TabPages.Remove(tabPageDevice);
+                tabControl1.TabPages.Remove(tabPageGeneral);
                 return;
             }
-            tabPageDevice.Show();
-            tabPageGeneral.Show();
-            tabPageGeneral.Focus();
+            if (!tabControl1.TabPages.Contains(tabPageGeneral))
+            {
+                tabControl1.TabPages.Clear();
+                tabControl1.TabPages.AddRange(new TabPage[] { tabPageGeneral, tabPageConnection, tabPageDevice });
+            }
+            tabControl1.SelectedTab = tabPageGeneral;
         }
 
         #region data binding converters
@@ -1075,12 +1078,14 @@ namespace Briradex.DynamicMobile.DynamicClient
         /// <summary>
         /// An empty string is passed as the configuration argument to DownloadConfig. The focus
         /// moves to the tab control first, so that the box edited last writes its value (see
-        /// btnSave_Click); the bindings are read again to show the downloaded values.
+        /// btnSave_Click); the pages follow the downloaded settings, and the bindings are read
+        /// again to show the downloaded values.
         /// </summary>
         private void menuItemQuickConfig_Click(object sender, EventArgs e)
         {
             this.tabControl1.Focus();
             this.m_settings.DownloadConfig("");
+            ShowPages();
             foreach (Control page in this.tabControl1.Controls)
                 foreach (Control c in page.Controls)
                     foreach (Binding b in c.DataBindings)

@@ -137,6 +137,7 @@ namespace Tests.DynamicClient
             {
                 Run(() => { quickForm.Show(); Get<MenuItem>(quickForm, "menuItemQuickConfig").PerformClick(); }, () => true);
                 Assert.Equal("HT-07", Get<Control>(quickForm, "txtBoxUserName").Text);
+                Assert.Equal(3, Get<TabControl>(quickForm, "tabControl1").TabPages.Count);
                 Run(Get<MenuItem>(quickForm, "menuItem2").PerformClick, () => true);
             }
             Assert.Empty(dialogs);
@@ -144,6 +145,27 @@ namespace Tests.DynamicClient
             Assert.Equal("CRONUS AG", quick.CompanyName);
             Assert.Equal("HT-07", new Settings().CredentialsUserName);
             Assert.Equal("CRONUS AG", new Settings().CompanyName);
+        }
+
+        // Incomplete connection settings offer the Connection page alone, selected; Connect brings
+        // back the General and Device pages and selects General.
+        [Fact]
+        public void SettingsPagesFollowConnectionSettings()
+        {
+            using (var form = new frmSettings(new Settings()))
+            {
+                var tabs = Get<TabControl>(form, "tabControl1");
+                Run(form.Show, () => true);
+                Assert.Equal(new[] { "tabPageConnection" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Name));
+                Assert.True(Get<TabPage>(form, "tabPageConnection").Visible);
+                Type(form, "txtBoxIPAddress", "127.0.0.1");
+                Type(form, "txtBoxPort", server.Port.ToString());
+                Type(form, "txtBoxServiceName", "DynamicsNAV");
+                Type(form, "txtBoxUserName", "MOBIL1");
+                Run(() => Click(Get<Control>(form, "btnConnect")), () => true);
+                Assert.Equal(new[] { "tabPageGeneral", "tabPageConnection", "tabPageDevice" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Name));
+                Assert.True(Get<TabPage>(form, "tabPageGeneral").Visible);
+            }
         }
 
         // J07 error paths: a wrong port, a request without user, an unknown company, an unknown configuration.

@@ -62,6 +62,39 @@ namespace Tests.DynamicMobile
                 Assert.Equal("xyz", MobileApp.Parse(xml).Record.GetControl("T1").Value);
             }
         }
+
+        // An answer without a record keeps the form's values from the previous answer; an edit
+        // is then sent as usual.
+        [Fact]
+        public void AnswerWithoutRecordKeepsValues()
+        {
+            using (var app = new MobileApp())
+            {
+                app.Update(CardData);
+                var again = MobileApp.Data("Id='CARD' SequenceId='2'><Record />");
+                again.Record = null;
+                app.App.UpdateForm(again, SendBackReason.None);
+                Assert.Equal("abc", app.Control<DynamicTextBox>("T1").Text);
+                app.Control<DynamicTextBox>("T1").Text = "xyz";
+                var ok = app.Control<DynamicButton>("OK");
+                app.Form.ActiveControl = ok;
+                app.App.ProcessNavigationEvent(ok, new Briradex.DynamicMobile.NavigateEventArgs(Keys.Return, 2));
+                Assert.Equal("xyz", app.SentField("T1").Value);
+            }
+        }
+
+        // Undoing a quantity taken from a lookup whose range leaves out zero gives the range's
+        // nearest value.
+        [Fact]
+        public void UndoAfterLookupStaysInRange()
+        {
+            using (var quantity = new DynamicNumericUpDown())
+            {
+                quantity.SetValue(new NumericUpDownData(7m, 0, 5, 10), Briradex.DynamicMobile.ControlInfo.ValueSource.LookupReturnValue);
+                Assert.True(quantity.UndoChange());
+                Assert.Equal(5m, quantity.Value.Value);
+            }
+        }
     
         // A confirmation the server asks for is answered with ConfirmOk or ConfirmCancel.
         [Theory]
@@ -112,6 +145,45 @@ namespace Tests.DynamicMobile
                     .Invoke(box.Controls[0], new object[] { new MouseEventArgs(MouseButtons.Left, 1, box.Width - 10, 5, 0) });
                 Assert.Equal(SendBackReason.AssistEdit, app.Sent.Single().Reason);
                 Assert.Equal("A1", app.Sent.Single().Form.SentByControl);
+            }
+        }
+
+        // A field with a lookup selects its whole text when focused; read-only, it is skipped by
+        // tabbing.
+        [Fact]
+        public void AssistEditBoxSelectsTextAndReadOnlyIsSkipped()
+        {
+            using (var app = new MobileApp())
+            {
+                app.Update(CardData);
+                var box = app.Control<DynamicTextBox>("A1");
+                box.Text = "ART-1";
+                box.Focus();
+                Assert.Equal("ART-1", box.Text);
+                Assert.Equal("ART-1", ((ComboBox)box.Controls[0]).SelectedText);
+            }
+            var info = new Briradex.DynamicMobile.ControlInfo.MobileControlInfo { AssistEdit = Briradex.DynamicMobile.ControlInfo.AssistEdit.Lookup, ReadOnly = true };
+            using (var readOnly = new DynamicTextBox(info))
+            {
+                Assert.True(readOnly.ReadOnly);
+                Assert.False(readOnly.TabStop);
+            }
+        }
+
+        // One Return typed in a text box (key down, carriage return, key up) moves on once.
+        [Fact]
+        public void ReturnNavigatesOnce()
+        {
+            using (var box = new DynamicTextBox())
+            {
+                int moves = 0;
+                box.Navigate += (s, e) => moves++;
+                void Key(string method, object args) => typeof(Control).GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(box.Controls[0], new[] { args });
+                Key("OnKeyDown", new KeyEventArgs(Keys.Return));
+                Key("OnKeyPress", new KeyPressEventArgs('\r'));
+                Key("OnKeyUp", new KeyEventArgs(Keys.Return));
+                Assert.Equal(1, moves);
             }
         }
 
