@@ -20,7 +20,7 @@ namespace EvreRex.DataGrid
             ColumnIndex = columnIndex;
         }
 
-        /// <summary>Index of the clicked column in the data source's columns.</summary>
+        /// <summary>Index of the clicked column among the grid's columns.</summary>
         public int ColumnIndex { get; private set; }
     }
 
@@ -318,12 +318,8 @@ namespace EvreRex.DataGrid
                 return;
             if (e.Y < ColumnHeadersTop + RowHeight)
             {
-                if (column >= 0 && ColumnHeaderClicked != null && _Manager != null)
-                {
-                    PropertyDescriptorCollection properties = _Manager.GetItemProperties();
-                    PropertyDescriptor property = properties.Find(columns[column].MappingName, true);
-                    ColumnHeaderClicked(this, new ColumnHeaderClickedEventArgs(property == null ? column : properties.IndexOf(property)));
-                }
+                if (column >= 0 && ColumnHeaderClicked != null)
+                    ColumnHeaderClicked(this, new ColumnHeaderClickedEventArgs(column));
                 return;
             }
             Rectangle area = RowsArea;

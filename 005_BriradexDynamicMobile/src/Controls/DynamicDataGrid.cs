@@ -446,7 +446,9 @@ namespace Briradex.DynamicMobile.Controls
             {
                 DataTable table = (DataTable)grid.DataSource;
                 DataView view = table.DefaultView;
-                string sortColumn = table.Columns[e.ColumnIndex].ColumnName;
+                // The header's index counts the grid's columns; the table's column 0 is the hidden
+                // key, so the name is taken from the column style, which the data column bears too.
+                string sortColumn = this.TableStyle.GridColumnStyles[e.ColumnIndex].MappingName;
                 // Tapping the same header again switches to descending, and a further tap goes
                 // back to ascending because "X DESC" no longer equals the name. Another column
                 // always starts ascending.
