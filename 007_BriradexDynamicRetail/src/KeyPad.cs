@@ -51,9 +51,10 @@ namespace Briradex.DynamicRetail
                             keypadform.SetSize(xPos, yPos, width, height);
                         }
 
-                        // Subscribed on every open and never removed, so reopening adds duplicate
-                        // handlers on the shared static instance.
+                        // Subscribed once on the shared static instance; CloseKeyPad removes them.
+                        KeyPadEvent.DesktopBoundsChanged -= new DesktopBoundsChanged(KeyPadEvent_DesktopBoundsChanged);
                         KeyPadEvent.DesktopBoundsChanged +=new DesktopBoundsChanged(KeyPadEvent_DesktopBoundsChanged);
+                        KeyPadEvent.KeyPadClosed -= new KeyPadClosed(KeyPadEvent_KeyPadClosed);
                         KeyPadEvent.KeyPadClosed += new KeyPadClosed(KeyPadEvent_KeyPadClosed);
                         keypadform.ResizeEnd += new EventHandler(keypadform_ResizeEnd);
                         keypadform.FormClosed +=new System.Windows.Forms.FormClosedEventHandler(keypadform_FormClosed);
@@ -68,8 +69,16 @@ namespace Briradex.DynamicRetail
             {
                 if (!keypadform.Visible)
                 {
-                    // Runs on the calling thread, not on the form's own thread.
-                    keypadform.ShowDialog();
+                    // Closed or hidden, the form's thread ends; once it has, the form is shown again
+                    // on a new thread of its own, so that the COM caller is not blocked.
+                    System.Threading.Thread formerthread = keypadthread;
+                    NumericKeypad form = keypadform;
+                    keypadthread = new System.Threading.Thread(() =>
+                        {
+                            formerthread.Join();
+                            form.ShowDialog();
+                        });
+                    keypadthread.Start();
                 }
             }
         }
@@ -116,6 +125,7 @@ namespace Briradex.DynamicRetail
                             keypadform.MaximumSize = new System.Drawing.Size();
                             keypadform.SetSize(lastKeyPadbounds);
 
+                            KeyPadEvent.DesktopBoundsChanged -= new DesktopBoundsChanged(KeyPadEvent_DesktopBoundsChanged);
                             KeyPadEvent.DesktopBoundsChanged += new DesktopBoundsChanged(KeyPadEvent_DesktopBoundsChanged);
                             keypadform.ResizeEnd += new EventHandler(keypadform_ResizeEnd);
                             keypadform.ShowDialog();
@@ -132,9 +142,17 @@ namespace Briradex.DynamicRetail
             {
                 if (!keypadform.Visible)
                 {
-                    keypadform.BringToFront();
-                    keypadform.SetSize(lastKeyPadbounds);
-                    keypadform.ShowDialog();
+                    // As in OpenKeyPad: shown again on a new thread once the form's thread has ended.
+                    System.Threading.Thread formerthread = keypadthread;
+                    NumericKeypad form = keypadform;
+                    keypadthread = new System.Threading.Thread(() =>
+                        {
+                            formerthread.Join();
+                            form.BringToFront();
+                            form.SetSize(lastKeyPadbounds);
+                            form.ShowDialog();
+                        });
+                    keypadthread.Start();
                 }
             }
         }
@@ -261,8 +279,10 @@ namespace Briradex.DynamicRetail
             finally
             {
                 // Always cleared, so the next open builds a new form on a new thread even if the
-                // hide failed.
+                // hide failed. The next open subscribes to the shared static instance again.
                 keypadform = null;
+                KeyPadEvent.DesktopBoundsChanged -= new DesktopBoundsChanged(KeyPadEvent_DesktopBoundsChanged);
+                KeyPadEvent.KeyPadClosed -= new KeyPadClosed(KeyPadEvent_KeyPadClosed);
             }
         }
 

@@ -275,6 +275,25 @@ namespace Tests.DynamicRetailServices
                 form.Invoke(new Action(form.Close));
                 Assert.True(FileSystemTests.WaitFor(() => { lock (events) return events.Contains("closed"); }));
                 Assert.Equal(new[] { "bounds 30,40,220,280", "closed" }, events);
+
+                // Reopened after the user closed it or hid it, it shows on a thread of its own and the
+                // caller goes on.
+                Assert.True(System.Threading.Tasks.Task.Run(() => keypad.OpenKeyPad(0, -5, 20, 200, 260)).Wait(5000), "reopened");
+                Assert.True(FileSystemTests.WaitFor(() => keypad.Visible), "visible again");
+                keypad.Visible = false;
+                Assert.True(System.Threading.Tasks.Task.Run(() => keypad.OpenKeyPadRelative(0, 1000, 500, 5080, 2540)).Wait(5000), "reopened relative");
+                Assert.True(FileSystemTests.WaitFor(() => keypad.Visible), "visible relative");
+
+                // Opened anew after CloseKeyPad (once its thread has ended), its closing is reported once.
+                keypad.CloseKeyPad();
+                ((Thread)typeof(KeyPad).GetField("keypadthread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(keypad)).Join(5000);
+                keypad.OpenKeyPad(0, -5, 20, 200, 260);
+                Assert.True(FileSystemTests.WaitFor(() => keypad.Visible), "visible anew");
+                form = (NumericKeypad)typeof(KeyPad).GetField("keypadform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(keypad);
+                form.Invoke(new Action(form.Close));
+                Assert.True(FileSystemTests.WaitFor(() => { lock (events) return events.Count(e => e == "closed") >= 2; }));
+                Thread.Sleep(500);
+                Assert.Equal(2, events.Count(e => e == "closed"));
             }
             finally
             {
