@@ -203,21 +203,30 @@ namespace Briradex.DynamicRetail {
 				Thread.Sleep( 300 );
 			}
 
-			flexCompressor.OpenArchive( FileMode.Open, FileAccess.Read, FileShare.None );
-			
-			// The key is set only when given, so an archive without a password still opens.
-			if ( !String.IsNullOrEmpty( secretKey ) ) {
-				flexCompressor.Password				= secretKey;
-				flexCompressor.CryptoAlgorithm		= CryptoAlgorithm.Rijndael_128;
-			}
-			
 			ArchiveItem archiveItem = new ArchiveItem();
-			// Only the first entry is extracted, which matches the single-file archives written by
-			// CompressFile.
-			// Closed also when extracting fails (a wrong key), so the archive is not left locked.
+			// Closed also when opening or extracting fails (a missing or damaged archive, a wrong
+			// key), so the archive is not left locked; the error is shown and gives false.
 			try {
+				flexCompressor.OpenArchive( FileMode.Open, FileAccess.Read, FileShare.None );
+				
+				// The key is set only when given, so an archive without a password still opens.
+				if ( !String.IsNullOrEmpty( secretKey ) ) {
+					flexCompressor.Password				= secretKey;
+					flexCompressor.CryptoAlgorithm		= CryptoAlgorithm.Rijndael_128;
+				}
+				
+				// Only the first entry is extracted, which matches the single-file archives written by
+				// CompressFile.
 				flexCompressor.FindFirst( "*.*", ref archiveItem );
 				flexCompressor.ExtractFiles( archiveItem.FileName );
+			}
+			catch( ArchiverException exception ) {
+				General.ShowExceptionMessage( exception );
+				return false;
+			}
+			catch( IOException exception ) {
+				General.ShowExceptionMessage( exception );
+				return false;
 			}
 			finally {
 				flexCompressor.CloseArchive();
@@ -250,6 +259,8 @@ namespace Briradex.DynamicRetail {
 				// files from overflowing it.
 				FolderWatcher.InternalBufferSize		= 65536;
 				FolderWatcher.EnableRaisingEvents		= true;
+				// Attached once, so watching another folder does not report each new file twice.
+				FolderWatcher.Created					-= new FileSystemEventHandler( this.FolderWatcher_Created );
 				FolderWatcher.Created					+= new FileSystemEventHandler( this.FolderWatcher_Created );
 
 				return true;

@@ -44,23 +44,23 @@ namespace Tests.DynamicRetailServices
             string archive = Path.Combine(dir, "ablage", "daten.arc");
             Directory.CreateDirectory(Path.GetDirectoryName(archive));
             File.Move(file, archive);
-            // A wrong key fails and leaves the archive closed, so the right key still opens it.
-            Assert.Throws<ComponentAce.Compression.Archiver.ArchiverException>(() => fs.DecompressFile(ref archive, "falsch"));
+            // A wrong key shows the error and fails, and leaves the archive closed, so the right key still opens it.
+            Assert.Equal(new[] { "False", "Dynamic Retail" }, Cancelling("Dynamic Retail", () => fs.DecompressFile(ref archive, "falsch").ToString()));
             Assert.True(RunsWithin(() => fs.DecompressFile(ref archive, "geheim")));
             Assert.Equal(Path.Combine(dir, "ablage", "daten.txt"), archive);
             Assert.Equal(data, File.ReadAllBytes(archive));
             Assert.Equal(new[] { archive }, Directory.GetFiles(Path.GetDirectoryName(archive)));
         }
 
-        // A missing archive is no locked file to wait for.
+        // A missing archive is no locked file to wait for: the error is shown and the call fails.
         [Fact]
         public void DecompressingAMissingArchiveFailsInsteadOfWaiting()
         {
             string archive = Path.Combine(dir, "fehlt.arc");
             var fs = new FileSystem();
             var call = System.Threading.Tasks.Task.Run(() => fs.DecompressFile(ref archive, "geheim"));
-            Assert.True(((IAsyncResult)call).AsyncWaitHandle.WaitOne(10000));
-            Assert.IsType<FileNotFoundException>(call.Exception.InnerException);
+            Assert.Equal(new[] { "True", "Dynamic Retail" }, Cancelling("Dynamic Retail", () => WaitFor(() => call.IsCompleted, 10000).ToString()));
+            Assert.False(call.Result);
         }
 
         [Fact] // J27
@@ -69,10 +69,13 @@ namespace Tests.DynamicRetailServices
             var fs = new FileSystem();
             var created = new List<string>();
             fs.FileCreatedEventHandler += name => { lock (created) created.Add(name); };
+            // Watched again (as when switching folders), each new file is still reported once.
+            Assert.True(fs.WatchFolder(dir));
             Assert.True(fs.WatchFolder(dir));
             File.WriteAllText(Path.Combine(dir, "neu.txt"), "Bestellung");
             Assert.True(WaitFor(() => { lock (created) return created.Count > 0; }));
-            Assert.Equal("neu.txt", created[0]);
+            Thread.Sleep(500);
+            Assert.Equal(new[] { "neu.txt" }, created);
             fs.Dispose();
         }
 
