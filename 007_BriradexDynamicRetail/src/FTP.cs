@@ -95,15 +95,14 @@ namespace Briradex.DynamicRetail {
             // Stored under remoteFileName (STOR); an existing file of that name is overwritten.
             reqFtp.Method = WebRequestMethods.Ftp.UploadFile;
             reqFtp.UseBinary = true;
-            // The length comes from the local file. fileInf.Length throws here if the file does
-            // not exist, before the try block.
-            reqFtp.ContentLength = fileInf.Length;
-            reqFtp.EnableSsl = EnableSSL;
             int buffLength = 2048;
             byte[] buff = new byte[buffLength];
             int contentLen;
-            FileStream fs = fileInf.OpenRead();
             try {
+                // The length comes from the local file; a missing or locked file fails here.
+                reqFtp.ContentLength = fileInf.Length;
+                reqFtp.EnableSsl = EnableSSL;
+                FileStream fs = fileInf.OpenRead();
                 System.IO.Stream strm = reqFtp.GetRequestStream();
                 contentLen = fs.Read(buff, 0, buffLength);
                 // Read returns 0 only at end of file, so a short read does not end the copy early.
@@ -207,7 +206,8 @@ namespace Briradex.DynamicRetail {
             catch (WebException ex) {
                 FtpWebResponse response = ((FtpWebResponse)(ex.Response));
                 // A refusal with this status counts as success, the same as a completed request.
-                if ((response.StatusCode == FtpStatusCode.ActionNotTakenFileUnavailable)) {
+                // An unreachable server gives no response.
+                if ((response != null && response.StatusCode == FtpStatusCode.ActionNotTakenFileUnavailable)) {
                     return true;
                 }
                 this._LastErrorText = ex.Message;
@@ -264,12 +264,14 @@ namespace Briradex.DynamicRetail {
                     line = reader.ReadLine();
                 }
                 // Drops the final "\n" so Split does not add an empty last entry. For example,
-                // "a\nb\n" becomes "a\nb", which gives 2 names.
-                result.Remove((result.ToString().LastIndexOf('\n') 
-                                + 0), 1);
+                // "a\nb\n" becomes "a\nb", which gives 2 names; an empty directory gives none.
+                if ((result.Length > 0)) {
+                    result.Remove((result.ToString().LastIndexOf('\n') 
+                                    + 0), 1);
+                }
                 reader.Close();
                 response.Close();
-                this.files = result.ToString().Split('\n');
+                this.files = ((result.Length > 0) ? result.ToString().Split('\n') : new string[0]);
                 return this.files.Length;
             }
             catch (Exception ex) {

@@ -88,6 +88,10 @@ namespace Tests.DynamicRetailServices
                 Assert.True(ftp.MakeDirectory("ablage"));
                 // An existing folder counts as made.
                 Assert.True(ftp.MakeDirectory("ablage"));
+                // An empty folder lists no names; a missing local file fails with its message.
+                Assert.Equal(0, ftp.ListDirectory("ablage"));
+                Assert.False(ftp.UploadFile(Path.Combine(dir, "fehlt.txt"), "fehlt.txt"));
+                Assert.Contains("fehlt.txt", ftp.LastErrorText);
                 Assert.False(ftp.DeleteFile("fehlt.txt"));
                 Assert.Contains("550", ftp.LastErrorText);
                 Assert.False(ftp.DownloadFile("fehlt.txt", Path.Combine(dir, "fehlt.txt")));
