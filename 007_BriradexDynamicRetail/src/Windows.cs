@@ -34,26 +34,26 @@ namespace Briradex.DynamicRetail
         {
         }
         /// <summary>
-        /// Reaches the listeners only while Session is registered.
+        /// Reaches the listeners only while Session is registered and an instance listens.
         /// </summary>
         public void FireEvent(int Session, string MessageText)
         {
 
-            if (RegisteredSessions.Contains(Session))
+            if (RegisteredSessions.Contains(Session) && MessageEvent.Event != null)
                 MessageEvent.Event(Session, MessageText);
         }
 
         /// <summary>
-        /// SessionId 0 gives last+1. Every call adds another handler to the shared event, so the
-        /// caller's instance receives each message once per registration.
+        /// SessionId 0 gives the highest registered id + 1. The caller's instance listens to the
+        /// shared event once, until it unregisters.
         /// </summary>
         public int RegisterEvent(int SessionId)
         {
             if (SessionId == 0)
             {
-                if (RegisteredSessions.Count > 0)
+                foreach (int RegisteredSession in RegisteredSessions)
                 {
-                    SessionId = (int)RegisteredSessions[RegisteredSessions.Count - 1];
+                    SessionId = Math.Max(SessionId, RegisteredSession);
                 }
                 SessionId++;
             }
@@ -62,6 +62,7 @@ namespace Briradex.DynamicRetail
                 RegisteredSessions.Remove(SessionId);
             }
             RegisteredSessions.Add(SessionId);
+            MessageEvent.Message -= new Message(MessageEvent_Message);
             MessageEvent.Message += new Message(MessageEvent_Message);
             return SessionId;
         }
@@ -86,6 +87,7 @@ namespace Briradex.DynamicRetail
             if (RegisteredSessions.Contains(SessionId))
             {
                 RegisteredSessions.Remove(SessionId);
+                MessageEvent.Message -= new Message(MessageEvent_Message);
             }
         }
 

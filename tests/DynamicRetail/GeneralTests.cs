@@ -24,6 +24,27 @@ namespace Tests.DynamicRetail
             Assert.Equal(new[] { "General " + session + ":Hallo", "Windows " + session + ":Hallo" }, messages);
         }
 
+        [Fact] // J30: id 0 gets a free id after a re-registration; an unregistered instance hears nothing more.
+        public void NewSessionsGetFreeIdsAndUnregisteredOnesHearNothing()
+        {
+            var first = new Windows();
+            var second = new Windows();
+            var messages = new List<string>();
+            first.Message += (s, t) => messages.Add("first " + s + ":" + t);
+            second.Message += (s, t) => messages.Add("second " + s + ":" + t);
+            int a = first.RegisterEvent(0);
+            int b = second.RegisterEvent(0);
+            Assert.Equal(a, first.RegisterEvent(a));
+            var third = new Windows();
+            int c = third.RegisterEvent(0);
+            Assert.Equal(b + 1, c);
+            first.UnregisterEvent(a);
+            second.FireEvent(b, "Hallo");
+            second.UnregisterEvent(b);
+            third.UnregisterEvent(c);
+            Assert.Equal(new[] { "second " + b + ":Hallo" }, messages);
+        }
+
         [Fact] // J30
         public void LookupColorShowsTheDialogAndReturnsItsColours()
         {
