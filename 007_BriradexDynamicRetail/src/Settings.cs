@@ -42,18 +42,20 @@ namespace Briradex.DynamicRetail {
             get { return LocalMachineName; }
         }
         /// <summary>
-        /// Returns false only when the registry access throws; a missing value yields an empty
-        /// string, not a failure.
+        /// Returns false only when the registry access throws; a missing value or key yields an
+        /// empty string, not a failure.
         /// </summary>
         public bool ReadDeviceConfig( string deviceClass, out string deviceName, out string driver ) {
             deviceName = string.Empty;
             driver = string.Empty;
             try {
-                RegistryKey ClientRegSetup = ClientKey( deviceClass );
+                RegistryKey ClientRegSetup = ClientKey( deviceClass, false );
+                if (ClientRegSetup == null) return true;
                 // The "as string" cast leaves the result null, not empty, if the value was stored
                 // with a non-string kind.
                 deviceName = ClientRegSetup.GetValue( "DeviceName", "" ) as string;
                 driver = ClientRegSetup.GetValue( "Driver", "" ) as string;
+                ClientRegSetup.Close();
                 return true;
             } catch ( System.ArgumentException ae ) {
                 General.ShowExceptionMessage( ae );
@@ -72,9 +74,10 @@ namespace Briradex.DynamicRetail {
         /// </summary>
         public bool SaveDeviceConfig( string deviceClass, string deviceName, object driver ) {
             try {
-                RegistryKey ClientRegSetup = ClientKey( deviceClass );
+                RegistryKey ClientRegSetup = ClientKey( deviceClass, true );
                 ClientRegSetup.SetValue( "DeviceName", deviceName, RegistryValueKind.String );
                 ClientRegSetup.SetValue( "Driver", driver, RegistryValueKind.String );
+                ClientRegSetup.Close();
                 return true;
             } catch ( System.ArgumentException ae ) {
                 General.ShowExceptionMessage( ae );
@@ -97,13 +100,15 @@ namespace Briradex.DynamicRetail {
             height = 0;
             waitForDrawerClosed = false;
             try {
-                RegistryKey ClientRegSetup = ClientKey( "" );
+                RegistryKey ClientRegSetup = ClientKey( "", false );
+                if (ClientRegSetup == null) return true;
                 description = (string)ClientRegSetup.GetValue( "Description", "" );
                 width = (int)ClientRegSetup.GetValue( "Width", 0 );
                 height = (int)ClientRegSetup.GetValue( "Height", 0 );
                 // Convert is used because the flag may be stored as a DWORD or as text, and any
                 // nonzero value counts as true.
                 waitForDrawerClosed = Convert.ToInt32( ClientRegSetup.GetValue( "WaitForDrawerClosed", 0 ), CultureInfo.InvariantCulture ) != 0;
+                ClientRegSetup.Close();
                 return true;
             } catch ( System.ArgumentException ae ) {
                 General.ShowExceptionMessage( ae );
@@ -118,7 +123,7 @@ namespace Briradex.DynamicRetail {
         }
         public bool SaveClientSetup( string description, int width, int height, bool waitForDrawerClosed ) {
             try {
-                RegistryKey ClientRegKey = ClientKey( "" );
+                RegistryKey ClientRegKey = ClientKey( "", true );
                 if (ClientRegKey != null) {
                     ClientRegKey.SetValue( "Description", description, RegistryValueKind.String );
                     ClientRegKey.SetValue( "Width", width, RegistryValueKind.DWord );
@@ -126,6 +131,7 @@ namespace Briradex.DynamicRetail {
                     // A bool written as a DWORD is stored as 1 or 0, which the read path turns
                     // back into the flag.
                     ClientRegKey.SetValue( "WaitForDrawerClosed", waitForDrawerClosed, RegistryValueKind.DWord );
+                    ClientRegKey.Close();
                     return true;
                 } else return false;
             } catch( System.ArgumentException ae ) {
@@ -143,18 +149,16 @@ namespace Briradex.DynamicRetail {
         }
         /// <summary>
         /// An empty base path returns the terminal's own key; otherwise it returns the named
-        /// device-class subkey beneath it.
+        /// device-class subkey beneath it. The caller closes it.
         /// </summary>
-        RegistryKey ClientKey( string basePath ) {
+        RegistryKey ClientKey( string basePath, bool writable ) {
             // CreateSubKey opens the key if it exists and creates it if not, and writing under
-            // LocalMachine needs administrative rights.
-            RegistryKey RegSetup = Registry.LocalMachine.CreateSubKey( @"Software\Dynamic Retail\Clients\" + MachineName );
-            // The terminal key is still created first, even though it is replaced when a subkey is
-            // wanted.
+            // LocalMachine needs administrative rights. Reading opens the key read-only, which
+            // needs none, and gives null while the key is missing.
+            string KeyPath = @"Software\Dynamic Retail\Clients\" + MachineName;
             if (!string.IsNullOrEmpty( basePath ))
-                RegSetup = Registry.LocalMachine.CreateSubKey( 
-                    @"Software\Dynamic Retail\Clients\" + MachineName + @"\" + basePath );
-            return RegSetup;
+                KeyPath += @"\" + basePath;
+            return writable ? Registry.LocalMachine.CreateSubKey( KeyPath ) : Registry.LocalMachine.OpenSubKey( KeyPath );
         }
         /// <summary>
         /// Fills the list that GetPrinter indexes; it must be called first, or GetPrinter returns

@@ -230,11 +230,14 @@ namespace Tests.DynamicRetailServices
             Assert.Contains("> s.LoadPrinterList\n= 0\n> s.GetPrinter 0\n= \n", saved);
 
             Directory.CreateDirectory(Path.Combine(dir, "LocalMachine", "software", "microsoft", "windows nt", "currentversion", "print", "printers", "Bondrucker"));
-            string read = Host("s.MachineName\ns.ReadDeviceConfig PosPrinter a b\ns.ReadClientSetup a b c d\ns.LoadPrinterList\ns.GetPrinter 0\ns.GetPrinter 1\n");
+            string read = Host("s.MachineName\ns.ReadDeviceConfig PosPrinter a b\ns.ReadClientSetup a b c d\ns.LoadPrinterList\ns.GetPrinter 0\ns.GetPrinter 1\ns.ReadDeviceConfig Scanner a b\n");
             Assert.Contains("= KASSE1\n", read);
             Assert.Contains("deviceName = TM-T88\n  driver = OPOS\n", read);
             Assert.Contains("description = Kasse 1\n  width = 1024\n  height = 768\n  waitForDrawerClosed = True\n", read);
             Assert.Contains("> s.LoadPrinterList\n= 1\n> s.GetPrinter 0\n= Bondrucker\n> s.GetPrinter 1\n= \n", read);
+            // Reading opens the keys read-only, as a user without rights to write may: nothing is created.
+            Assert.Contains("> s.ReadDeviceConfig Scanner a b\n= True\n  deviceName = \n  driver = \n", read);
+            Assert.False(Directory.Exists(Path.Combine(dir, "LocalMachine", "software", "dynamic retail", "clients", "kasse1", "scanner")));
         }
     }
 
