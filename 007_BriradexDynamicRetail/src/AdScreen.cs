@@ -150,11 +150,14 @@ namespace Briradex.DynamicRetail
         }
 
         /// <summary>
-        /// Requires an open screen, because _adscreenWindow is used without a null check.
+        /// Does nothing while no screen is open, as ShowLineDisplay.
         /// </summary>
         public void HideLineDisplay()
         {
-            _adscreenWindow.HideLineDisplay();
+            if (_adscreenWindow != null)
+            {
+                _adscreenWindow.HideLineDisplay();
+            }
         }
         #endregion
     }

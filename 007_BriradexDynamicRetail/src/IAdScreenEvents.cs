@@ -8,9 +8,9 @@ namespace Briradex.DynamicRetail
     public interface IAdScreenEvents
     {
         /// <summary>
-        /// ComVisible(false) keeps this member out of COM even though the interface is visible.
+        /// Raised to COM sinks when the ad screen's window closes.
         /// </summary>
-        [DispId(0x47), ComVisible(false)]
+        [DispId(0x47), ComVisible(true)]
         void AdScreenClosed();
     }
 }

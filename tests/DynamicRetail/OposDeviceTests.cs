@@ -92,5 +92,14 @@ namespace Tests.DynamicRetail
             Assert.False(content.HasImage);
             Assert.Equal(LineDisplayPosition.Left, content.Position);
         }
+
+        [Fact] // J23: with no screen open (one monitor, or closed) the line display calls do nothing
+        public void AdScreenLineDisplayWithoutAnOpenScreenDoesNothing()
+        {
+            var screen = new Briradex.DynamicRetail.AdScreen();
+            screen.ShowLineDisplay("Milch", "1,29", "", "", "");
+            screen.HideLineDisplay();
+            screen.CloseScreen();
+        }
     }
 }
