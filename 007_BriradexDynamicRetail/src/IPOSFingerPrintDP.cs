@@ -15,17 +15,21 @@ namespace Briradex.DynamicRetail {
         [ComVisible(true), DispId(3)]
         void ClearTemplates();
         /// <summary>
-        /// AsAny marshalling lets the template be passed as any object type.
+        /// The template, a byte array, comes as a VARIANT.
         /// </summary>
         [ComVisible(true), DispId(4)]
-        void AddTemplate(string userID, string finger, [In, MarshalAs(UnmanagedType.AsAny)] object template);
+        void AddTemplate(string userID, string finger, [In] object template);
         /// <summary>
         /// Returns a user id as a string.
         /// </summary>
         [ComVisible(true), DispId(5)]
         string Authorize();
+        /// <summary>
+        /// The caller's byte array is passed by reference, so the template copied into it reaches
+        /// the caller.
+        /// </summary>
         [ComVisible(true), DispId(6)]
-        int GetFingerprint(string userID, string finger, [Out, MarshalAs(UnmanagedType.AsAny)] object template);
+        int GetFingerprint(string userID, string finger, ref object template);
         /// <summary>
         /// Starts continuous matching; results arrive through the Authenticated event until
         /// StopAuthorization is called.

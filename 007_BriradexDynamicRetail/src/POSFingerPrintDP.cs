@@ -87,7 +87,7 @@ namespace Briradex.DynamicRetail {
         /// Returns the template's size in bytes (0 if there is none) and copies the template into
         /// template, a byte array, when it is large enough.
         /// </summary>
-        public int GetFingerprint( string userID, string finger, object template ) {
+        public int GetFingerprint( string userID, string finger, ref object template ) {
             int index = FingerIndex( finger );
             AppData data;
             if (!Users.TryGetValue( userID, out data ) || data.Templates[index] == null) return 0;

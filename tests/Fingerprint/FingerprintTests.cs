@@ -105,7 +105,7 @@ namespace Tests.Fingerprint
             var steps = output.Split(new[] { "> " }, StringSplitOptions.None).Select(s => s.Trim().Replace("\r", "")).ToList();
             Assert.Contains("FP.Enroll 7 Anna\nevent FP.Enrolled(7, 1)", steps);
             Assert.Contains("FP.Enroll 9 Bob\nevent FP.Enrolled(9, 1)", steps);
-            Assert.Contains("FP.GetFingerprint 7 1 a\n= 96", steps);
+            Assert.Contains("FP.GetFingerprint 7 1 a\n= 96\n  template = byte[1024]", steps);
             Assert.Contains("FP.Authorize\n= 9", steps);
             Assert.Contains("FP.Authorize\n=", steps);
             Assert.Contains("FP.StartAuthorization\nevent FP.StatusEvent(0, 0, DP-4500-17)", steps);
@@ -153,13 +153,13 @@ namespace Tests.Fingerprint
             Assert.Throws<InvalidDataException>(() => fp.AddTemplate("7", "1", TemplateBytes(Anna).Take(20).ToArray()));
             Assert.Throws<ArgumentOutOfRangeException>(() => fp.AddTemplate("7", "10", TemplateBytes(Anna)));
             Assert.Throws<FormatException>(() => fp.AddTemplate("7", "thumb", TemplateBytes(Anna)));
-            var buffer = new byte[10];
-            Assert.Equal(0, fp.GetFingerprint("7", "1", buffer));
+            object buffer = new byte[10], other = new byte[1024];
+            Assert.Equal(0, fp.GetFingerprint("7", "1", ref buffer));
             fp.AddTemplate("7", "1", TemplateBytes(Anna));
-            Assert.Equal(TemplateBytes(Anna).Length, fp.GetFingerprint("7", "1", buffer));
-            Assert.All(buffer, b => Assert.Equal(0, b));
-            Assert.Equal(0, fp.GetFingerprint("7", "2", new byte[1024]));
-            Assert.Equal(0, fp.GetFingerprint("8", "1", new byte[1024]));
+            Assert.Equal(TemplateBytes(Anna).Length, fp.GetFingerprint("7", "1", ref buffer));
+            Assert.All((byte[])buffer, b => Assert.Equal(0, b));
+            Assert.Equal(0, fp.GetFingerprint("7", "2", ref other));
+            Assert.Equal(0, fp.GetFingerprint("8", "1", ref other));
         }
 
         // Background authorization names only known fingers: unknown, unreadable and poor samples
