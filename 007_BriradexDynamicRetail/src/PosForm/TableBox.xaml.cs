@@ -177,7 +177,8 @@ namespace Briradex.DynamicRetail.PosForm
       {
         if (disposing)
         {
-          _table.Dispose();
+          // The table may have been set to null.
+          _table?.Dispose();
         }
 
         Disposed = true;
@@ -252,12 +253,15 @@ namespace Briradex.DynamicRetail.PosForm
       this._table.Locale = CultureInfo.InvariantCulture; //To Avoid XML Convert Error
 
       // The ScrollViewer sits inside the ListView template. Row heights follow layout changes only
-      // after it has been found.
+      // after it has been found. The template is applied when the list is first laid out, so it is
+      // looked for again once the list has loaded.
       this.FindScrollViewer();
+      this.listView1.Loaded += (sender, e) => this.FindScrollViewer();
     }
 
     /// <summary>
-    /// The null check means the search runs, and the handler is attached, at most once.
+    /// The null check means the handler is attached at most once; the search runs until it finds
+    /// the ScrollViewer.
     /// </summary>
     private void FindScrollViewer()
     {
