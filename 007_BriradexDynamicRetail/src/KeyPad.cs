@@ -85,8 +85,9 @@ namespace Briradex.DynamicRetail
 
         void keypadform_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e)
         {
-            // Goes through the static instance so its handler raises KeyPadClosed.
-            KeyPadEvent.KeyPadClosed();
+            // Goes through the static instance so its handler raises KeyPadClosed; after CloseKeyPad
+            // no handler may be left there.
+            KeyPadEvent.KeyPadClosed?.Invoke();
         }
 
         void KeyPadEvent_KeyPadClosed()
@@ -234,7 +235,7 @@ namespace Briradex.DynamicRetail
             // Remembers the user's new bounds so that later opens and GetLastKeyPadDesktopBounds
             // use them.
             lastKeyPadbounds = ((System.Windows.Forms.Form)sender).DesktopBounds;
-            KeyPadEvent.DesktopBoundsChanged(lastKeyPadbounds.X, lastKeyPadbounds.Y, lastKeyPadbounds.Width, lastKeyPadbounds.Height);
+            KeyPadEvent.DesktopBoundsChanged?.Invoke(lastKeyPadbounds.X, lastKeyPadbounds.Y, lastKeyPadbounds.Width, lastKeyPadbounds.Height);
         }
 
         void KeyPadEvent_DesktopBoundsChanged(int xPos, int yPos, int width, int height)
