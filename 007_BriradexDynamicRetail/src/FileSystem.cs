@@ -203,31 +203,38 @@ namespace Briradex.DynamicRetail {
 				Thread.Sleep( 300 );
 			}
 
-			flexCompressor.OpenArchive( FileMode.Open, FileAccess.Read, FileShare.None );
-			
-			// The key is set only when given, so an archive without a password still opens.
-			if ( !String.IsNullOrEmpty( secretKey ) ) {
-				flexCompressor.Password				= secretKey;
-				flexCompressor.CryptoAlgorithm		= CryptoAlgorithm.Rijndael_128;
-			}
-			
 			ArchiveItem archiveItem = new ArchiveItem();
-			// Only the first entry is extracted, which matches the single-file archives written by
-			// CompressFile.
-			// Closed also when extracting fails (a wrong key), so the archive is not left locked.
+			// Closed also when opening or extracting fails (a missing or damaged archive, a wrong
+			// key), so the archive is not left locked; the error is shown and gives false.
 			// An entry that bears the archive's own name, as CompressFile writes it, cannot be
 			// extracted over the open archive: it goes into a folder of its own and takes the
 			// archive's place once the archive is deleted.
 			string archiveDir = flexCompressor.BaseDir;
 			try {
+				flexCompressor.OpenArchive( FileMode.Open, FileAccess.Read, FileShare.None );
+				
+				// The key is set only when given, so an archive without a password still opens.
+				if ( !String.IsNullOrEmpty( secretKey ) ) {
+					flexCompressor.Password				= secretKey;
+					flexCompressor.CryptoAlgorithm		= CryptoAlgorithm.Rijndael_128;
+				}
+				
+				// Only the first entry is extracted, which matches the single-file archives written by
+				// CompressFile.
 				flexCompressor.FindFirst( "*.*", ref archiveItem );
 				if( String.Equals( archiveItem.FileName, Path.GetFileName( fileName ), StringComparison.OrdinalIgnoreCase ) )
 					flexCompressor.BaseDir = Directory.CreateDirectory( Path.Combine( Path.GetTempPath(), Path.GetRandomFileName() ) ).FullName;
 				flexCompressor.ExtractFiles( archiveItem.FileName );
 			}
-			catch {
+			catch( ArchiverException exception ) {
 				if( flexCompressor.BaseDir != archiveDir ) Directory.Delete( flexCompressor.BaseDir, true );
-				throw;
+				General.ShowExceptionMessage( exception );
+				return false;
+			}
+			catch( IOException exception ) {
+				if( flexCompressor.BaseDir != archiveDir ) Directory.Delete( flexCompressor.BaseDir, true );
+				General.ShowExceptionMessage( exception );
+				return false;
 			}
 			finally {
 				flexCompressor.CloseArchive();
@@ -265,6 +272,8 @@ namespace Briradex.DynamicRetail {
 				// files from overflowing it.
 				FolderWatcher.InternalBufferSize		= 65536;
 				FolderWatcher.EnableRaisingEvents		= true;
+				// Attached once, so watching another folder does not report each new file twice.
+				FolderWatcher.Created					-= new FileSystemEventHandler( this.FolderWatcher_Created );
 				FolderWatcher.Created					+= new FileSystemEventHandler( this.FolderWatcher_Created );
 
 				return true;

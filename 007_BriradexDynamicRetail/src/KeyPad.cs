@@ -51,9 +51,10 @@ namespace Briradex.DynamicRetail
                             keypadform.SetSize(xPos, yPos, width, height);
                         }
 
-                        // Subscribed on every open and never removed, so reopening adds duplicate
-                        // handlers on the shared static instance.
+                        // Subscribed once on the shared static instance; CloseKeyPad removes them.
+                        KeyPadEvent.DesktopBoundsChanged -= new DesktopBoundsChanged(KeyPadEvent_DesktopBoundsChanged);
                         KeyPadEvent.DesktopBoundsChanged +=new DesktopBoundsChanged(KeyPadEvent_DesktopBoundsChanged);
+                        KeyPadEvent.KeyPadClosed -= new KeyPadClosed(KeyPadEvent_KeyPadClosed);
                         KeyPadEvent.KeyPadClosed += new KeyPadClosed(KeyPadEvent_KeyPadClosed);
                         keypadform.ResizeEnd += new EventHandler(keypadform_ResizeEnd);
                         keypadform.FormClosed +=new System.Windows.Forms.FormClosedEventHandler(keypadform_FormClosed);
@@ -68,16 +69,25 @@ namespace Briradex.DynamicRetail
             {
                 if (!keypadform.Visible)
                 {
-                    // Runs on the calling thread, not on the form's own thread.
-                    keypadform.ShowDialog();
+                    // Closed or hidden, the form's thread ends; once it has, the form is shown again
+                    // on a new thread of its own, so that the COM caller is not blocked.
+                    System.Threading.Thread formerthread = keypadthread;
+                    NumericKeypad form = keypadform;
+                    keypadthread = new System.Threading.Thread(() =>
+                        {
+                            formerthread.Join();
+                            form.ShowDialog();
+                        });
+                    keypadthread.Start();
                 }
             }
         }
 
         void keypadform_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e)
         {
-            // Goes through the static instance so its handler raises KeyPadClosed.
-            KeyPadEvent.KeyPadClosed();
+            // Goes through the static instance so its handler raises KeyPadClosed; after CloseKeyPad
+            // no handler may be left there.
+            KeyPadEvent.KeyPadClosed?.Invoke();
         }
 
         void KeyPadEvent_KeyPadClosed()
@@ -116,6 +126,7 @@ namespace Briradex.DynamicRetail
                             keypadform.MaximumSize = new System.Drawing.Size();
                             keypadform.SetSize(lastKeyPadbounds);
 
+                            KeyPadEvent.DesktopBoundsChanged -= new DesktopBoundsChanged(KeyPadEvent_DesktopBoundsChanged);
                             KeyPadEvent.DesktopBoundsChanged += new DesktopBoundsChanged(KeyPadEvent_DesktopBoundsChanged);
                             keypadform.ResizeEnd += new EventHandler(keypadform_ResizeEnd);
                             keypadform.ShowDialog();
@@ -132,9 +143,17 @@ namespace Briradex.DynamicRetail
             {
                 if (!keypadform.Visible)
                 {
-                    keypadform.BringToFront();
-                    keypadform.SetSize(lastKeyPadbounds);
-                    keypadform.ShowDialog();
+                    // As in OpenKeyPad: shown again on a new thread once the form's thread has ended.
+                    System.Threading.Thread formerthread = keypadthread;
+                    NumericKeypad form = keypadform;
+                    keypadthread = new System.Threading.Thread(() =>
+                        {
+                            formerthread.Join();
+                            form.BringToFront();
+                            form.SetSize(lastKeyPadbounds);
+                            form.ShowDialog();
+                        });
+                    keypadthread.Start();
                 }
             }
         }
@@ -216,7 +235,7 @@ namespace Briradex.DynamicRetail
             // Remembers the user's new bounds so that later opens and GetLastKeyPadDesktopBounds
             // use them.
             lastKeyPadbounds = ((System.Windows.Forms.Form)sender).DesktopBounds;
-            KeyPadEvent.DesktopBoundsChanged(lastKeyPadbounds.X, lastKeyPadbounds.Y, lastKeyPadbounds.Width, lastKeyPadbounds.Height);
+            KeyPadEvent.DesktopBoundsChanged?.Invoke(lastKeyPadbounds.X, lastKeyPadbounds.Y, lastKeyPadbounds.Width, lastKeyPadbounds.Height);
         }
 
         void KeyPadEvent_DesktopBoundsChanged(int xPos, int yPos, int width, int height)
@@ -261,8 +280,10 @@ namespace Briradex.DynamicRetail
             finally
             {
                 // Always cleared, so the next open builds a new form on a new thread even if the
-                // hide failed.
+                // hide failed. The next open subscribes to the shared static instance again.
                 keypadform = null;
+                KeyPadEvent.DesktopBoundsChanged -= new DesktopBoundsChanged(KeyPadEvent_DesktopBoundsChanged);
+                KeyPadEvent.KeyPadClosed -= new KeyPadClosed(KeyPadEvent_KeyPadClosed);
             }
         }
 

@@ -44,8 +44,8 @@ namespace Tests.DynamicRetailServices
             string archive = Path.Combine(dir, "ablage", "daten.arc");
             Directory.CreateDirectory(Path.GetDirectoryName(archive));
             File.Move(file, archive);
-            // A wrong key fails and leaves the archive closed, so the right key still opens it.
-            Assert.Throws<ComponentAce.Compression.Archiver.ArchiverException>(() => fs.DecompressFile(ref archive, "falsch"));
+            // A wrong key shows the error and fails, and leaves the archive closed, so the right key still opens it.
+            Assert.Equal(new[] { "False", "Dynamic Retail" }, Cancelling("Dynamic Retail", () => fs.DecompressFile(ref archive, "falsch").ToString()));
             Assert.True(RunsWithin(() => fs.DecompressFile(ref archive, "geheim")));
             Assert.Equal(Path.Combine(dir, "ablage", "daten.txt"), archive);
             Assert.Equal(data, File.ReadAllBytes(archive));
@@ -57,15 +57,15 @@ namespace Tests.DynamicRetailServices
             Assert.Equal(data, File.ReadAllBytes(archive));
         }
 
-        // A missing archive is no locked file to wait for.
+        // A missing archive is no locked file to wait for: the error is shown and the call fails.
         [Fact]
         public void DecompressingAMissingArchiveFailsInsteadOfWaiting()
         {
             string archive = Path.Combine(dir, "fehlt.arc");
             var fs = new FileSystem();
             var call = System.Threading.Tasks.Task.Run(() => fs.DecompressFile(ref archive, "geheim"));
-            Assert.True(((IAsyncResult)call).AsyncWaitHandle.WaitOne(10000));
-            Assert.IsType<FileNotFoundException>(call.Exception.InnerException);
+            Assert.Equal(new[] { "True", "Dynamic Retail" }, Cancelling("Dynamic Retail", () => WaitFor(() => call.IsCompleted, 10000).ToString()));
+            Assert.False(call.Result);
         }
 
         [Fact] // J27
@@ -74,10 +74,13 @@ namespace Tests.DynamicRetailServices
             var fs = new FileSystem();
             var created = new List<string>();
             fs.FileCreatedEventHandler += name => { lock (created) created.Add(name); };
+            // Watched again (as when switching folders), each new file is still reported once.
+            Assert.True(fs.WatchFolder(dir));
             Assert.True(fs.WatchFolder(dir));
             File.WriteAllText(Path.Combine(dir, "neu.txt"), "Bestellung");
             Assert.True(WaitFor(() => { lock (created) return created.Count > 0; }));
-            Assert.Equal("neu.txt", created[0]);
+            Thread.Sleep(500);
+            Assert.Equal(new[] { "neu.txt" }, created);
             fs.Dispose();
         }
 
@@ -232,11 +235,14 @@ namespace Tests.DynamicRetailServices
             Assert.Contains("> s.LoadPrinterList\n= 0\n> s.GetPrinter 0\n= \n", saved);
 
             Directory.CreateDirectory(Path.Combine(dir, "LocalMachine", "software", "microsoft", "windows nt", "currentversion", "print", "printers", "Bondrucker"));
-            string read = Host("s.MachineName\ns.ReadDeviceConfig PosPrinter a b\ns.ReadClientSetup a b c d\ns.LoadPrinterList\ns.GetPrinter 0\ns.GetPrinter 1\n");
+            string read = Host("s.MachineName\ns.ReadDeviceConfig PosPrinter a b\ns.ReadClientSetup a b c d\ns.LoadPrinterList\ns.GetPrinter 0\ns.GetPrinter 1\ns.ReadDeviceConfig Scanner a b\n");
             Assert.Contains("= KASSE1\n", read);
             Assert.Contains("deviceName = TM-T88\n  driver = OPOS\n", read);
             Assert.Contains("description = Kasse 1\n  width = 1024\n  height = 768\n  waitForDrawerClosed = True\n", read);
             Assert.Contains("> s.LoadPrinterList\n= 1\n> s.GetPrinter 0\n= Bondrucker\n> s.GetPrinter 1\n= \n", read);
+            // Reading opens the keys read-only, as a user without rights to write may: nothing is created.
+            Assert.Contains("> s.ReadDeviceConfig Scanner a b\n= True\n  deviceName = \n  driver = \n", read);
+            Assert.False(Directory.Exists(Path.Combine(dir, "LocalMachine", "software", "dynamic retail", "clients", "kasse1", "scanner")));
         }
     }
 
@@ -280,6 +286,25 @@ namespace Tests.DynamicRetailServices
                 form.Invoke(new Action(form.Close));
                 Assert.True(FileSystemTests.WaitFor(() => { lock (events) return events.Contains("closed"); }));
                 Assert.Equal(new[] { "bounds 30,40,220,280", "closed" }, events);
+
+                // Reopened after the user closed it or hid it, it shows on a thread of its own and the
+                // caller goes on.
+                Assert.True(System.Threading.Tasks.Task.Run(() => keypad.OpenKeyPad(0, -5, 20, 200, 260)).Wait(5000), "reopened");
+                Assert.True(FileSystemTests.WaitFor(() => keypad.Visible), "visible again");
+                keypad.Visible = false;
+                Assert.True(System.Threading.Tasks.Task.Run(() => keypad.OpenKeyPadRelative(0, 1000, 500, 5080, 2540)).Wait(5000), "reopened relative");
+                Assert.True(FileSystemTests.WaitFor(() => keypad.Visible), "visible relative");
+
+                // Opened anew after CloseKeyPad (once its thread has ended), its closing is reported once.
+                keypad.CloseKeyPad();
+                ((Thread)typeof(KeyPad).GetField("keypadthread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(keypad)).Join(5000);
+                keypad.OpenKeyPad(0, -5, 20, 200, 260);
+                Assert.True(FileSystemTests.WaitFor(() => keypad.Visible), "visible anew");
+                form = (NumericKeypad)typeof(KeyPad).GetField("keypadform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(keypad);
+                form.Invoke(new Action(form.Close));
+                Assert.True(FileSystemTests.WaitFor(() => { lock (events) return events.Count(e => e == "closed") >= 2; }));
+                Thread.Sleep(500);
+                Assert.Equal(2, events.Count(e => e == "closed"));
             }
             finally
             {
