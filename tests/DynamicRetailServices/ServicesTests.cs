@@ -266,6 +266,8 @@ namespace Tests.DynamicRetailServices
                 keypad.OpenKeyPad(0, -5, 20, 200, 260);
                 Assert.True(FileSystemTests.WaitFor(() => keypad.Visible), "visible");
                 var form = (NumericKeypad)typeof(KeyPad).GetField("keypadform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(keypad);
+                // Under Mono a shown form may still be making its window.
+                Assert.True(FileSystemTests.WaitFor(() => form.IsHandleCreated), "window");
                 Assert.Equal(new Rectangle(0, 20, 200, 260), form.DesktopBounds);
                 Assert.True(box.Focused, "focus after opening");
 
@@ -301,6 +303,7 @@ namespace Tests.DynamicRetailServices
                 keypad.OpenKeyPad(0, -5, 20, 200, 260);
                 Assert.True(FileSystemTests.WaitFor(() => keypad.Visible), "visible anew");
                 form = (NumericKeypad)typeof(KeyPad).GetField("keypadform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(keypad);
+                Assert.True(FileSystemTests.WaitFor(() => form.IsHandleCreated), "window anew");
                 form.Invoke(new Action(form.Close));
                 Assert.True(FileSystemTests.WaitFor(() => { lock (events) return events.Count(e => e == "closed") >= 2; }));
                 Thread.Sleep(500);
