@@ -70,13 +70,15 @@ namespace Briradex.DynamicRetail
                 if (!keypadform.Visible)
                 {
                     // Closed or hidden, the form's thread ends; once it has, the form is shown again
-                    // on a new thread of its own, so that the COM caller is not blocked.
+                    // on a new thread of its own, so that the COM caller is not blocked, unless
+                    // CloseKeyPad has let it go meanwhile.
                     System.Threading.Thread formerthread = keypadthread;
                     NumericKeypad form = keypadform;
                     keypadthread = new System.Threading.Thread(() =>
                         {
                             formerthread.Join();
-                            form.ShowDialog();
+                            if (keypadform == form)
+                                form.ShowDialog();
                         });
                     keypadthread.Start();
                 }
@@ -149,9 +151,12 @@ namespace Briradex.DynamicRetail
                     keypadthread = new System.Threading.Thread(() =>
                         {
                             formerthread.Join();
-                            form.BringToFront();
-                            form.SetSize(lastKeyPadbounds);
-                            form.ShowDialog();
+                            if (keypadform == form)
+                            {
+                                form.BringToFront();
+                                form.SetSize(lastKeyPadbounds);
+                                form.ShowDialog();
+                            }
                         });
                     keypadthread.Start();
                 }
