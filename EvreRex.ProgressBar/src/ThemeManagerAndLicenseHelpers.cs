@@ -113,8 +113,7 @@ internal sealed class ThemeManager {
         result.GradientColorsEmpty.Color2 = global::System.Drawing.Color.Gray;
         result.GradientColorsEmpty.Color3 = global::System.Drawing.Color.DarkGray;
         result.GradientColorsEmpty.Color4 = global::System.Drawing.Color.LightGray;
-        ColorThemes colorThemes = colorTheme;
-        switch (colorThemes) {
+        switch (colorTheme) {
             case ColorThemes.Custom:
                 return this.palette;
             case ColorThemes.System:
