@@ -30,7 +30,7 @@ namespace EvreRex.ProgressBar
         /// Default theme, also used by ShouldSerializeColorTheme and ResetColorTheme; changing it
         /// changes which theme the designer treats as not worth persisting.
         /// </summary>
-        private ColorThemes _colorThemeEnum = ColorThemes.Green;
+        private ColorThemes _defaultColorTheme = ColorThemes.Green;
 
         private Color _foreColorEmpty = Color.Black;
         private Color _borderColor;
@@ -60,7 +60,7 @@ namespace EvreRex.ProgressBar
 
             this._gradient = new InkColor();
             this._gradientEmpty = new InkColor();
-            this._colorTheme = _colorThemeEnum;
+            this._colorTheme = _defaultColorTheme;
 
             // The theme is applied before the handlers are attached, so the colours it writes into
             // the gradients do not fire ChangeOutOfEnum and switch the theme to Custom.
@@ -147,14 +147,14 @@ namespace EvreRex.ProgressBar
         /// <returns>true if the ColorTheme should be persisted, false if not</returns>
         protected virtual bool ShouldSerializeColorTheme()
         {
-            return this.ColorTheme != _colorThemeEnum;
+            return this.ColorTheme != _defaultColorTheme;
         }
         /// <summary>
         /// Resets the ColorTheme to its default.
         /// </summary>
         protected virtual void ResetColorTheme()
         {
-            this.ColorTheme = _colorThemeEnum;
+            this.ColorTheme = _defaultColorTheme;
         }
 
         /// <summary>
