@@ -22,7 +22,7 @@ namespace Tests.ProgressBar
 
         static bool IsGray(Color c) => System.Math.Abs(c.R - c.G) < 12 && System.Math.Abs(c.G - c.B) < 12;
 
-        // J01: a red themed bar at 25% paints the filled part red, the rest grey, the border in the
+        // A red themed bar at 25% paints the filled part red, the rest grey, the border in the
         // theme colour, and the title on top.
         [Fact]
         public void PaintsThemedGradientBarWithTitle()
