@@ -18,7 +18,7 @@ namespace Tests.QRCode
             return reader.Decode(bmp) ?? throw new Exception("no QR code found");
         }
 
-        // J46: every encode mode (0 ALPHA_NUMERIC, 1 NUMERIC, 2 BYTE) and error-correction code
+        // Every encode mode (0 ALPHA_NUMERIC, 1 NUMERIC, 2 BYTE) and error-correction code
         // (0..3 = L, M, Q, H) gives a BMP that reads back as the text at that level.
         [Fact]
         public void BytesFormMakesBmpThatReadsBack()
@@ -38,7 +38,7 @@ namespace Tests.QRCode
                 }
         }
 
-        // J46, file form: the BMP is written under the given name, whatever its extension.
+        // File form: the BMP is written under the given name, whatever its extension.
         [Fact]
         public void FileFormWritesBmpThatReadsBack()
         {
