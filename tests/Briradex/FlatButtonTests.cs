@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Controls
 {
-    // J02: the flat touch buttons are shown by the host and never take the focus when clicked.
+    // The flat touch buttons are shown by the host and never take the focus when clicked.
     public class FlatButtonTests
     {
         [Fact]

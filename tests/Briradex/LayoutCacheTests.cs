@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Controls
 {
-    // J03: the POS form and touch-screen layouts kept in AppData through Cache and Serializer.
+    // The POS form and touch-screen layouts kept in AppData through Cache and Serializer.
     public class LayoutCacheTests
     {
         static LayoutCacheTests()

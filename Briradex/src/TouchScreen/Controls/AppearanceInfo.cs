@@ -157,8 +157,7 @@ namespace Briradex.TouchScreen.Controls
             {
                 if (_BackgroundImageBuffer != null)
                 {
-                    Media.Brush brush = BitmapImageCache.GetBrush(this.BackgroundImageHash);
-                    return brush;
+                    return BitmapImageCache.GetBrush(this.BackgroundImageHash);
                 }
                 else
                     return this.BackgroundColorBrush;

@@ -144,9 +144,9 @@ namespace Briradex.TouchScreen.Controls {
             // rows above the bottom. With YPos 4 and height 3 (bottom 7), a pointer at row 6 gives
             // YPos 5 and height 2.
             int yPosBottom = adornedElement.GridHeight + adornedElement.YPos;
-            int height = Convert.ToInt32(Math.Min(yPosBottom - 2, gridRow.Y));
-            adornedElement.GridHeight = yPosBottom - height;
-            adornedElement.YPos = height;
+            int top = Convert.ToInt32(Math.Min(yPosBottom - 2, gridRow.Y));
+            adornedElement.GridHeight = yPosBottom - top;
+            adornedElement.YPos = top;
             this.SizingMode = AdornerSizingMode.Top;
         }
 

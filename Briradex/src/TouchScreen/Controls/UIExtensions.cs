@@ -33,15 +33,15 @@ namespace Briradex.TouchScreen.Controls {
             }
 
             if (collapseOnFinish) {
-                ObjectAnimationUsingKeyFrames storyboard = new ObjectAnimationUsingKeyFrames() {
+                ObjectAnimationUsingKeyFrames collapseAnimation = new ObjectAnimationUsingKeyFrames() {
                     Duration = duration
                 };
 
                 // A single discrete key frame at 100% collapses the element only when the fade
                 // ends, leaving it visible while its opacity falls.
-                storyboard.KeyFrames.Add(new DiscreteObjectKeyFrame(Visibility.Collapsed, KeyTime.FromPercent(1.0)));
+                collapseAnimation.KeyFrames.Add(new DiscreteObjectKeyFrame(Visibility.Collapsed, KeyTime.FromPercent(1.0)));
 
-                uiElement.BeginAnimation(UIElement.VisibilityProperty, storyboard);
+                uiElement.BeginAnimation(UIElement.VisibilityProperty, collapseAnimation);
 
             }
 
