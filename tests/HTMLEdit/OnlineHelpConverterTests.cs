@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests.HTMLEdit
 {
-    // J06: HTMLEditor (a WPF-typed add-in that Mono cannot load) stores and returns field values
+    // HTMLEditor (a WPF-typed add-in that Mono cannot load) stores and returns field values
     // through SanitizeHtml; its editing DOM is IE's, checked by reading.
     public class OnlineHelpConverterTests
     {

@@ -27,9 +27,9 @@ namespace Briradex.Controls.HTMLEdit
         {
             editor = new HtmlEditorControl();
             // 10 ms interval; the first tick runs once the message loop is processing again.
-            t.Interval = 10;
-            t.Tick += t_Tick;
-            t.Enabled = true;
+            loadTimer.Interval = 10;
+            loadTimer.Tick += loadTimer_Tick;
+            loadTimer.Enabled = true;
             editor.ToolbarDock = DockStyle.Top;
             editor.Dock = DockStyle.Fill;
             editor.InsertHelpLinkClick += editor_InsertHelpLinkClick;
@@ -66,8 +66,7 @@ namespace Briradex.Controls.HTMLEdit
                     // styles.
                     using (TextReader textReader = new StreamReader(styleSheetFileName))
                     {
-                        var cssText = textReader.ReadToEnd();
-                        styleSheet.cssText = cssText;
+                        styleSheet.cssText = textReader.ReadToEnd();
                     }
 
                 }
@@ -99,23 +98,23 @@ namespace Briradex.Controls.HTMLEdit
         /// The timer fires once, after the control is shown, because editor.Parent is not yet set
         /// inside CreateControl. It reports LoadFinished and hooks the key and focus handlers.
         /// </summary>
-        void t_Tick( object sender, EventArgs e )
+        void loadTimer_Tick( object sender, EventArgs e )
         {
             // Disabling first stops a second tick from raising LoadFinished again and attaching
             // duplicate handlers.
-            t.Enabled = false;
+            loadTimer.Enabled = false;
             if (LoadFinished != null) LoadFinished(this, new RoutedEventArgs());
             editor.Parent.KeyDown += new KeyEventHandler(Parent_KeyDown);
             editor.Parent.KeyUp += new KeyEventHandler(Parent_KeyUp);
             editor.Parent.KeyPress += new KeyPressEventHandler(Parent_KeyPress);
-            editor.LostFocus += new EventHandler(Parent_LostFocus);
+            editor.LostFocus += new EventHandler(editor_LostFocus);
         }
 
         /// <summary>
         /// ValidateContent is raised only when content differs from the last value set, so leaving
         /// unchanged content does not start a check.
         /// </summary>
-        void Parent_LostFocus(object sender, EventArgs e)
+        void editor_LostFocus(object sender, EventArgs e)
         {
             if (HasValueChanged)
                 if (ValidateContent != null)
@@ -144,7 +143,7 @@ namespace Briradex.Controls.HTMLEdit
                 e.Handled = true;
         }
 
-        private Timer t = new Timer();
+        private Timer loadTimer = new Timer();
 
         public override bool HasValueChanged
         {
