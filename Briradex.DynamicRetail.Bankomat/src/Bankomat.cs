@@ -595,11 +595,11 @@ namespace Briradex.DynamicRetail
 			return State;
 		}
 
-		public int SendBufferLength
+		public int ReceiveBufferLength
 		{
 			get
 			{
-				// Although the property is named SendBufferLength, this returns the receive count.
+				// The DLL fills both counts; only the receive count is returned.
 				EPS48_GetStatus(ref ToReceive, ref ToSend);
 				return ToReceive;
 			}
@@ -832,8 +832,8 @@ namespace Briradex.DynamicRetail
 					// Characters 4..11 are the amount in cents; e.g. "00001250" gives 12.50, which
 					// is padded to 10 chars with a comma decimal separator. A request shorter than
 					// 13 characters throws here.
-					double a = Convert.ToDouble(strQuestion.Substring(4, 8)) / 100.0;
-					strAnswer = a.ToString("N").PadLeft(10);
+					double amount = Convert.ToDouble(strQuestion.Substring(4, 8)) / 100.0;
+					strAnswer = amount.ToString("N").PadLeft(10);
 					MessageBox.Show(":" + strAnswer + ":" + strAnswer.Length);
 					strAnswer = strAnswer.Replace('.', ',');
 					strAnswer = "P000HHHHHHHHDDDDIIII JTTTxxxx mmmm    JJMMTTB-K: E" +

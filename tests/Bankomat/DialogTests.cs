@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J34 and J35: the Bankomat's card data and message dialogs, answered by a timer as a cashier would.
+    // The Bankomat's card data and message dialogs, answered by a timer as a cashier would.
     [Collection("Bankomat")]
     public class DialogTests : IClassFixture<DialogTests.Fixture>
     {

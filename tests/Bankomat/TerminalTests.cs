@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    // J33: the host drives the card terminal through the eps48 stand-in.
+    // The host drives the card terminal through the eps48 stand-in.
     [Collection("Bankomat")]
     public class TerminalTests
     {
