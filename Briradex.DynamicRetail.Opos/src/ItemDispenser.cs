@@ -31,8 +31,7 @@ namespace Briradex.DynamicRetail.Opos
         /// </summary>
         public bool CloseDevice(System.Guid sessionId)
         {
-            var s = base.CloseDevice(sessionId);
-            return s == DeviceState.Closed;
+            return base.CloseDevice(sessionId) == DeviceState.Closed;
         }
 
         /// <summary>

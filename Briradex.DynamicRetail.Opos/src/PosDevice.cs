@@ -215,7 +215,7 @@ namespace Briradex.DynamicRetail.Opos
                     {
                         // The cast to T throws InvalidCastException if the created instance is not
                         // of the type parameter's class.
-                        _Device = (PosCommon)(T)posExplorer.CreateInstance(info);
+                        _Device = (T)posExplorer.CreateInstance(info);
                         _ServiceObjectName = info.ServiceObjectName;
                         _LogicalNames = info.LogicalNames;
                         break;

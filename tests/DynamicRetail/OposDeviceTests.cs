@@ -10,7 +10,7 @@ namespace Tests.DynamicRetail
     [Collection("DynamicRetail")]
     public class OposDeviceTests
     {
-        [Fact] // J36
+        [Fact]
         public void TwoSessionsShareTheDeviceAndEventsGoToTheLastOneOpened()
         {
             using (var dir = new PosFolder("Belt;Belt1;Band;Firmware=1.2"))
@@ -49,7 +49,7 @@ namespace Tests.DynamicRetail
             }
         }
 
-        [Fact] // J36: a second session by the same logical name shares the open device, and a dropped instance leaves it open
+        [Fact] // A second session by the same logical name shares the open device, and a dropped instance leaves it open
         public void SessionsByLogicalNameShareTheDeviceThatADroppedInstanceLeavesOpen()
         {
             using (var dir = new PosFolder("CoinDispenser;Coin1;Kasse"))
@@ -74,7 +74,7 @@ namespace Tests.DynamicRetail
             GC.WaitForPendingFinalizers();
         }
 
-        [Fact] // J36: lights are shared, so they are enabled without a claim
+        [Fact] // Lights are shared, so they are enabled without a claim
         public void SharableDeviceIsEnabledWithoutClaim()
         {
             using (var dir = new PosFolder("Lights;Lights1"))
@@ -88,7 +88,7 @@ namespace Tests.DynamicRetail
             }
         }
 
-        [Fact] // J36 error path
+        [Fact]
         public void UnlistedDeviceRaisesOnAppError()
         {
             using (new PosFolder("MotionSensor;Motion1"))
@@ -104,7 +104,7 @@ namespace Tests.DynamicRetail
             }
         }
 
-        [Fact] // J23: the line display content the ad screen shows
+        [Fact] // The line display content the ad screen shows
         public void DisplayContentKeepsAlignedLinesAndTheImage()
         {
             var content = new DisplayContent();
@@ -118,7 +118,7 @@ namespace Tests.DynamicRetail
             Assert.Equal(LineDisplayPosition.Left, content.Position);
         }
 
-        [Fact] // J23: with no screen open (one monitor, or closed) the line display calls do nothing
+        [Fact] // With no screen open (one monitor, or closed) the line display calls do nothing
         public void AdScreenLineDisplayWithoutAnOpenScreenDoesNothing()
         {
             var screen = new Briradex.DynamicRetail.AdScreen();

@@ -349,10 +349,10 @@ namespace Briradex.DynamicRetail
 				case DisplayMode.Slideshow:
 					if (Directory.Exists(_slideshowPath))
 					{
-						var file = Directory.GetFiles(_slideshowPath).Where(f => GetMimeType(f).StartsWith("IMAGE", StringComparison.OrdinalIgnoreCase)).ToArray();
-						if (file.Length == 0)
+						var files = Directory.GetFiles(_slideshowPath).Where(f => GetMimeType(f).StartsWith("IMAGE", StringComparison.OrdinalIgnoreCase)).ToArray();
+						if (files.Length == 0)
 							break;
-					   int next = _slideshowRandomizer.Next(file.GetLength(0));
+					   int next = _slideshowRandomizer.Next(files.GetLength(0));
 						RefreshTimer.Stop();
 						// ArgumentException also covers the ArgumentOutOfRangeException that
 						// Substring throws for a content type shorter than five characters.
@@ -360,11 +360,11 @@ namespace Briradex.DynamicRetail
 						{
 							// Upper-casing turns "image/png" into "IMAGE/PNG", and its first five
 							// characters select the branch.
-							var mimeType = GetMimeType(file[next]).ToUpperInvariant();
+							var mimeType = GetMimeType(files[next]).ToUpperInvariant();
 							switch (mimeType.Substring(0, 5))
 							{
 								case "IMAGE":
-									LoadImage(file[next]);
+									LoadImage(files[next]);
 									RefreshTimer.Start();
 									break;
 								case "VIDEO":
