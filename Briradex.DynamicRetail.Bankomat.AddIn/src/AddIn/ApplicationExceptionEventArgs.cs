@@ -64,7 +64,7 @@ namespace Briradex.DynamicRetail.Bankomat.AddIn
         //   errorMessage:
         //     The error message.
         public ApplicationExceptionEventArgs(string errorMessage)
-          : this((Exception)new ApplicationFailureException(errorMessage))
+          : this(new ApplicationFailureException(errorMessage))
         {
         }
     }
