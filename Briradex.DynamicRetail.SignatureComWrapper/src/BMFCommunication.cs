@@ -287,7 +287,7 @@ namespace Briradex.DynamicRetail.SignatureComWrapper
         {
             // The BMF receives the QR data string, not the compact receipt. It is derived from the
             // passed receipt before sending.
-            return Signature.BMFCommunication.SendBeleg(Belegdaten.GetQrCodeData((signedDocumentData)));
+            return Signature.BMFCommunication.SendBeleg(Belegdaten.GetQrCodeData(signedDocumentData));
         }
         
         public string GetAesKeyFromPassPhrase(string passPhrase)
