@@ -482,8 +482,7 @@ namespace Briradex.DynamicRetail.Signature
         /// </summary>
         private static string GetReturnMessage(rkdbResponse res)
         {
-            string msg = res.result[0].rkdbMessage[0].msg;
-            return msg;
+            return res.result[0].rkdbMessage[0].msg;
         }
 
         /// <summary>
@@ -513,8 +512,7 @@ namespace Briradex.DynamicRetail.Signature
 
         private static string GetReturnCode(rkdbResponse res)
         {
-            string code = res.result[0].rkdbMessage[0].rc;
-            return code;
+            return res.result[0].rkdbMessage[0].rc;
         }
 
         private static void SetResults(Exception e)
@@ -550,9 +548,7 @@ namespace Briradex.DynamicRetail.Signature
             byte[] aryHashedKey = hash.ComputeHash(Encoding.UTF8.GetBytes(base64AESKey));
             byte[] aryHashedCheckSum = new List<byte>(aryHashedKey).GetRange(0, N).ToArray();
             string base64HashedCheckSum = Convert.ToBase64String(aryHashedCheckSum);
-            string hashedCheckSum = base64HashedCheckSum.Replace("=", "");
-
-            return hashedCheckSum;
+            return base64HashedCheckSum.Replace("=", "");
         }
 
         /// <summary>
