@@ -49,14 +49,14 @@ namespace Briradex.DynamicRetail.Signature
                 {
                     // Every backslash in the text becomes a line break, so Windows paths in
                     // messages are split across lines.
-                    System.Diagnostics.EventLog.WriteEvent(eventSource, new EventInstance((long)eventId, category, type), new object[] { text.Replace('\\', '\n') });
+                    System.Diagnostics.EventLog.WriteEvent(eventSource, new EventInstance(eventId, category, type), new object[] { text.Replace('\\', '\n') });
                 }
                 catch (System.Security.SecurityException)
                 {
                     // An exception from this second write reaches the caller, because the sibling
                     // catch clauses do not cover it.
                     eventSource = "Application";
-                    System.Diagnostics.EventLog.WriteEvent(eventSource, new EventInstance((long)eventId, category, type), new object[] { text.Replace('\\', '\n') });
+                    System.Diagnostics.EventLog.WriteEvent(eventSource, new EventInstance(eventId, category, type), new object[] { text.Replace('\\', '\n') });
                 }
                 catch (ArgumentException) {}
                 catch (InvalidOperationException) {}
