@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests.Signature
 {
-    // J37-J41: receipt signature (012 COM classes over 014) and FinanzOnline, through HostExample.
+    // Receipt signature (the COM wrapper over the signature library) and FinanzOnline, through HostExample.
     [Collection("Rksv")]
     public class SignatureTests
     {
@@ -50,34 +50,34 @@ namespace Tests.Signature
         }
 
         [Fact]
-        public void J37_SignsStartNormalZeroAndTrainingReceiptsThroughEachDevice()
+        public void SignsStartNormalZeroAndTrainingReceiptsThroughEachDevice()
         {
             var card = Run("sh.ReadCard\ncreate cert NATHashLib.BSTRConverter\nsh.GetSigningCertificate cert\ncert.BSTR\nsh.IssuerCertificate");
             Assert.Matches("^[0-9A-F]+;AT1$", card[0]);
             Assert.StartsWith("-----BEGIN CERTIFICATE-----", card[1]);
             Assert.StartsWith("-----BEGIN CERTIFICATE-----", card[2]);
-            string start = Start("KASSE-J37");
+            string start = Start("KASSE-GERAETE");
             var tcp = Run($"sh.ConnectToTcp 127.0.0.1 {f.Tcp}\nsh.SignDocument {start} {Key} 2 2026-12-13T10:01:00 10 5 0 0 0\nsh.SignatureValid\nsh.UmsatzZaehler");
             var http = Run($"sh.ConnectToHttp 127.0.0.1 {f.Http}\nsh.SignDocument {tcp[1]} {Key} 3 2026-12-13T10:02:00 0 2.5 0 0 0\nsh.SignatureValid\nsh.UmsatzZaehler");
             var online = Run($"sh.ConnectToATrustOnline u123456789 geheim http://127.0.0.1:{f.Http}/asignrkonline/v2\nsh.SignNullBeleg {http[1]} {Key} 4 2026-12-13T10:03:00\nsh.SignatureValid\nsh.UmsatzZaehler");
             var training = Run($"sh.SignTrainingsbeleg {online[1]} {Key} 5 2026-12-13T10:04:00 99 0 0 0 0\nsh.SignatureValid\nsh.UmsatzZaehler");
 
             Assert.All(new[] { tcp[0], tcp[2], http[0], http[2], online[0], online[2], training[1] }, v => Assert.Equal("True", v));
-            Assert.Equal(new[] { "", "R1-AT0", "KASSE-J37", "2", "2026-12-13T10:01:00", "10,00", "5,00", "0,00", "0,00", "0,00" }, Fields(tcp[1]).Take(10));
-            Assert.Equal(1500, Counter("KASSE-J37", "2", tcp[3]));
-            Assert.Equal(1750, Counter("KASSE-J37", "3", http[3]));
-            Assert.Equal(1750, Counter("KASSE-J37", "4", online[3]));
+            Assert.Equal(new[] { "", "R1-AT0", "KASSE-GERAETE", "2", "2026-12-13T10:01:00", "10,00", "5,00", "0,00", "0,00", "0,00" }, Fields(tcp[1]).Take(10));
+            Assert.Equal(1500, Counter("KASSE-GERAETE", "2", tcp[3]));
+            Assert.Equal(1750, Counter("KASSE-GERAETE", "3", http[3]));
+            Assert.Equal(1750, Counter("KASSE-GERAETE", "4", online[3]));
             Assert.Equal("VFJB", training[2]);
             Assert.Equal("R1-AT1", Fields(online[1])[1]);
-            Assert.Equal(Chain("KASSE-J37"), Fields(start)[12]);
+            Assert.Equal(Chain("KASSE-GERAETE"), Fields(start)[12]);
             Assert.Equal(Chain(start), Fields(tcp[1])[12]);
             Assert.Equal(Chain(online[1]), Fields(training[0])[12]);
         }
 
         [Fact]
-        public void J38_VerifiesSignatureRejectsChangedAmountAndGivesQrAndOcrText()
+        public void VerifiesSignatureRejectsChangedAmountAndGivesQrAndOcrText()
         {
-            string start = Start("KASSE-J38");
+            string start = Start("KASSE-PRUEFUNG");
             var p = start.Split('.');
             string changed = p[0] + "." + Convert.ToBase64String(Encoding.UTF8.GetBytes(Payload(start).Replace("_0,00_0,00_", "_9,99_0,00_")))
                 .TrimEnd('=').Replace('+', '-').Replace('/', '_') + "." + p[2];
@@ -92,9 +92,9 @@ namespace Tests.Signature
         }
 
         [Fact]
-        public void J39_ExportsTheDataCaptureProtocol()
+        public void ExportsTheDataCaptureProtocol()
         {
-            string start = Start("KASSE-J39"), file = Path.GetTempFileName();
+            string start = Start("KASSE-DEP"), file = Path.GetTempFileName();
             Run("create dep Briradex.DynamicRetail.SignatureComWrapper.Datenerfassungsprotokoll\ndep.Initialize\n"
                 + "create cert NATHashLib.BSTRConverter\nsh.GetSigningCertificate cert\ndep.AddSigningCertificate cert\n"
                 + "create ca NATHashLib.BSTRConverter\nsh.GetIssuerCertificate ca\ndep.AddIssuerCertificate ca\n"
@@ -107,14 +107,14 @@ namespace Tests.Signature
         }
 
         [Fact]
-        public void J40_RegistersReportsAndChecksAReceiptAtFinanzOnline()
+        public void RegistersReportsAndChecksAReceiptAtFinanzOnline()
         {
-            string serial = Run("sh.ReadCard")[0].Split(';')[0], start = Start("KASSE-J40");
+            string serial = Run("sh.ReadCard")[0].Split(';')[0], start = Start("KASSE-MELDUNG");
             var r = Run(Bmf + "bmf.Login TID00001 BENUTZER1 PIN00001 true \"\" \"\"\nbmf.Login TID00001 BENUTZER1 PIN00001 true \"\" \"\"\nbmf.LastErrorText\n"
-                + $"bmf.SendRegistrierungSE {serial} AT1\nbmf.SendRegistrierungKasse KASSE-J40 \"Kasse J40\" {Key}\n"
+                + $"bmf.SendRegistrierungSE {serial} AT1\nbmf.SendRegistrierungKasse KASSE-MELDUNG \"Kasse am Eingang\" {Key}\n"
                 + $"bmf.SendAusfallSE {serial} 2026-12-13T11:00:00 1\nbmf.SendWiederinbetriebnahmeSE {serial} 2026-12-13T12:00:00\n"
-                + $"bmf.SendBeleg {start}\nbmf.SendAusfallRegKasse KASSE-J40 2026-12-13T13:00:00 2\n"
-                + "bmf.SendWiederinbetriebnahmeKasse KASSE-J40 2026-12-13T14:00:00\nbmf.SendAusserbetriebnahmeRegKasse KASSE-J40 3\nbmf.Logout\n"
+                + $"bmf.SendBeleg {start}\nbmf.SendAusfallRegKasse KASSE-MELDUNG 2026-12-13T13:00:00 2\n"
+                + "bmf.SendWiederinbetriebnahmeKasse KASSE-MELDUNG 2026-12-13T14:00:00\nbmf.SendAusserbetriebnahmeRegKasse KASSE-MELDUNG 3\nbmf.Logout\n"
                 + "bmf.Login TID00001 BENUTZER1 falsch true \"\" \"\"\nbmf.LastErrorCode");
             Assert.Matches("^[0-9a-f]{32}$", r[0]);
             Assert.Equal(new[] { r[0], "Bereits angemeldet!!!" }, r.Skip(1).Take(2));
@@ -161,7 +161,7 @@ namespace Tests.Signature
         }
 
         [Fact]
-        public void J41_AesKeyFromPassPhraseWithChecksum()
+        public void AesKeyFromPassPhraseWithChecksum()
         {
             string key = Convert.ToBase64String(Sha("Kasse geheim")), sum = Convert.ToBase64String(Sha(key), 0, 3);
             var r = Run(Bmf + $"bmf.GetAesKeyFromPassPhrase \"Kasse geheim\"\nbmf.CalcCheckSumFromAesKey {key} 3\nbmf.CheckValSum 3 {key} {sum}\nbmf.CheckValSum 3 {key} AAAA");
