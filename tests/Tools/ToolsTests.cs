@@ -32,7 +32,6 @@ namespace Tests.Tools
             Directory.Delete(dir, true);
         }
 
-        // J42
         [Fact]
         public void ColoursAndHexConvertBothWays()
         {
@@ -46,7 +45,7 @@ namespace Tests.Tools
             Assert.True(General.ScreenWidth > 0 && General.ScreenHeight > 0);
         }
 
-        // J42: the yes/no box answers as the button pressed; empty text asks nothing.
+        // The yes/no box answers as the button pressed; empty text asks nothing.
         [Fact]
         public void ConfirmReturnsTheButtonPressed()
         {
@@ -68,7 +67,7 @@ namespace Tests.Tools
             finally { timer.Dispose(); }
         }
 
-        // J43: the archive replaces the file; under another name it is extracted again.
+        // The archive replaces the file; under another name it is extracted again.
         [Fact]
         public void CompressFileThenDecompressGivesTheSameBytes()
         {
@@ -102,7 +101,7 @@ namespace Tests.Tools
             Assert.Equal(data, File.ReadAllBytes(file));
         }
 
-        // J43: a buffer comes back as an archive named "Data".
+        // A buffer comes back as an archive named "Data".
         [Fact]
         public void CompressStreamThenDecompressGivesTheSameBytes()
         {
@@ -135,7 +134,7 @@ namespace Tests.Tools
             Assert.IsType<FileNotFoundException>(call.Exception.InnerException);
         }
 
-        // J44: the stand-in server refuses; with no server reachable the licence is invalid too.
+        // The stand-in server refuses; with no server reachable the licence is invalid too.
         [Fact]
         public void LicenceIsRefusedByTheServerAndWhenNoneAnswers()
         {
@@ -182,7 +181,7 @@ namespace Tests.Tools
 
     public class BackgroundSessionTests
     {
-        // J45: one session starts the transaction, others find it and report; the states follow.
+        // One session starts the transaction, others find it and report; the states follow.
         [Fact]
         public void TransactionIsSharedAndItsStatesMove()
         {
