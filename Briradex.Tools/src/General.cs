@@ -703,10 +703,10 @@ namespace Briradex.Tools
                 case (0): return System.Drawing.Color.Black;
                 default:
                     try {
-                        alpha = decimal.ToInt32((rgbValue / 256 / 256 / 256));
+                        alpha = rgbValue / 256 / 256 / 256;
                         rgbValue = rgbValue - alpha * 256 * 256 * 256;
-                        red = decimal.ToInt32((rgbValue / 256 / 256));
-                        green = decimal.ToInt32(((rgbValue - red * 256 * 256) / 256));
+                        red = rgbValue / 256 / 256;
+                        green = (rgbValue - red * 256 * 256) / 256;
                         blue = (rgbValue - red * 256 * 256) - green * 256;
                         color = System.Drawing.Color.FromArgb(blue, green, red);
                     }
@@ -740,10 +740,10 @@ namespace Briradex.Tools
                 default:
                     try
                     {
-                        alpha = decimal.ToInt32((rgbValue / 256 / 256 / 256));
+                        alpha = rgbValue / 256 / 256 / 256;
                         rgbValue = rgbValue - alpha * 256 * 256 * 256;
-                        red = decimal.ToInt32((rgbValue / 256 / 256));
-                        green = decimal.ToInt32(((rgbValue - red * 256 * 256) / 256));
+                        red = rgbValue / 256 / 256;
+                        green = (rgbValue - red * 256 * 256) / 256;
                         blue = (rgbValue - red * 256 * 256) - green * 256;
                         color = String.Format(System.Globalization.CultureInfo.InvariantCulture, "#{0:X2}{1:X2}{2:X2}{3:X2}", 255, blue, green, red);
                     }
