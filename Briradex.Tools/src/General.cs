@@ -694,9 +694,8 @@ namespace Briradex.Tools
             int alpha = 0;
 
             // The value is packed as R + G*256 + B*65536, with anything from 16777216 upward
-            // dropped. Despite their names, "red" gets bits 16-23 and "blue" gets bits 0-7, which
-            // is why they are passed to FromArgb in reverse. For example, 255 gives red=0,
-            // green=0, blue=255, which is FromArgb(255,0,0), pure red with full alpha.
+            // dropped: "blue" gets bits 16-23 and "red" gets bits 0-7. For example, 255 gives
+            // red=255, green=0, blue=0, which is FromArgb(255,0,0), pure red with full alpha.
             switch (rgbValue)
             {
                 // Zero is returned as opaque black directly.
@@ -705,10 +704,10 @@ namespace Briradex.Tools
                     try {
                         alpha = rgbValue / 256 / 256 / 256;
                         rgbValue = rgbValue - alpha * 256 * 256 * 256;
-                        red = rgbValue / 256 / 256;
-                        green = (rgbValue - red * 256 * 256) / 256;
-                        blue = (rgbValue - red * 256 * 256) - green * 256;
-                        color = System.Drawing.Color.FromArgb(blue, green, red);
+                        blue = rgbValue / 256 / 256;
+                        green = (rgbValue - blue * 256 * 256) / 256;
+                        red = (rgbValue - blue * 256 * 256) - green * 256;
+                        color = System.Drawing.Color.FromArgb(red, green, blue);
                     }
                     catch (ArgumentException argEx) 
                     { Error(argEx); color=System.Drawing.Color.FromArgb(0); }
@@ -742,10 +741,10 @@ namespace Briradex.Tools
                     {
                         alpha = rgbValue / 256 / 256 / 256;
                         rgbValue = rgbValue - alpha * 256 * 256 * 256;
-                        red = rgbValue / 256 / 256;
-                        green = (rgbValue - red * 256 * 256) / 256;
-                        blue = (rgbValue - red * 256 * 256) - green * 256;
-                        color = String.Format(System.Globalization.CultureInfo.InvariantCulture, "#{0:X2}{1:X2}{2:X2}{3:X2}", 255, blue, green, red);
+                        blue = rgbValue / 256 / 256;
+                        green = (rgbValue - blue * 256 * 256) / 256;
+                        red = (rgbValue - blue * 256 * 256) - green * 256;
+                        color = String.Format(System.Globalization.CultureInfo.InvariantCulture, "#{0:X2}{1:X2}{2:X2}{3:X2}", 255, red, green, blue);
                     }
                     catch (ArgumentException )
                     {
