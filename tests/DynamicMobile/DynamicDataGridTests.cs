@@ -18,7 +18,7 @@ namespace Tests.DynamicMobile
             return "Id='LIST' Position='B' SequenceId='7' " + attributes + "><Record /><Table Page='1' MaxPage='3'><Rows>" + rows + "</Rows></Table>";
         }
 
-        // J09: a page of a list is shown at the server's position with its page number; the paging
+        // A page of a list is shown at the server's position with its page number; the paging
         // buttons send the page wanted.
         [Fact]
         public void ShowsPageAndSendsPaging()

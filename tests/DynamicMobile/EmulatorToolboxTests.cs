@@ -20,7 +20,7 @@ namespace Tests.DynamicMobile
             return parent.Controls.Find(name, true).Single();
         }
 
-        // J10: the phone emulator runs an application: its menu follows the form, the nav pad moves
+        // The phone emulator runs an application: its menu follows the form, the nav pad moves
         // between fields and the paging toolbar sends the page wanted.
         [Fact]
         public void EmulatorRunsApplication()
@@ -55,7 +55,7 @@ namespace Tests.DynamicMobile
             }
         }
 
-        // J11: the designer's toolbox: choosing a control type raises its event, choosing it again
+        // The designer's toolbox: choosing a control type raises its event, choosing it again
         // clears it; the design control of a table holds a sample row.
         [Fact]
         public void ToolboxAndDesignControl()
@@ -80,7 +80,7 @@ namespace Tests.DynamicMobile
             }
         }
 
-        // J10/J11 as the host shows them.
+        // The emulator and the toolbox as the host shows them.
         [Fact]
         public void HostShowsEmulatorAndToolbox()
         {

@@ -22,7 +22,7 @@ namespace Tests.DynamicMobile
     <Field Id='LB'><Value xsi:type='xsd:string'>Two</Value><SelectionItems><Item>One</Item><Item>Two</Item></SelectionItems></Field>
   </Fields></Record>";
 
-        // J08: the definition builds every control type, UpdateForm fills them, an edited field and
+        // The definition builds every control type, UpdateForm fills them, an edited field and
         // a submit raise OnSendBack with the changed values only, in XML the server reads; a
         // quantity typed after a second, unchanged answer is sent as typed.
         [Fact]

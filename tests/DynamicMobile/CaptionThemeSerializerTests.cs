@@ -13,7 +13,7 @@ namespace Tests.DynamicMobile
     [Collection("DynamicMobile")]
     public class CaptionThemeSerializerTests
     {
-        // J12: a caption in several languages gives each language its text; quoted texts may hold
+        // A caption in several languages gives each language its text; quoted texts may hold
         // ";"; a language not listed gets the whole caption.
         [Fact]
         public void CaptionMLGivesEachLanguage()
