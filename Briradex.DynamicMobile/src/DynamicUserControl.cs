@@ -69,8 +69,7 @@ namespace Briradex.DynamicMobile
             get { return base.Bounds; }
             set
             {
-                Rectangle bounds = value;
-                base.Bounds = bounds;
+                base.Bounds = value;
             }
         }
 
@@ -489,11 +488,9 @@ namespace Briradex.DynamicMobile
                                 return tmpValue;
                         }
                     case ControlType.Table:
-                        string Value = "";
                         DynamicDataGrid grid = this as DynamicDataGrid;
                         // A Table's value is the grid's Position string.
-                        Value = grid.Position;
-                        return Value;
+                        return grid.Position;
                     default:
                         return "";
                 }

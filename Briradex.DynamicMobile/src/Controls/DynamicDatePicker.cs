@@ -172,12 +172,11 @@ namespace Briradex.DynamicMobile.Controls
             }
             set
             {
-                Rectangle bounds = value;
-                base.Bounds = bounds;
+                base.Bounds = value;
                 // The height always follows the picker's own height, and only the width is taken
                 // from the requested bounds.
                 this.Height = this._Control.Height;
-                this._Control.Bounds = new Rectangle(0, 0, bounds.Width, this._Control.Height);
+                this._Control.Bounds = new Rectangle(0, 0, value.Width, this._Control.Height);
             }
         }
         #endregion
@@ -206,8 +205,7 @@ namespace Briradex.DynamicMobile.Controls
         /// <returns></returns>
         public bool Focus()
         {
-            bool result = _Control.Focus();
-            return result;
+            return _Control.Focus();
         }
         /// <summary>
         /// Undoes the change.

@@ -180,13 +180,12 @@ namespace Briradex.DynamicMobile.Controls
             }
             set
             {
-                Rectangle bounds = value;
-                base.Bounds = bounds;
+                base.Bounds = value;
                 // The height always follows the inner box's own height, and only the width is
                 // taken from the requested bounds. Requesting 120 by 50 gives a width of 120 and
                 // the box's natural height.
                 this.Height = this._TextBox.Height;
-                this._TextBox.Bounds = new Rectangle(0, 0, bounds.Width, this._TextBox.Height);
+                this._TextBox.Bounds = new Rectangle(0, 0, value.Width, this._TextBox.Height);
             }
         }
         #endregion
@@ -217,8 +216,7 @@ namespace Briradex.DynamicMobile.Controls
         /// <returns></returns>
         public bool Focus()
         {
-            bool result = _TextBox.Focus();
-            return result;
+            return _TextBox.Focus();
         }
         /// <summary>
         /// Undoes the change.

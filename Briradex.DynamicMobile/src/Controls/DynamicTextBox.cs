@@ -426,8 +426,7 @@ namespace Briradex.DynamicMobile.Controls
             }
             set
             {
-                Rectangle bounds = value;
-                base.Bounds = bounds;
+                base.Bounds = value;
             }
         }
         #endregion
