@@ -376,7 +376,7 @@ namespace Briradex.DynamicMobile.Controls
                     // for AdjustSize to rescale.
                     column.Width = colInfo.Width == 0 ? 60 : colInfo.Width;
                     column.MappingName = colInfo.Id;
-                    column.HasAssistEdit = colInfo.AssistEdit != 0;
+                    column.HasAssistEdit = colInfo.AssistEdit != AssistEdit.None;
                     column.DefaultWidth = colInfo.Width == 0 ? 60 : colInfo.Width;
                     column.HeaderText = colInfo.GetLanguageCaption(0);
                     column.HeaderFont = this.Theme.Font;
@@ -384,7 +384,7 @@ namespace Briradex.DynamicMobile.Controls
                     column.Alignment = colInfo.IsNumericDataType ? Alignment.MiddleRight : Alignment.MiddleLeft;
                     // Assist-edit columns are drawn underlined; a double click on a cell in such a
                     // column opens its editor.
-                    column.Font = new Font(this.Theme.FontFamily, 8, colInfo.AssistEdit != 0 ? System.Drawing.FontStyle.Underline : System.Drawing.FontStyle.Regular);
+                    column.Font = new Font(this.Theme.FontFamily, 8, colInfo.AssistEdit != AssistEdit.None ? System.Drawing.FontStyle.Underline : System.Drawing.FontStyle.Regular);
                     switch (colInfo.NavFieldType)
                     {
                         case NavFieldType.Date:
@@ -726,7 +726,7 @@ namespace Briradex.DynamicMobile.Controls
                 {
                     if (col.DefaultWidth > 0)
                     {
-                        col.Width = Convert.ToInt32(((float)col.Width / (float)originalWidth) * newWidth);
+                        col.Width = Convert.ToInt32(((float)col.Width / originalWidth) * newWidth);
                     }
                 }
             }

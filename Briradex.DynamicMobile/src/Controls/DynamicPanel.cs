@@ -43,7 +43,7 @@ namespace Briradex.DynamicMobile.Controls
             {
                 LastSize = this.Size;
                 // Layouts are designed for 240x320, so a 480x640 panel scales by 2 on both axes.
-                SizeF scale = new SizeF((float)this.Size.Width / (float)240, (float)this.Size.Height / (float)320);
+                SizeF scale = new SizeF((float)this.Size.Width / 240, (float)this.Size.Height / 320);
                 int count = this.Controls.Count;
                 // Every child must be a DynamicUserControl or the cast throws. Each child is moved
                 // down by VerticalOffset after scaling.

@@ -287,9 +287,9 @@ namespace Briradex.DynamicMobile.Controls
         }
         private void TextBoxKeyPress(object sender, KeyPressEventArgs e)
         {
-            // Character 13 is a carriage return. Its key-down has navigated already; it is marked
+            // A carriage return's key-down has navigated already; it is marked
             // handled, so the box does not insert it.
-            if (e.KeyChar == 13)
+            if (e.KeyChar == (char)Keys.Return)
             {
                 e.Handled = true;
             }
