@@ -154,21 +154,21 @@ namespace Briradex.DynamicMobile
             // Zero maps to the named Black. FromArgb(0, 0, 0) would not compare equal to
             // Color.Black, because named colours compare by name too.
             if (rgb == 0) return Color.Black;
-            int col4 = 0;
+            int topByte = 0;
 
 
             try
             {
-                col4 = decimal.ToInt32(rgb / 256 / 256 / 256);
+                topByte = decimal.ToInt32(rgb / 256 / 256 / 256);
                 // The top byte is discarded, so alpha is never taken from the value.
-                rgb -= col4 * 256 * 256 * 256;
-                red = decimal.ToInt32(rgb / 256 / 256);
-                green = decimal.ToInt32((rgb - red * 256 * 256) / 256);
-                blue = rgb - red * 256 * 256 - green * 256;
+                rgb -= topByte * 256 * 256 * 256;
+                blue = decimal.ToInt32(rgb / 256 / 256);
+                green = decimal.ToInt32((rgb - blue * 256 * 256) / 256);
+                red = rgb - blue * 256 * 256 - green * 256;
 
-                // The lowest byte becomes R and the highest remaining byte B, whatever the local
-                // names say. Example: 66051 (0x010203) gives R=3, G=2, B=1.
-                col = Color.FromArgb(blue, green, red);
+                // The lowest byte is red and the highest remaining byte blue. Example: 66051
+                // (0x010203) gives R=3, G=2, B=1.
+                col = Color.FromArgb(red, green, blue);
             }
             catch (ArgumentException aEx)
             {
