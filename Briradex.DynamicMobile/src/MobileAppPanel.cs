@@ -115,7 +115,7 @@ namespace Briradex.DynamicMobile
         }
         #endregion Win 7 Phone Apps
 
-        private void FormPanelOnTalk(object sender, CommunicationEventArgs e)
+        private void FormPanelOnSendBack(object sender, CommunicationEventArgs e)
         {
             if (OnSendBack != null)
             {
@@ -127,13 +127,13 @@ namespace Briradex.DynamicMobile
         {
             if (e == null)
                 throw new ArgumentNullException("e");
-            DynamicDataGrid myButton = sender as DynamicDataGrid;
-            if (myButton != null)
+            DynamicDataGrid grid = sender as DynamicDataGrid;
+            if (grid != null)
             {
-                myButton.SetPagingInfo(e.CurrentPage, e.MaxPage);
+                grid.SetPagingInfo(e.CurrentPage, e.MaxPage);
             }
             this.ResumeLayout(true);
-            if (myButton != null) myButton.Parent.Invalidate();
+            if (grid != null) grid.Parent.Invalidate();
         }
 
         public void CallSendBack(object sender, CommunicationEventArgs e)
@@ -225,7 +225,7 @@ namespace Briradex.DynamicMobile
                 if (attachEvents)
                 {
                     form.OnEnableNavigation += FormPanelOnEnableNavigation;
-                    form.OnSendBack += FormPanelOnTalk;
+                    form.OnSendBack += FormPanelOnSendBack;
                     form.OnRequestCloseForm += FormPanelOnRequestCloseForm;
                     form.OnControlGotFocus += this.ControlGotFocus;
                 }
@@ -264,7 +264,7 @@ namespace Briradex.DynamicMobile
         public void UpdateForm(MobileFormDataInfo dataInfo, SendBackReason reason)
         {
             UpdateFormResult updateFormResult = UpdateFormResult.ShowForm;
-            MobileFormPanel formPanel = null;
+            MobileFormPanel previousForm = null;
             try
             {
                 if (dataInfo != null)
@@ -274,7 +274,7 @@ namespace Briradex.DynamicMobile
                     if (CurrentForm != null)
                         if (CurrentFormId != dataInfo.Id)
                         {
-                            formPanel = CurrentForm;
+                            previousForm = CurrentForm;
                         }
                     CurrentFormId = dataInfo.Id;
                     updateFormResult = CurrentForm.UpdateForm(dataInfo);
@@ -289,8 +289,8 @@ namespace Briradex.DynamicMobile
                             return;
                         case UpdateFormResult.ShowForm:
                             RefreshForm();
-                            if (formPanel != null)
-                                formPanel.Visible = false;
+                            if (previousForm != null)
+                                previousForm.Visible = false;
                             break;
                     }
                 }

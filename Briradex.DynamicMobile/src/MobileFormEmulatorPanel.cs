@@ -307,22 +307,22 @@ namespace Briradex.DynamicMobile
             if (!IsDisposed)
             {
                 SuspendLayout();
-                ToolBarVisible = e.Navigation;
+                ToolBarNavigation = e.Navigation;
 
                 // Paging text is updated only when a DynamicDataGrid raised the event.
-                DynamicDataGrid g = sender as DynamicDataGrid;
-                if(g != null)
+                DynamicDataGrid grid = sender as DynamicDataGrid;
+                if(grid != null)
                 {
-                    g.SetPagingInfo(e.CurrentPage, e.MaxPage);
+                    grid.SetPagingInfo(e.CurrentPage, e.MaxPage);
                 }
                 ResumeLayout(true);
                 // Repaint happens after layout resumes, so the grid's parent draws the new toolbar
                 // state and page info.
-                if(g != null) g.Parent.Invalidate();
+                if(grid != null) grid.Parent.Invalidate();
             }
         }
 
-        private NavigationEnabled ToolBarVisible
+        private NavigationEnabled ToolBarNavigation
         {
             get{
                 return _ToolBar.NavigationEnabled;

@@ -161,8 +161,8 @@ namespace Briradex.DynamicMobile
         {
             string controlid = "";
             SendBackReason SendBackReason = SendBackReason.None;
-            var dynController = sender as DynamicButton;
-            if (dynController != null)
+            var button = sender as DynamicButton;
+            if (button != null)
             {
                 // Clear the marker before focusing the button. Focusing can fire LostFocus on a
                 // text box wired to SendOnValidate, which sets this marker to the default button's
@@ -170,14 +170,14 @@ namespace Briradex.DynamicMobile
                 // carried the press, so the button does not send again. Without the clear, a stale
                 // id from an earlier send could block this press.
                 LastSentBackFromControlID = "";
-                dynController.Focus();
-                if (LastSentBackFromControlID != dynController.Id)
+                button.Focus();
+                if (LastSentBackFromControlID != button.Id)
                 {
                     bool allowbutton = false;
-                    allowbutton = String.IsNullOrEmpty(dynController.ConfirmText) || General.Confirm(this.Parent as MobileAppPanel, dynController.ConfirmText, false);
+                    allowbutton = String.IsNullOrEmpty(button.ConfirmText) || General.Confirm(this.Parent as MobileAppPanel, button.ConfirmText, false);
                     if (allowbutton)
                     {
-                        switch (dynController.ButtonType)
+                        switch (button.ButtonType)
                         {
                             // Lookup buttons send no control id. Every other button sends its own
                             // id as a submit.
@@ -188,7 +188,7 @@ namespace Briradex.DynamicMobile
                                 SendBackReason = SendBackReason.LookupCancel;
                                 break;
                             default:
-                                controlid = dynController.Id;
+                                controlid = button.Id;
                                 SendBackReason = SendBackReason.Submit;
                                 break;
                         }
@@ -459,15 +459,15 @@ namespace Briradex.DynamicMobile
                         break;
 
                     case ControlType.ListBox:
-                        DynamicComboBox dynamicComboBox = new DynamicListBox(mobileControlInfo);
-                        dynamicComboBox.SetItems(mobileControlInfo.SelectionItems, null);
-                        control = dynamicComboBox;
+                        DynamicComboBox dynamicListBox = new DynamicListBox(mobileControlInfo);
+                        dynamicListBox.SetItems(mobileControlInfo.SelectionItems, null);
+                        control = dynamicListBox;
                         break;
 
                     case ControlType.ComboBox:
-                        DynamicComboBox dynamicComboBox2 = new DynamicComboBox(mobileControlInfo);
-                        dynamicComboBox2.SetItems(mobileControlInfo.SelectionItems, null);
-                        control = dynamicComboBox2;
+                        DynamicComboBox dynamicComboBox = new DynamicComboBox(mobileControlInfo);
+                        dynamicComboBox.SetItems(mobileControlInfo.SelectionItems, null);
+                        control = dynamicComboBox;
                         break;
 
                     // Unknown control types fall back to a label, so the form still builds.
@@ -630,11 +630,11 @@ namespace Briradex.DynamicMobile
         {
             if (!String.IsNullOrEmpty(PreviousRecord.ConfirmText))
             {
-                string cconfirm = PreviousRecord.ConfirmText;
+                string confirmText = PreviousRecord.ConfirmText;
                 // Cleared before asking, so the same confirmation is never shown twice, even if
                 // the dialog throws.
                 PreviousRecord.ConfirmText = "";
-                if (General.Confirm(this.Parent as MobileAppPanel, cconfirm))
+                if (General.Confirm(this.Parent as MobileAppPanel, confirmText))
                     return UpdateFormResult.ConfirmOk;
                 else
                     return UpdateFormResult.ConfirmCancel;
@@ -709,13 +709,13 @@ namespace Briradex.DynamicMobile
                             bool changed = PreviousRecord == null;
                             if (!changed)
                             {
-                                MobileControlDataInfo prevousControlInfo = PreviousRecord.Record.GetControl(control.Id);
-                                if (prevousControlInfo == null)
+                                MobileControlDataInfo previousControlInfo = PreviousRecord.Record.GetControl(control.Id);
+                                if (previousControlInfo == null)
                                     changed = true;
                                 else
                                 {
-                                    changed = !Equals(value, prevousControlInfo.Value);
-                                    previousValue = prevousControlInfo.Value;
+                                    changed = !Equals(value, previousControlInfo.Value);
+                                    previousValue = previousControlInfo.Value;
                                 }
                             }
                             if (changed)

@@ -20,21 +20,21 @@ namespace Briradex.DynamicMobile.Controls
 
         private void TextBoxValidating(object sender, CancelEventArgs e)
         {
-            DynamicTextBoxBase b = sender as DynamicTextBoxBase;
-            if (b != null)
+            DynamicTextBoxBase textBox = sender as DynamicTextBoxBase;
+            if (textBox != null)
             {
                 // Invariant culture keeps upper-casing the same on every device locale; the
                 // trimmed result replaces the text before validation completes.
-                b.Text = b.Text.ToUpper(CultureInfo.InvariantCulture).Trim();
+                textBox.Text = textBox.Text.ToUpper(CultureInfo.InvariantCulture).Trim();
             }
             else
             {
                 // Sender may be an assist box rather than a text box; any other sender is left
                 // unchanged.
-                DynamicAssistBoxBase b2 = sender as DynamicAssistBoxBase;
-                if (b2 != null)
+                DynamicAssistBoxBase assistBox = sender as DynamicAssistBoxBase;
+                if (assistBox != null)
                 {
-                    b2.Text = b2.Text.ToUpper(CultureInfo.InvariantCulture).Trim();
+                    assistBox.Text = assistBox.Text.ToUpper(CultureInfo.InvariantCulture).Trim();
                 }
             }
         }

@@ -152,7 +152,7 @@ namespace Briradex.DynamicMobile.Controls
             // Start from the current cell; the cases below move it by one, clamped to the grid,
             // and the shared Select call applies it.
             int row = this._DataGrid.CurrentCell.RowNumber;
-            int colmn = this._DataGrid.CurrentCell.ColumnNumber;
+            int column = this._DataGrid.CurrentCell.ColumnNumber;
             switch (e.Navigation)
             {
                 case Navigation.Down:
@@ -177,7 +177,7 @@ namespace Briradex.DynamicMobile.Controls
                     // Column index stays within 0 to the last column style.
                     if (this._DataGrid.CurrentCell.ColumnNumber > 0)
                     {
-                        colmn--;
+                        column--;
                     }
 
                     e.Handled = true;
@@ -185,7 +185,7 @@ namespace Briradex.DynamicMobile.Controls
                 case Navigation.Right:
                     if (this._DataGrid.CurrentCell.ColumnNumber < TableStyle.GridColumnStyles.Count - 1)
                     {
-                        colmn++;
+                        column++;
                     }
 
                     e.Handled = true;
@@ -209,7 +209,7 @@ namespace Briradex.DynamicMobile.Controls
 
             if (e.Handled)
             {
-                this._DataGrid.Select(row, colmn);
+                this._DataGrid.Select(row, column);
             }
 
             return e.Handled;
@@ -358,8 +358,8 @@ namespace Briradex.DynamicMobile.Controls
             this._DataGrid.BeginInit();
             // The hidden key column is added first so it is index 0, the index SetTableData writes
             // with row[0].
-            DataColumn Temp = new DataColumn(PrimKeyColumnName, typeof(string));
-            Table.Columns.Add(Temp);
+            DataColumn keyColumn = new DataColumn(PrimKeyColumnName, typeof(string));
+            Table.Columns.Add(keyColumn);
 
             int count = tableInfo.Columns.Count;
             DynamicDataGridTextColumn column = null;
