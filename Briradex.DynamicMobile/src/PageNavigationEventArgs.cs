@@ -36,10 +36,10 @@ namespace Briradex.DynamicMobile
             // Flags are summed: 1 when a previous page exists, 2 when a next page exists. Example:
             // page 0 of max 2 gives 2, page 1 of max 2 gives 3, page 2 of max 2 gives 1.
             int navigationEnabled = 0;
-            navigationEnabled += ((currentPageNumber > 0) ? 1 : 0);
+            navigationEnabled += ((currentPageNumber > 0) ? (int)ControlInfo.NavigationEnabled.Previous : 0);
             // Pages count from zero and MaxPage is the last valid page number, not a page count; a
             // single page (0 of 0) gives 0.
-            navigationEnabled += ((currentPageNumber < maxPageNumber) ? 2 : 0);
+            navigationEnabled += ((currentPageNumber < maxPageNumber) ? (int)ControlInfo.NavigationEnabled.Next : 0);
 
             // The integer sum is cast straight to NavigationEnabled, so the enum values must keep
             // matching these 1 and 2 bits.
