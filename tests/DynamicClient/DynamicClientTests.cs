@@ -91,7 +91,7 @@ namespace Tests.DynamicClient
                 b.WriteValue();
         }
 
-        // J07: with no settings the main window opens the settings; server, port, service and user
+        // With no settings the main window opens the settings; server, port, service and user
         // entered, Connect loads the companies and the chosen company's applications from the
         // server, OK saves (with the settings password); after a restart the settings are kept.
         // QuickConfig fills in the rest from the server for a device that knows only the server,
@@ -168,7 +168,7 @@ namespace Tests.DynamicClient
             }
         }
 
-        // J07 error paths: a wrong port, a request without user, an unknown company, an unknown configuration.
+        // Connection errors: a wrong port, a request without user, an unknown company, an unknown configuration.
         [Fact]
         public void ConnectionErrorsAreReported()
         {
@@ -192,7 +192,7 @@ namespace Tests.DynamicClient
             Assert.False(File.Exists(file));
         }
 
-        // J07/J08/J09 end to end: the main window gets the company's application from the server and
+        // End to end: the main window gets the company's application from the server and
         // runs it above the paging bar: a button opens the card (its buttons stay in place), assist
         // edit opens the list as a lookup, paging turns the page, OK takes the line back into the
         // card, a rule gives an error, a delete is confirmed, log-off closes the window.
