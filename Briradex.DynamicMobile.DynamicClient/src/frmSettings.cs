@@ -19,14 +19,14 @@ namespace Briradex.DynamicMobile.DynamicClient
         private Theme theme = new Theme();
         private InputPanel inputPanel;
         private Settings m_settings;
-        private Settings x_settings;  
+        private Settings savedSettings;  
 
 
         public frmSettings(Settings settings)
         {
             InitializeComponent();
             m_settings = settings;
-            x_settings = new Settings();
+            savedSettings = new Settings();
 
             // The soft input panel is created only on devices that frmMain reports can have one.
             if (frmMain.CanHaveInputPanel)
@@ -721,8 +721,8 @@ namespace Briradex.DynamicMobile.DynamicClient
 
             // A settings password made only of '*' characters is treated as unchanged, so the
             // stored password is left alone. Any other non-empty text replaces it.
-            string m_SettingsPasswd = this.txtBoxSettingsPasswd.Text;
-            if (!String.IsNullOrEmpty(m_SettingsPasswd.Trim('*')))
+            string settingsPassword = this.txtBoxSettingsPasswd.Text;
+            if (!String.IsNullOrEmpty(settingsPassword.Trim('*')))
                 this.m_settings.Password = this.txtBoxSettingsPasswd.Text;
 
             // DialogResult is set before Save, so the caller sees OK even if Save throws.
@@ -958,7 +958,7 @@ namespace Briradex.DynamicMobile.DynamicClient
         }
 
         /// <summary>
-        /// Compares against x_settings, which is a freshly constructed Settings. The result is true
+        /// Compares against savedSettings, which is a freshly constructed Settings. The result is true
         /// whenever any connection field differs from that instance's values.
         /// </summary>
         private bool ConnectionSettingsChanged
@@ -966,13 +966,13 @@ namespace Briradex.DynamicMobile.DynamicClient
             get
             {
                 return
-                    m_settings.CredentialsUserName != x_settings.CredentialsUserName ||
-                    m_settings.CredentialsPassword != x_settings.CredentialsPassword ||
-                    m_settings.CredentialsDomain != x_settings.CredentialsDomain ||
-                    m_settings.ServerIPAddress != x_settings.ServerIPAddress ||
-                    m_settings.ServerPort != x_settings.ServerPort ||
-                    m_settings.ServiceName != x_settings.ServiceName ||
-                    m_settings.Protocol != x_settings.Protocol;
+                    m_settings.CredentialsUserName != savedSettings.CredentialsUserName ||
+                    m_settings.CredentialsPassword != savedSettings.CredentialsPassword ||
+                    m_settings.CredentialsDomain != savedSettings.CredentialsDomain ||
+                    m_settings.ServerIPAddress != savedSettings.ServerIPAddress ||
+                    m_settings.ServerPort != savedSettings.ServerPort ||
+                    m_settings.ServiceName != savedSettings.ServiceName ||
+                    m_settings.Protocol != savedSettings.Protocol;
             }
         }
 
