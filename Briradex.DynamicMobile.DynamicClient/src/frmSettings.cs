@@ -150,7 +150,7 @@ namespace Briradex.DynamicMobile.DynamicClient
         private RoundTextBox txtBoxPassword;
         private RoundTextBox txtBoxUserName;
         private RoundComboBox comboBoxApplication;
-        private TLabel label4;
+        private TLabel lblApplication;
         private RoundComboBox comboBoxLanguage;
         private RoundComboBox comboBoxTheme;
         private TLabel lblLanguage;
@@ -176,12 +176,12 @@ namespace Briradex.DynamicMobile.DynamicClient
             EvreRex.TransparentControls.TLabel lblDeviceID;
             EvreRex.TransparentControls.TLabel lblPasswd;
             EvreRex.TransparentControls.TLabel lblTimeOut;
-            EvreRex.TransparentControls.TLabel label5;
+            EvreRex.TransparentControls.TLabel lblFont;
             EvreRex.TransparentControls.TLabel lblServiceName;
             EvreRex.TransparentControls.TLabel lblUserName;
             EvreRex.TransparentControls.TLabel lblPassword;
             EvreRex.TransparentControls.TLabel lblDomain;
-            EvreRex.TransparentControls.TLabel label2;
+            EvreRex.TransparentControls.TLabel lblTheme;
             EvreRex.TransparentControls.TLabel lblCompany;
             EvreRex.TransparentControls.TLabel lblVertOffset;
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmSettings));
@@ -201,7 +201,7 @@ namespace Briradex.DynamicMobile.DynamicClient
             this.comboBoxTheme = new EvreRex.RoundComboBox.RoundComboBox();
             this.lblLanguage = new EvreRex.TransparentControls.TLabel();
             this.comboBoxApplication = new EvreRex.RoundComboBox.RoundComboBox();
-            this.label4 = new EvreRex.TransparentControls.TLabel();
+            this.lblApplication = new EvreRex.TransparentControls.TLabel();
             this.tabPageConnection = new System.Windows.Forms.TabPage();
             this.comboBoxProtocol = new EvreRex.RoundComboBox.RoundComboBox();
             this.btnConnect = new EvreRex.TransparentControls.TVistaButton();
@@ -218,12 +218,12 @@ namespace Briradex.DynamicMobile.DynamicClient
             lblDeviceID = new EvreRex.TransparentControls.TLabel();
             lblPasswd = new EvreRex.TransparentControls.TLabel();
             lblTimeOut = new EvreRex.TransparentControls.TLabel();
-            label5 = new EvreRex.TransparentControls.TLabel();
+            lblFont = new EvreRex.TransparentControls.TLabel();
             lblServiceName = new EvreRex.TransparentControls.TLabel();
             lblUserName = new EvreRex.TransparentControls.TLabel();
             lblPassword = new EvreRex.TransparentControls.TLabel();
             lblDomain = new EvreRex.TransparentControls.TLabel();
-            label2 = new EvreRex.TransparentControls.TLabel();
+            lblTheme = new EvreRex.TransparentControls.TLabel();
             lblCompany = new EvreRex.TransparentControls.TLabel();
             lblVertOffset = new EvreRex.TransparentControls.TLabel();
             this.tabControl1.SuspendLayout();
@@ -337,10 +337,10 @@ namespace Briradex.DynamicMobile.DynamicClient
             this.tabPageGeneral.Controls.Add(lblCompany);
             this.tabPageGeneral.Controls.Add(this.comboBoxLanguage);
             this.tabPageGeneral.Controls.Add(this.comboBoxTheme);
-            this.tabPageGeneral.Controls.Add(label2);
+            this.tabPageGeneral.Controls.Add(lblTheme);
             this.tabPageGeneral.Controls.Add(this.lblLanguage);
             this.tabPageGeneral.Controls.Add(this.comboBoxApplication);
-            this.tabPageGeneral.Controls.Add(this.label4);
+            this.tabPageGeneral.Controls.Add(this.lblApplication);
             this.tabPageGeneral.Location = new System.Drawing.Point(4, 25);
             this.tabPageGeneral.Name = "tabPageGeneral";
             this.tabPageGeneral.Size = new System.Drawing.Size(232, 239);
@@ -397,14 +397,14 @@ namespace Briradex.DynamicMobile.DynamicClient
             this.comboBoxApplication.Size = new System.Drawing.Size(224, 22);
             this.comboBoxApplication.TabIndex = 20;
             // 
-            // label4
+            // lblApplication
             // 
-            this.label4.BackColor = System.Drawing.Color.Transparent;
-            this.label4.BackgroundRadius = 0;
-            this.label4.Location = new System.Drawing.Point(5, 47);
-            this.label4.Name = "label4";
-            this.label4.Size = new System.Drawing.Size(100, 20);
-            this.label4.Text = "Application";
+            this.lblApplication.BackColor = System.Drawing.Color.Transparent;
+            this.lblApplication.BackgroundRadius = 0;
+            this.lblApplication.Location = new System.Drawing.Point(5, 47);
+            this.lblApplication.Name = "lblApplication";
+            this.lblApplication.Size = new System.Drawing.Size(100, 20);
+            this.lblApplication.Text = "Application";
             // 
             // tabPageConnection
             // 
@@ -518,7 +518,7 @@ namespace Briradex.DynamicMobile.DynamicClient
             this.tabPageDevice.Controls.Add(this.chkBoxControlScanner);
             this.tabPageDevice.Controls.Add(this.txtBoxReceiveTimeout);
             this.tabPageDevice.Controls.Add(lblTimeOut);
-            this.tabPageDevice.Controls.Add(label5);
+            this.tabPageDevice.Controls.Add(lblFont);
             this.tabPageDevice.Location = new System.Drawing.Point(4, 25);
             this.tabPageDevice.Name = "tabPageDevice";
             this.tabPageDevice.Size = new System.Drawing.Size(232, 239);
@@ -597,14 +597,14 @@ namespace Briradex.DynamicMobile.DynamicClient
             lblTimeOut.Size = new System.Drawing.Size(100, 22);
             lblTimeOut.Text = "Timeout [sec]";
             // 
-            // label5
+            // lblFont
             // 
-            label5.BackColor = System.Drawing.Color.Transparent;
-            label5.BackgroundRadius = 0;
-            label5.Location = new System.Drawing.Point(5, 5);
-            label5.Name = "label5";
-            label5.Size = new System.Drawing.Size(100, 22);
-            label5.Text = "Font";
+            lblFont.BackColor = System.Drawing.Color.Transparent;
+            lblFont.BackgroundRadius = 0;
+            lblFont.Location = new System.Drawing.Point(5, 5);
+            lblFont.Name = "lblFont";
+            lblFont.Size = new System.Drawing.Size(100, 22);
+            lblFont.Text = "Font";
             // 
             // lblServiceName
             // 
@@ -642,14 +642,14 @@ namespace Briradex.DynamicMobile.DynamicClient
             lblDomain.Size = new System.Drawing.Size(87, 20);
             lblDomain.Text = "Domain";
             // 
-            // label2
+            // lblTheme
             // 
-            label2.BackColor = System.Drawing.Color.Transparent;
-            label2.BackgroundRadius = 0;
-            label2.Location = new System.Drawing.Point(5, 127);
-            label2.Name = "label2";
-            label2.Size = new System.Drawing.Size(100, 20);
-            label2.Text = "Theme";
+            lblTheme.BackColor = System.Drawing.Color.Transparent;
+            lblTheme.BackgroundRadius = 0;
+            lblTheme.Location = new System.Drawing.Point(5, 127);
+            lblTheme.Name = "lblTheme";
+            lblTheme.Size = new System.Drawing.Size(100, 20);
+            lblTheme.Text = "Theme";
             // 
             // lblCompany
             // 
