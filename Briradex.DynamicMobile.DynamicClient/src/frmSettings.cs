@@ -136,8 +136,8 @@ namespace Briradex.DynamicMobile.DynamicClient
         private RoundTextBox txtBoxPort;
         private RoundTextBox txtBoxDeviceID;
         private MainMenu mainMenu1;
-        private System.Windows.Forms.MenuItem menuItem1;
-        private System.Windows.Forms.MenuItem menuItem2;
+        private System.Windows.Forms.MenuItem menuItemCancel;
+        private System.Windows.Forms.MenuItem menuItemOK;
         private RoundTextBox txtBoxReceiveTimeout;
         private TabControl tabControl1;
         private TabPage tabPageGeneral;
@@ -189,8 +189,8 @@ namespace Briradex.DynamicMobile.DynamicClient
             this.txtBoxPort = new EvreRex.RoundTextBox.RoundTextBox();
             this.txtBoxDeviceID = new EvreRex.RoundTextBox.RoundTextBox();
             this.mainMenu1 = new System.Windows.Forms.MainMenu();
-            this.menuItem1 = new System.Windows.Forms.MenuItem();
-            this.menuItem2 = new System.Windows.Forms.MenuItem();
+            this.menuItemCancel = new System.Windows.Forms.MenuItem();
+            this.menuItemOK = new System.Windows.Forms.MenuItem();
             this.menuItemQuickConfig = new System.Windows.Forms.MenuItem();
             this.chkBoxControlScanner = new EvreRex.TransparentControls.TCheckBox();
             this.txtBoxReceiveTimeout = new EvreRex.RoundTextBox.RoundTextBox();
@@ -275,20 +275,20 @@ namespace Briradex.DynamicMobile.DynamicClient
             // 
             // mainMenu1
             // 
-            this.mainMenu1.MenuItems.Add(this.menuItem1);
-            this.mainMenu1.MenuItems.Add(this.menuItem2);
+            this.mainMenu1.MenuItems.Add(this.menuItemCancel);
+            this.mainMenu1.MenuItems.Add(this.menuItemOK);
             this.mainMenu1.MenuItems.Add(this.menuItemQuickConfig);
 
             // 
-            // menuItem1
+            // menuItemCancel
             // 
-            this.menuItem1.Text = "Cancel";
-            this.menuItem1.Click += new System.EventHandler(this.btnCancel_Click);
+            this.menuItemCancel.Text = "Cancel";
+            this.menuItemCancel.Click += new System.EventHandler(this.btnCancel_Click);
             // 
-            // menuItem2
+            // menuItemOK
             // 
-            this.menuItem2.Text = "OK";
-            this.menuItem2.Click += new System.EventHandler(this.btnSave_Click);
+            this.menuItemOK.Text = "OK";
+            this.menuItemOK.Click += new System.EventHandler(this.btnSave_Click);
             // 
             // menuItemQuickConfig
             // 

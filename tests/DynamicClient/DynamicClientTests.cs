@@ -121,7 +121,7 @@ namespace Tests.DynamicClient
             Assert.Equal(new object[] { "CRONUS AG", "Demo GmbH" }, company.Items.Cast<object>());
             company.SelectedIndex = 1;
             Assert.Equal(new object[] { "LAGER" }, Get<ComboBox>(form, "comboBoxApplication").Items.Cast<object>());
-            Run(Get<MenuItem>(form, "menuItem2").PerformClick, () => File.Exists(file));
+            Run(Get<MenuItem>(form, "menuItemOK").PerformClick, () => File.Exists(file));
             form.Dispose();
             Assert.Empty(dialogs);
             var restarted = new Settings();
@@ -138,7 +138,7 @@ namespace Tests.DynamicClient
                 Run(() => { quickForm.Show(); Get<MenuItem>(quickForm, "menuItemQuickConfig").PerformClick(); }, () => true);
                 Assert.Equal("HT-07", Get<Control>(quickForm, "txtBoxUserName").Text);
                 Assert.Equal(3, Get<TabControl>(quickForm, "tabControl1").TabPages.Count);
-                Run(Get<MenuItem>(quickForm, "menuItem2").PerformClick, () => true);
+                Run(Get<MenuItem>(quickForm, "menuItemOK").PerformClick, () => true);
             }
             Assert.Empty(dialogs);
             Assert.True(quick.ConnectionSettingsComplete);
