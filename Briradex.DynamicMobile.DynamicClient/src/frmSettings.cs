@@ -283,12 +283,12 @@ namespace Briradex.DynamicMobile.DynamicClient
             // menuItemCancel
             // 
             this.menuItemCancel.Text = "Cancel";
-            this.menuItemCancel.Click += new System.EventHandler(this.btnCancel_Click);
+            this.menuItemCancel.Click += new System.EventHandler(this.menuItemCancel_Click);
             // 
             // menuItemOK
             // 
             this.menuItemOK.Text = "OK";
-            this.menuItemOK.Click += new System.EventHandler(this.btnSave_Click);
+            this.menuItemOK.Click += new System.EventHandler(this.menuItemOK_Click);
             // 
             // menuItemQuickConfig
             // 
@@ -703,7 +703,7 @@ namespace Briradex.DynamicMobile.DynamicClient
 
         #region Form Events
 
-        private void btnCancel_Click(object sender, EventArgs e)
+        private void menuItemCancel_Click(object sender, EventArgs e)
         {
             DialogResult = System.Windows.Forms.DialogResult.Cancel;
             Close();
@@ -714,7 +714,7 @@ namespace Briradex.DynamicMobile.DynamicClient
         /// binding writes the pending value into m_settings before Save runs. Removing these calls
         /// can save the value that was there before the last edit.
         /// </summary>
-        private void btnSave_Click(object sender, EventArgs e)
+        private void menuItemOK_Click(object sender, EventArgs e)
         {
             this.txtBoxReceiveTimeout.Focus();
             this.comboBoxTheme.Focus();
@@ -1078,7 +1078,7 @@ namespace Briradex.DynamicMobile.DynamicClient
         /// <summary>
         /// An empty string is passed as the configuration argument to DownloadConfig. The focus
         /// moves to the tab control first, so that the box edited last writes its value (see
-        /// btnSave_Click); the pages follow the downloaded settings, and the bindings are read
+        /// menuItemOK_Click); the pages follow the downloaded settings, and the bindings are read
         /// again to show the downloaded values.
         /// </summary>
         private void menuItemQuickConfig_Click(object sender, EventArgs e)
