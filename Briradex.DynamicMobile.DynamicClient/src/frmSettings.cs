@@ -89,7 +89,7 @@ namespace Briradex.DynamicMobile.DynamicClient
         {
             if (e.DesiredType != typeof(Themes))
                 return;
-            e.Value = (Themes)Enum.Parse(typeof(Themes), e.Value.ToString(), true);
+            e.Value = Enum.Parse(typeof(Themes), e.Value.ToString(), true);
         }
 
         private void ThemesToString(object sender, ConvertEventArgs e)
@@ -106,7 +106,7 @@ namespace Briradex.DynamicMobile.DynamicClient
         {
             if (e.DesiredType != typeof(Protocol))
                 return;
-            e.Value = (Protocol)Enum.Parse(typeof(Protocol), e.Value.ToString(), true);
+            e.Value = Enum.Parse(typeof(Protocol), e.Value.ToString(), true);
         }
 
         private void ProtocolToString(object sender, ConvertEventArgs e)
