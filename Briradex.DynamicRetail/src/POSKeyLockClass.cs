@@ -17,14 +17,14 @@ namespace Briradex.DynamicRetail
     {
 
         public static ArrayList RegisteredSessions = new ArrayList(3);
-        private KeyPositionChanged KeyPositionChanged1;
+        private KeyPositionChanged KeyPositionChangedHandlers;
         private static Microsoft.PointOfService.Keylock KeyLock;
         public event KeyPositionChanged KeyPositionChanged
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { this.KeyPositionChanged1 += value; }
+            add { this.KeyPositionChangedHandlers += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { this.KeyPositionChanged1 -= value; }
+            remove { this.KeyPositionChangedHandlers -= value; }
         }
 
         public POSKeyLock()
@@ -55,7 +55,7 @@ namespace Briradex.DynamicRetail
                 session = (int)RegisteredSessions[RegisteredSessions.Count - 1];
                 try
                 {
-                    KeyPositionChanged1.Invoke(session, Position);
+                    KeyPositionChangedHandlers.Invoke(session, Position);
                 }
                 catch
                 {

@@ -17,25 +17,25 @@ namespace Briradex.DynamicRetail
     {
 
         public static ArrayList RegisteredSessions = new ArrayList(3);
-        private ReadTracks ReadTracks1;
-        private ReadData ReadData1;
+        private ReadTracks ReadTracksHandlers;
+        private ReadData ReadDataHandlers;
 
         private static Microsoft.PointOfService.Msr Msr;
 
         public event ReadTracks ReadTracks
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { this.ReadTracks1 += value; }
+            add { this.ReadTracksHandlers += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { this.ReadTracks1 -= value; }
+            remove { this.ReadTracksHandlers -= value; }
         }
 
         public event ReadData ReadData
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { this.ReadData1 += value; }
+            add { this.ReadDataHandlers += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { this.ReadData1 -= value; }
+            remove { this.ReadDataHandlers -= value; }
         }
 
         public POSMsr()
@@ -88,14 +88,14 @@ namespace Briradex.DynamicRetail
                 session = (int)RegisteredSessions[RegisteredSessions.Count - 1];
                 try
                 {
-                    ReadTracks1.Invoke(session, Track1, Track2, Track3, Track4);
+                    ReadTracksHandlers.Invoke(session, Track1, Track2, Track3, Track4);
                 }
                 catch
                 {
                 }
                 try
                 {
-                    ReadData1.Invoke(session, Msr.AccountNumber, Msr.ExpirationDate, Msr.FirstName, Msr.Surname);
+                    ReadDataHandlers.Invoke(session, Msr.AccountNumber, Msr.ExpirationDate, Msr.FirstName, Msr.Surname);
                 }
                 catch
                 {

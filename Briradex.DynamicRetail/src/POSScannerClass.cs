@@ -16,16 +16,16 @@ namespace Briradex.DynamicRetail
     {
 
         public static ArrayList RegisteredSessions = new ArrayList(3);
-        private DataReceived DataReceived1;
+        private DataReceived DataReceivedHandlers;
 
         private static Microsoft.PointOfService.Scanner Scanner;
 
         public event DataReceived DataReceived
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { this.DataReceived1 += value; }
+            add { this.DataReceivedHandlers += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { this.DataReceived1 -= value; }
+            remove { this.DataReceivedHandlers -= value; }
         }
 
         public POSScanner()
@@ -74,7 +74,7 @@ namespace Briradex.DynamicRetail
             {
                 try
                 {
-                    DataReceived1.Invoke((int)RegisteredSessions[RegisteredSessions.Count - 1], data);
+                    DataReceivedHandlers.Invoke((int)RegisteredSessions[RegisteredSessions.Count - 1], data);
                 }
                 catch
                 {

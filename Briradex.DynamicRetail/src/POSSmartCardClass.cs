@@ -17,16 +17,16 @@ namespace Briradex.DynamicRetail
     {
 
         public static ArrayList RegisteredSessions = new ArrayList(3);
-        private DataReceived DataReceived1;
+        private DataReceived DataReceivedHandlers;
 
         private static Microsoft.PointOfService.SmartCardRW SmartCard;
 
         public event DataReceived DataReceived
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { this.DataReceived1 += value; }
+            add { this.DataReceivedHandlers += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { this.DataReceived1 -= value; }
+            remove { this.DataReceivedHandlers -= value; }
         }
 
         public POSSmartCard()
@@ -71,7 +71,7 @@ namespace Briradex.DynamicRetail
                 session = (int)RegisteredSessions[RegisteredSessions.Count - 1];
                 try
                 {
-                    DataReceived1.Invoke(session, DRLibClass.ByteArray2String(read));
+                    DataReceivedHandlers.Invoke(session, DRLibClass.ByteArray2String(read));
                 }
                 catch
                 {
