@@ -14,7 +14,7 @@ namespace Briradex.DynamicRetail
         /// <summary>
         /// Created on first start and kept for later starts; it is not disposed here.
         /// </summary>
-        private DPFP.Capture.Capture StaticCapturer;
+        private DPFP.Capture.Capture Capturer;
         private bool CaptureActive;
         private POSFingerPrintDP _eventHandler;
 
@@ -138,11 +138,11 @@ namespace Briradex.DynamicRetail
         {
             try
             {
-                if (StaticCapturer == null)
+                if (Capturer == null)
                 {
-                    StaticCapturer = new DPFP.Capture.Capture(DPFP.Capture.Priority.Normal);
+                    Capturer = new DPFP.Capture.Capture(DPFP.Capture.Priority.Normal);
 
-                    if (StaticCapturer == null)
+                    if (Capturer == null)
                     {
                         General.ShowMessage("Not Initiated");
                     }
@@ -150,12 +150,12 @@ namespace Briradex.DynamicRetail
 
                 // Does not start twice; if already active, a Disconnected status is sent to the
                 // new handler.
-                if (!CaptureActive && StaticCapturer != null)
+                if (!CaptureActive && Capturer != null)
                 {
-                    StaticCapturer.StartCapture();
-                    StaticCapturer.EventHandler = eventHandler;
+                    Capturer.StartCapture();
+                    Capturer.EventHandler = eventHandler;
                     _eventHandler = eventHandler;
-                    _eventHandler.FireStatusEvent(POSFingerPrintDP.ReaderStatus.Ready, StaticCapturer.ReaderSerialNumber);
+                    _eventHandler.FireStatusEvent(POSFingerPrintDP.ReaderStatus.Ready, Capturer.ReaderSerialNumber);
                     // Set last, so a throw from the earlier calls leaves capture marked inactive;
                     // the catch swallows that throw.
                     CaptureActive = true;
@@ -176,9 +176,9 @@ namespace Briradex.DynamicRetail
             // stopping throws.
             CaptureActive = false;
 
-            if (StaticCapturer != null)
+            if (Capturer != null)
             {
-                StaticCapturer.StopCapture();
+                Capturer.StopCapture();
             }
         }
     }

@@ -410,10 +410,10 @@ namespace Briradex.DynamicRetail {
 		public string CalculateFileHash( string fileName ) {
 			if ( File.Exists(fileName) ) {
 				FileStream fileStream	= File.OpenRead(fileName);
-				string	scrambledResult	= DRLibClass.ToHexString(System.Security.Cryptography.MD5.Create().ComputeHash(fileStream));
+				string	fileHash	= DRLibClass.ToHexString(System.Security.Cryptography.MD5.Create().ComputeHash(fileStream));
 				fileStream.Close();
 
-				return scrambledResult;
+				return fileHash;
 			}
 
 			return string.Empty;

@@ -60,10 +60,10 @@ namespace Briradex.DynamicRetail
         /// <param name="e"></param>
         private void SmartCard_DataEvent(Object sender, DataEventArgs e)
         {
-            byte[] bufffer = null;
+            byte[] buffer = null;
             // Runs on every data event while the handler is attached. Unregister detaches it with
             // the last session, so a card is not read while none is registered.
-            bufffer = SmartCard.ReadData(SmartCardReadAction.Data, bufffer);
+            buffer = SmartCard.ReadData(SmartCardReadAction.Data, buffer);
             int sessionId = 0;
             if (RegisteredSessions.Count > 0)
             {
@@ -71,7 +71,7 @@ namespace Briradex.DynamicRetail
                 sessionId = (int)RegisteredSessions[RegisteredSessions.Count - 1];
                 try
                 {
-                    DataReceivedEventHandler(sessionId, DRLibClass.ByteArray2String(bufffer));
+                    DataReceivedEventHandler(sessionId, DRLibClass.ByteArray2String(buffer));
                 }
                 catch (NullReferenceException)
                 { }

@@ -51,35 +51,35 @@ namespace Briradex.DynamicRetail.PosForm
         [ApplicationVisibleAttribute()]
         public bool Confirm(string content, string yesButtonContent, string noButtonContent)
         {
-            PosMessageBox WinForm = new PosMessageBox();
+            PosMessageBox messageBox = new PosMessageBox();
             // The dialog opens at the top-left corner of the screen holding the host control, so
             // on multi-monitor tills it appears beside the POS window rather than on the primary
             // display.
-            var Screen = System.Windows.Forms.Screen.FromControl(_Control);
+            var screen = System.Windows.Forms.Screen.FromControl(_Control);
             // Manual startup is required, otherwise WPF ignores the Top and Left set below.
-            WinForm.WindowStartupLocation = WindowStartupLocation.Manual;
-            WinForm.Top = Screen.Bounds.Top;
-            WinForm.Left = Screen.Bounds.Left;
-            WinForm.SetLeftButtonContent(yesButtonContent);
-            WinForm.SetRightButtonContent(noButtonContent);
-            WinForm.SetMessageContent(content);
+            messageBox.WindowStartupLocation = WindowStartupLocation.Manual;
+            messageBox.Top = screen.Bounds.Top;
+            messageBox.Left = screen.Bounds.Left;
+            messageBox.SetLeftButtonContent(yesButtonContent);
+            messageBox.SetRightButtonContent(noButtonContent);
+            messageBox.SetMessageContent(content);
             // ShowDialog returns a nullable bool; closing the window without a button yields null,
             // which counts as "no" here, same as false.
-            return WinForm.ShowDialog() == true;
+            return messageBox.ShowDialog() == true;
         }
 
         [ApplicationVisibleAttribute()]
         public void Message(string content, string okButtonContent)
         {
-            PosMessageBox WinForm = new PosMessageBox();
-            var Screen = System.Windows.Forms.Screen.FromControl(_Control);
-            WinForm.WindowStartupLocation = WindowStartupLocation.Manual;
-            WinForm.Top = Screen.Bounds.Top;
-            WinForm.Left = Screen.Bounds.Left;
-            WinForm.SetLeftButtonContent(okButtonContent);
-            WinForm.SetRightButtonContent("");
-            WinForm.SetMessageContent(content);
-            WinForm.ShowDialog();
+            PosMessageBox messageBox = new PosMessageBox();
+            var screen = System.Windows.Forms.Screen.FromControl(_Control);
+            messageBox.WindowStartupLocation = WindowStartupLocation.Manual;
+            messageBox.Top = screen.Bounds.Top;
+            messageBox.Left = screen.Bounds.Left;
+            messageBox.SetLeftButtonContent(okButtonContent);
+            messageBox.SetRightButtonContent("");
+            messageBox.SetMessageContent(content);
+            messageBox.ShowDialog();
         }
 
     }

@@ -698,12 +698,12 @@ namespace Briradex.DynamicRetail.PosForm
       {
         // Walks up from the clicked element to its ListViewItem, so double-clicks on the header or
         // empty space raise nothing.
-        var withBlock = (DependencyObject)e.OriginalSource;
-        while (withBlock != null && !(withBlock is ListViewItem))
-          withBlock = VisualTreeHelper.GetParent(withBlock);
+        var element = (DependencyObject)e.OriginalSource;
+        while (element != null && !(element is ListViewItem))
+          element = VisualTreeHelper.GetParent(element);
 
         //Only fire when a row has been clicked.
-        if (withBlock != null)
+        if (element != null)
         {
           this.OnDoubleClick(sender, new ActionButtonEventArgs(this.listView1.SelectedIndex, -1, true));
         }
