@@ -218,12 +218,12 @@ namespace Briradex.DynamicRetail
 
                 // The inputs are in hundredths of an inch (2540 per inch) despite their names; at
                 // 96 DPI, 2540 gives 96 px minus the 2 px border.
-                posX += Convert.ToInt32((double)(xPosInMM * dpi_x / 2540)) - borderWidth;
-                posY += Convert.ToInt32((double)(yPosInMM * dpi_x / 2540)) - borderWidth;
+                posX += Convert.ToInt32(xPosInMM * dpi_x / 2540) - borderWidth;
+                posY += Convert.ToInt32(yPosInMM * dpi_x / 2540) - borderWidth;
                 // Size is scaled by 0.87 and widened by 7 px for the border; at 96 DPI, 2540 gives
                 // Convert.ToInt32(83.52 + 7) = 91 px.
-                width = Convert.ToInt32((double)(widthInMM * dpi_x / 2540) * scala + 3.5 * borderWidth);
-                height = Convert.ToInt32((double)(heightInMM * dpi_x / 2540) * scala + 3.5 * borderWidth);
+                width = Convert.ToInt32((widthInMM * dpi_x / 2540) * scala + 3.5 * borderWidth);
+                height = Convert.ToInt32((heightInMM * dpi_x / 2540) * scala + 3.5 * borderWidth);
 
                 lastKeyPadbounds = new System.Drawing.Rectangle(posX, posY, width, height);
             }

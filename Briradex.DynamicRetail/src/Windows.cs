@@ -97,29 +97,28 @@ namespace Briradex.DynamicRetail
         /// </summary>
         public int LookupColor(int CurrentColor, ref string CustomColors)
         {
-            string cc = CustomColors;
-            string[] scc = cc.Split(new char[] { ',' });
+            string[] colorTexts = CustomColors.Split(new char[] { ',' });
             ArrayList Int32Colors = new ArrayList(16);
             int color;
-            foreach (string sc in scc)
+            foreach (string colorText in colorTexts)
             {
-                Int32Colors.Add(Int32.Parse(sc));
+                Int32Colors.Add(Int32.Parse(colorText));
             }
-            System.Windows.Forms.ColorDialog k = new System.Windows.Forms.ColorDialog();
+            System.Windows.Forms.ColorDialog colorDialog = new System.Windows.Forms.ColorDialog();
             {
                 // Colours use 0x00BBGGRR order: low byte red, high byte blue. A negative value
                 // keeps the dialog default. The r and b names are swapped here, then swapped back
                 // by FromArgb(b, g, r), e.g. 65280 is pure green.
                 if (CurrentColor >= 0)
                 {
-                    int r = Decimal.ToInt32(CurrentColor / 256 / 256);
-                    int g = Decimal.ToInt32((CurrentColor - (r * 256 * 256)) / 256);
+                    int r = CurrentColor / 256 / 256;
+                    int g = (CurrentColor - (r * 256 * 256)) / 256;
                     int b = CurrentColor - (r * 256 * 256) - g * 256;
-                    k.Color = System.Drawing.Color.FromArgb(b, g, r);
+                    colorDialog.Color = System.Drawing.Color.FromArgb(b, g, r);
                 }
-                k.CustomColors = (int[])Int32Colors.ToArray(typeof(Int32));
-                System.Windows.Forms.DialogResult dr = k.ShowDialog();
-                Int32Colors = new ArrayList(k.CustomColors);
+                colorDialog.CustomColors = (int[])Int32Colors.ToArray(typeof(Int32));
+                System.Windows.Forms.DialogResult dialogResult = colorDialog.ShowDialog();
+                Int32Colors = new ArrayList(colorDialog.CustomColors);
                 CustomColors = "";
                 foreach (int i in Int32Colors)
                 {
@@ -135,10 +134,10 @@ namespace Briradex.DynamicRetail
 
                 // Cancel returns the incoming colour unchanged, though CustomColors is still
                 // updated.
-                if (dr == System.Windows.Forms.DialogResult.OK)
+                if (dialogResult == System.Windows.Forms.DialogResult.OK)
                 {
                     // Packs back into 0x00BBGGRR: R + G*256 + B*65536; pure blue gives 16711680.
-                    color = (k.Color.R + (k.Color.G * 256) + (k.Color.B * 256 * 256));
+                    color = (colorDialog.Color.R + (colorDialog.Color.G * 256) + (colorDialog.Color.B * 256 * 256));
                     CurrentColor = color;
                 }
                 else
