@@ -7,7 +7,7 @@ namespace Tests.DynamicRetail
     [Collection("DynamicRetail")]
     public class GeneralTests
     {
-        [Fact] // J30
+        [Fact]
         public void NotifyReachesRegisteredSessionsUntilUnregistered()
         {
             var general = new General();
@@ -24,7 +24,7 @@ namespace Tests.DynamicRetail
             Assert.Equal(new[] { "General " + session + ":Hallo", "Windows " + session + ":Hallo" }, messages);
         }
 
-        [Fact] // J30: id 0 gets a free id after a re-registration; an unregistered instance hears nothing more.
+        [Fact] // id 0 gets a free id after a re-registration; an unregistered instance hears nothing more.
         public void NewSessionsGetFreeIdsAndUnregisteredOnesHearNothing()
         {
             var first = new Windows();
@@ -45,7 +45,7 @@ namespace Tests.DynamicRetail
             Assert.Equal(new[] { "second " + b + ":Hallo" }, messages);
         }
 
-        [Fact] // J30
+        [Fact]
         public void LookupColorShowsTheDialogAndReturnsItsColours()
         {
             string custom = "255,65280";

@@ -10,7 +10,7 @@ namespace Tests.DynamicRetail
     [Collection("DynamicRetail")]
     public class PosDeviceTests
     {
-        [Fact] // J13
+        [Fact]
         public void FindDevicesListsTheClassAndGetDeviceCountsFromOne()
         {
             using (new PosFolder("PosPrinter;Printer1", "LineDisplay;Display1", "PosPrinter;Printer2;Logical2"))
@@ -22,7 +22,7 @@ namespace Tests.DynamicRetail
             }
         }
 
-        [Fact] // J14
+        [Fact]
         public void PrintSendsLogoLinesFeedAndCutInOrder()
         {
             using (var dir = new PosFolder("PosPrinter;Printer1;;CapJrnPresent=true;CapSlpPresent=true;RecLinesToPaperCut=1"))
@@ -42,7 +42,7 @@ namespace Tests.DynamicRetail
             }
         }
 
-        [Fact] // J14: the second generation prints its logo inside the transaction and reports paper and cover
+        [Fact] // the second generation prints its logo inside the transaction and reports paper and cover
         public void SecondGenerationPrinterReportsPaperAndCover()
         {
             using (var dir = new PosFolder("PosPrinter;Printer1"))
@@ -70,7 +70,7 @@ namespace Tests.DynamicRetail
             }
         }
 
-        [Fact] // J14 error path: the open cover is seen between prints; a print the device refuses is reported
+        [Fact] // error path: the open cover is seen between prints; a print the device refuses is reported
                // and answered false, and its lines print once the cover is closed
         public void PrintingWithTheCoverOpenShowsThePrintingError()
         {
@@ -107,7 +107,7 @@ namespace Tests.DynamicRetail
             }
         }
 
-        [Fact] // J15
+        [Fact]
         public void KickOutOpensTheDrawerAndWaitReturnsWhenItCloses()
         {
             using (var dir = new PosFolder("CashDrawer;Drawer1"))
@@ -124,7 +124,7 @@ namespace Tests.DynamicRetail
             }
         }
 
-        [Fact] // J16
+        [Fact]
         public void DisplayShowsOnlyTheRowsTheDisplayHas()
         {
             using (var dir = new PosFolder("LineDisplay;Display1;;DeviceRows=2"))
@@ -137,7 +137,7 @@ namespace Tests.DynamicRetail
             }
         }
 
-        [Fact] // J17
+        [Fact]
         public void SoundSetsToneOneAndSoundsIt()
         {
             using (var dir = new PosFolder("ToneIndicator;Tone1"))
@@ -150,7 +150,7 @@ namespace Tests.DynamicRetail
             }
         }
 
-        [Fact] // J18
+        [Fact]
         public void KeyLockEventsGoToTheLastRegisteredSessionOnly()
         {
             using (var dir = new PosFolder("Keylock;Lock1;;CapKeylockType=Electronic"))
@@ -175,7 +175,7 @@ namespace Tests.DynamicRetail
             }
         }
 
-        [Fact] // J19
+        [Fact]
         public void ScansReachTheLastRegisteredSessionAndThenThePreviousOne()
         {
             using (var dir = new PosFolder("Scanner;Scanner1"))
@@ -197,7 +197,7 @@ namespace Tests.DynamicRetail
             }
         }
 
-        [Fact] // J20
+        [Fact]
         public void SwipeGivesTracksAndParsedFieldsAndWriteTracksWrites()
         {
             using (var dir = new PosFolder("Msr;Msr1"))
@@ -222,7 +222,7 @@ namespace Tests.DynamicRetail
             }
         }
 
-        [Fact] // J21
+        [Fact]
         public void CardDataReachesTheSessionAndWriteDataStores()
         {
             using (var dir = new PosFolder("SmartCardRW;Card1"))
@@ -250,7 +250,7 @@ namespace Tests.DynamicRetail
             }
         }
 
-        [Fact] // J19, J21 second generation: the decoded label, no card read while no session is registered, a reader claimed elsewhere
+        [Fact] // scanner and smart card, second generation: the decoded label, no card read while no session is registered, a reader claimed elsewhere
         public void SecondGenerationScannerSendsTheLabelAndTheCardWaitsForASession()
         {
             using (var dir = new PosFolder("Scanner;Scanner1", "SmartCardRW;Card1"))
@@ -281,7 +281,7 @@ namespace Tests.DynamicRetail
             }
         }
 
-        [Fact] // J18-J21, both generations (PosMsr: in its test): a new session's id is above every registered one, also after an older one re-registered
+        [Fact] // key lock, scanner, stripe reader and smart card, both generations (PosMsr: in its test): a new session's id is above every registered one, also after an older one re-registered
         public void NewSessionIdsAreAboveEveryRegisteredOne()
         {
             using (new PosFolder("Keylock;Lock1", "Keylock;Lock2", "Scanner;Scanner1", "Scanner;Scanner2", "Msr;Msr2", "SmartCardRW;Card1", "SmartCardRW;Card2"))

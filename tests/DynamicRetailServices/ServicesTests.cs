@@ -26,7 +26,7 @@ namespace Tests.DynamicRetailServices
 
         public void Dispose() => Directory.Delete(dir, true);
 
-        [Fact] // J27: the archive replaces the file; moved elsewhere it is extracted there again.
+        [Fact] // the archive replaces the file; moved elsewhere it is extracted there again.
         public void CompressThenDecompressGivesTheSameBytes()
         {
             string file = Path.Combine(dir, "daten.txt");
@@ -68,7 +68,7 @@ namespace Tests.DynamicRetailServices
             Assert.False(call.Result);
         }
 
-        [Fact] // J27
+        [Fact]
         public void WatchedFolderReportsANewFile()
         {
             var fs = new FileSystem();
@@ -84,7 +84,7 @@ namespace Tests.DynamicRetailServices
             fs.Dispose();
         }
 
-        [Fact] // J27
+        [Fact]
         public void HashesOfAFileAndOfStringPortions()
         {
             string file = Path.Combine(dir, "hash.txt");
@@ -99,7 +99,7 @@ namespace Tests.DynamicRetailServices
             Assert.Equal("", fs.CalculateHash());
         }
 
-        [Fact] // J27
+        [Fact]
         public void FileNamesFoldersAndImages()
         {
             var fs = new FileSystem();
@@ -126,7 +126,7 @@ namespace Tests.DynamicRetailServices
             File.Delete(temp);
         }
 
-        [Fact] // J27: each dialog opens with its caption; cancelled it gives "".
+        [Fact] // each dialog opens with its caption; cancelled it gives "".
         public void DialogsOpenAndCancelGivesEmpty()
         {
             var fs = new FileSystem();
@@ -187,7 +187,7 @@ namespace Tests.DynamicRetailServices
             if (Directory.Exists(dir)) Directory.Delete(dir, true);
         }
 
-        [Fact] // J28: ids are moved into 1000..1999, backslashes split the text into insertion strings.
+        [Fact] // ids are moved into 1000..1999, backslashes split the text into insertion strings.
         public void InfoWarningAndErrorEntriesAppearInTheLocalLog()
         {
             Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + dir);
@@ -227,7 +227,7 @@ namespace Tests.DynamicRetailServices
             }
         }
 
-        [Fact] // J29: what one run saves the next one reads; printers come from the Printers key.
+        [Fact] // what one run saves the next one reads; printers come from the Printers key.
         public void DeviceAndClientSetupAndPrintersComeFromTheRegistry()
         {
             string saved = Host("s.SaveDeviceConfig PosPrinter \"TM-T88\" OPOS\ns.SaveClientSetup \"Kasse 1\" 1024 768 true\ns.LoadPrinterList\ns.GetPrinter 0\n");
@@ -249,7 +249,7 @@ namespace Tests.DynamicRetailServices
     [Collection("Windows")]
     public class KeyPadTests
     {
-        [Fact] // J24
+        [Fact]
         public void KeyPadOpensWithoutTakingTheFocusAndReportsMovesAndClosing()
         {
             var host = new Form { Text = "Kasse" };
@@ -316,7 +316,7 @@ namespace Tests.DynamicRetailServices
             }
         }
 
-        // J24 from the host: open, close, then open relative (hundredths of an inch on the foreground
+        // From the host: open, close, then open relative (hundredths of an inch on the foreground
         // window, the whole desktop in the user32 stand-in; at 96 dpi 1000 -> 38 - 2, 500 -> 19 - 2,
         // 5080 -> 192 * 0.87 + 7, 2540 -> 96 * 0.87 + 7), hide, show and close. Under Mono, ShowDialog
         // walks the forms of all threads, so the closed keypad's thread is let end first.

@@ -60,7 +60,7 @@ namespace Tests.DynamicRetailServices
 
         public void Dispose() => Directory.Delete(dir, true);
 
-        [Fact] // J25
+        [Fact]
         public void FtpUploadsRenamesListsDownloadsAndDeletes()
         {
             using (var server = LocalServer.Ftp())
@@ -105,7 +105,7 @@ namespace Tests.DynamicRetailServices
             }
         }
 
-        [Fact] // J26
+        [Fact]
         public void HttpUploadsAndDownloads()
         {
             using (var server = LocalServer.Http())

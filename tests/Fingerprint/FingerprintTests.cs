@@ -66,7 +66,7 @@ namespace Tests.Fingerprint
 
         static readonly int[][] Anna = Finger(1), Bob = Finger(2), Stranger = Finger(3);
 
-        // J22 from the host: each dialog takes its fingers from the reader when it starts capturing.
+        // From the host: each dialog takes its fingers from the reader when it starts capturing.
         [Fact]
         public void HostEnrolsAuthorizesAndFollowsTheReader()
         {
