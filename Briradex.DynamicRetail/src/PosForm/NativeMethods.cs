@@ -10,7 +10,7 @@ namespace Briradex.DynamicRetail.PosForm
         /// means held down.
         /// </summary>
         [DllImport("user32.dll", EntryPoint = "GetAsyncKeyState", SetLastError = true)]
-        internal static extern short NativeGetKeyState(int virtualKey);
+        internal static extern short NativeGetAsyncKeyState(int virtualKey);
         #endregion
     }
 }
