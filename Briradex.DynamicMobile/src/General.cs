@@ -159,11 +159,11 @@ namespace Briradex.DynamicMobile
 
             try
             {
-                topByte = decimal.ToInt32(rgb / 256 / 256 / 256);
+                topByte = rgb / 256 / 256 / 256;
                 // The top byte is discarded, so alpha is never taken from the value.
                 rgb -= topByte * 256 * 256 * 256;
-                blue = decimal.ToInt32(rgb / 256 / 256);
-                green = decimal.ToInt32((rgb - blue * 256 * 256) / 256);
+                blue = rgb / 256 / 256;
+                green = (rgb - blue * 256 * 256) / 256;
                 red = rgb - blue * 256 * 256 - green * 256;
 
                 // The lowest byte is red and the highest remaining byte blue. Example: 66051
